@@ -1,0 +1,45 @@
+using KanKikuchi.AudioManager;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace LanreBex {
+    // バトル開始ボタンのリスナー
+    public sealed class BattleBtnListener : MonoBehaviour, IPointerClickHandler {
+        public static Main main;
+        public static bool isWorking = false;
+
+        public static void Init(Main main) {
+            BattleBtnListener.main = main;
+        }
+
+        public async void OnPointerClick(PointerEventData eventData) {
+            if (isWorking) return;
+
+            if (TutorialManager.tutorialStep < 11) {
+                MessageWindow.Disp(TextManager.Get(252), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                return;
+            }
+
+            Debug.Log("BattleBtnListener 押下");
+            isWorking = true;
+
+            if (MapManager.objTypes[0] != 0 &&
+                MapManager.objTypes[9] != 0 &&
+                EnterManager.GetRouteDirection() != 255) {
+
+                main.StartBattleMode(0);
+
+                // BGM鳴らす
+                Main.bgmIndex = 3;
+
+                BGMManager.Instance.Play(Main.bgmKeys[Main.bgmIndex], 1f, 0f, 1f, true, false);
+
+            } else {
+                MessageWindow.Disp(TextManager.Get(152), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+            }
+
+            isWorking = false;
+            Debug.Log("BattleBtnListener --");
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using KanKikuchi.AudioManager;
+
+namespace LanreBex
+{
+  // イベントボタンをタップした際の動作
+  public sealed class EventBtnListener : MonoBehaviour, IPointerClickHandler
+  {
+    /// <summary>
+    /// イベントボタンがクリックされた際の処理
+    /// </summary>
+    public void OnPointerClick(PointerEventData eventData)
+    {
+      SEManager.Instance.Play(Main.seKeys[1]);
+
+      if (BaseInfoManager.jinjaLv < 80)
+      {
+        MessageWindow.Disp(TextManager.Get(307), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+        return;
+      }
+
+      EventSelectWindow.Disp();
+    }
+  }
+}

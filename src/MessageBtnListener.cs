@@ -1,0 +1,44 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.Networking;
+using UniRx.Async;
+using KanKikuchi.AudioManager;
+
+namespace LanreBex
+{
+	/// <summary>
+	/// 職員招集/解雇ボタンリスナー
+	/// </summary>
+	sealed public class MessageBtnListener : MonoBehaviour, IPointerClickHandler
+	{
+		public Func<double, Worker, PutBuilding, StaffInfo, UniTask> func; // 押下時の処理
+		public double num; // 必要なダイヤ数 ここに場所表示用途で地図番号を入れることもある
+		public Worker worker; // 対象の職員
+		public PutBuilding pb; // 対象の建物
+		public StaffInfo si; // 対象の修行屋
+		public bool isWorking = false;
+
+		/// <summary>
+		/// 押下イベント処理のデリゲート
+		/// </summary>
+		/// <param name="eventData"></param>
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			// This guard only covers reentry during the synchronous part of func. The returned
+			// UniTask is not awaited, so isWorking is cleared before any async work finishes.
+			if (isWorking) return;
+
+			Debug.Log("メッセージボタン 押下");
+			isWorking = true;
+			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.BtAccept], 1f, 0f, 1f, false, null);
+			// func must be set before a click; a null func throws here and leaves isWorking stuck
+			// at true.
+			func(num, worker, pb, si);
+			isWorking = false;
+			Debug.Log("メッセージボタン --");
+		}
+	}
+}

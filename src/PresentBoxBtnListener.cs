@@ -1,0 +1,51 @@
+using System;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.Networking;
+using UniRx.Async;
+using KanKikuchi.AudioManager;
+
+namespace LanreBex
+{
+	/// <summary>
+	/// プレゼント箱ボタンリスナー
+	/// </summary>
+	sealed public class PresentBoxBtnListener : MonoBehaviour, IPointerClickHandler
+	{
+		/// <summary>
+		/// 押下イベント処理のデリゲート
+		/// </summary>
+		/// <param name="eventData"></param>
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.BtAccept], 1f, 0f, 1f, false, null);
+
+			// Before step 100 (tutorial finished) the gift box is refused.
+			if (TutorialManager.tutorialStep != 100)
+			{
+				MessageWindow.Disp(TextManager.Get((int)Tw.NoUse),
+					TextManager.Get((int)Tw.OK), MessageWindow.OnClickOkBtn);
+				return;
+			}
+
+			double waitSec = HoohWindow.GetHoohWait();
+
+			if (waitSec > 0)
+			{
+				var ts = TimeSpan.FromSeconds(waitSec);
+				// The format hh:mm:ss wraps at 24 hours, so waits of a day or more show only the
+				// leftover hours.
+				MessageWindow.Disp(TextManager.Get((int)Tw.HOOH_SELECT_NG) + ts.ToString(@"hh\:mm\:ss"), TextManager.Get((int)Tw.OK), MessageWindow.OnClickOkBtn);
+				return;
+			}
+
+			// Type 0 is the unmodified bird; the rewards shown here are not yet granted.
+			var coin = MaterialManager.GetHoohCoin(0);
+			var prayer = MaterialManager.GetHoohPrayer(0);
+
+			HoohWindow.Disp(coin, prayer);
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using UnityEngine;
+using KanKikuchi.AudioManager;
+using UnityEngine.EventSystems;
+using System;
+using UniRx.Async;
+
+namespace LanreBex
+{
+    /// <summary>
+    /// Handles the stroll button on a selected human, sending it along the stroll route alone or
+    /// paired.
+    /// </summary>
+    public sealed class SanpoBtnListener : MonoBehaviour, IPointerClickHandler
+    {
+        public static Main main;
+        //init 
+        public static void Init(Main main)
+        {
+            SanpoBtnListener.main = main;
+        }
+
+        /// <summary>
+        /// クリック検知
+        /// </summary>
+        public async void OnPointerClick(PointerEventData eventData)
+        {
+            Debug.Log("散歩ボタン押下");
+            SEManager.Instance.Play(Main.seKeys[1]);
+
+            TapObjectInfo toi = main.tapObjectInfo;
+            if (toi == null)
+            {
+                return;
+            }
+            Character chara = toi.chara;
+            if (chara == null)
+            {
+                return;
+            }
+            if (chara.charaType != Character.HUMAN)
+            {
+                return;
+            }
+
+            //ずれてたら引き戻す
+            float x = MapManager.xs[chara.oi];
+            float y = MapManager.ys[chara.oi];
+            float z = MapManager.zs[chara.oi];
+            if (chara.gamePos.x != x || chara.gamePos.y != y || chara.gamePos.z != z)
+            {
+                MessageWindow.Disp(TextManager.Get(306), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                Action._SetPos(chara, x, y, z);
+                Action.Set(
+                    chara, Action.WAIT,
+                    MapManager.objDirections[chara.oi],     //direction
+                    Action.DEFAULT_SPEED
+                    );
+                Action.Reserve(                                         //ランダム移動
+                    -1, chara, Action.DEFAULT, 0, float.MaxValue
+                    );
+                Action.ChangeAnim(chara, Character.STAND);
+                // The info panel is ended whenever it is not fully shown, so one in transition is
+                // not left behind.
+                if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+                {
+                    UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+                }
+                return;
+            }
+
+            int occupation = chara.detailNo;
+
+            Vector3 mapPos = Main.GameToMap(chara.gamePos.x, chara.gamePos.y, chara.gamePos.z);
+
+            //行き先がなかったら
+            byte routeDirection = SanpoManager.GetRouteDirection((int)mapPos.x, (int)mapPos.y, (int)mapPos.z);
+            // No stroll route reaches this cell, so the player is told and nothing moves.
+            if (routeDirection == RouteManager.NONE)
+            {
+                MessageWindow.Disp(
+                    TextManager.Get(305),
+                    TextManager.Get(5), MessageWindow.OnClickOkBtn
+                    );
+                return;
+            }
+
+            int direction = chara.direction;
+            int anim;
+            float vigilance;
+
+            // Only the head priest with the skill unlocked can take a companion.
+            if (occupation == StaffManager.KANNUSHI && StaffManager.isSkillUnlocked(occupation, StaffManager.SKILL_SENPU))
+            { //神主の場合
+                Character togetherChara = SanpoManager.GetTogetherChara();
+                if (togetherChara != null) //その横にいる人もいたら
+                { //一緒に歩く
+                    // The companion's route must be built before the queued steps that rely on the
+                    // FREE goal.
+                    SanpoManager.SetRouteTogether(togetherChara);
+                    chara.togetherType = Character.TOGETHER_MASTER;
+                    chara.moveTo = SanpoManager.GetMoveTo();
+                    anim = 2;
+                    vigilance = 0.05f;
+                    // Order: walk to the companion, act toward them, chat, stroll the route, chat
+                    // again, then wander in a random direction.
+                    Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_FREE);
+                    Action.Reserve(-1, chara, Action.STAFF_ACTION, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f, Main.GameToMap(togetherChara.gamePos));
+                    Action.Reserve(-1, chara, Action.STAFF_CHAT, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f);
+                    Action.Reserve(-1, chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
+                    Action.Reserve(-1, chara, Action.STAFF_CHAT, -1, Action.DEFAULT_SPEED);
+                    Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
+                    Action.ChangeAnim(chara, Character.STAND);
+                    if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+                    {
+                        UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+                    }
+                    return;
+                }
+            }
+
+            //神主以外、もしくは神主でもその横にいる人がいない場合は単独で歩く
+
+            chara.togetherType = Character.TOGETHER_NONE;
+            anim = Action.WALK;
+            vigilance = 0.025f;
+            if (occupation == StaffManager.KANNUSHI)
+            {
+                // The priest uses animation 2 and a higher vigilance even when strolling alone.
+                anim = 2;
+                vigilance = 0.05f;
+            }
+            Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
+            Action.Reserve(-1, chara, Action.STAFF_CHAT, direction, Action.DEFAULT_SPEED);
+            Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
+            Action.ChangeAnim(chara, Character.STAND);
+            if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+            {
+                UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+            }
+        }
+    }
+}

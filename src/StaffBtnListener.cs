@@ -1,0 +1,38 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UniRx.Async;
+using KanKikuchi.AudioManager;
+
+
+namespace LanreBex {
+/// <summary>
+/// Staff mode is blocked with a message until the tutorial has finished.
+/// </summary>
+public sealed class StaffBtnListener : MonoBehaviour, IPointerClickHandler
+{
+  public static Main main;
+
+  public static void Init(Main main) {
+    StaffBtnListener.main = main;
+
+    return;
+  }
+
+
+  public void OnPointerClick(PointerEventData eventData) {
+    SEManager.Instance.Play(Main.seKeys[(int)Main.se.CLICK], 1f, 0f, 1f, false);
+
+    if (TutorialManager.tutorialStep != TutorialManager.TUTORIAL_END) {
+      // Returns before StartStaffMode so staff mode stays closed during the tutorial.
+      MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+      return;
+    }
+
+    main.StartStaffMode();
+
+    return;
+  }
+}
+
+
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+
+namespace LanreBex {
+/// <summary>
+/// One water cell with POS_NUM slots; state -1 marks an empty slot.
+/// </summary>
+public sealed class Water {
+    public const int POS_NUM = 5;
+
+    public GameObject[] gos;
+    public sbyte[] states;
+    public sbyte direction;
+
+    public Water () {
+        this.gos = new GameObject[POS_NUM];
+        this.states = new sbyte[POS_NUM];
+        for(int i = 0 ; i < POS_NUM ; i++) {
+            this.gos[i] = null;
+            this.states[i] = -1;
+        }
+        this.direction = 0;
+    }
+
+    /// <summary>
+    /// The finalizer runs on the GC thread, where Unity's Destroy is not allowed, so call Clear
+    /// explicitly on the main thread.
+    /// </summary>
+    ~Water() {
+        Clear();
+    }
+
+
+    public void Clear() {
+        for(int i = 0 ; i < POS_NUM ; i++) {
+            if(this.gos[i] != null) {
+                GameObject.Destroy(this.gos[i]);
+                this.gos[i] = null;
+            }
+
+            this.states[i] = -1;
+        }
+
+        this.direction = 0;
+    }
+
+
+}
+
+}
