@@ -198,7 +198,7 @@ namespace LanreBex
 			await BaseInfoManager.CheckAndSave();
 
 			//演出
-			SEManager.Instance.Play(Main.seKeys[(int)Main.E_SE.SE_OP_CLICK]);
+			SEManager.Instance.Play(Main.seKeys[1]);
 
 			mode = ABSENCE_MODE_WAIT;
 			Main.adMovieState = Main.AD_STATE_NONE;
@@ -216,7 +216,7 @@ namespace LanreBex
 
 
 			//演出
-			SEManager.Instance.Play(Main.seKeys[(int)Main.E_SE.SE_OP_CLICK]);
+			SEManager.Instance.Play(Main.seKeys[1]);
 
 			BaseInfoManager.AddCoin(addCoinPre);
 			BaseInfoManager.AddPrayer(addPrayerPre);
@@ -235,7 +235,7 @@ namespace LanreBex
 			isBtnPushed = true;
 
 			//演出
-			SEManager.Instance.Play(Main.seKeys[(int)Main.E_SE.SE_OP_CLICK]);
+			SEManager.Instance.Play(Main.seKeys[1]);
 
 			BaseInfoManager.AddCoin(addCoin);
 			BaseInfoManager.AddPrayer(addPrayer);

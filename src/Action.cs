@@ -38,6 +38,7 @@ namespace LanreBex
 		public const float START_COUNTDOWN_TIME = 7.0f;
 		public const float TOGETHER_TIME = 1.5f;
 		public const float SANPO_WAIT_TIME = 10.0f;
+		public const float DEFAULT_SPEED = 6f; // 通常行動ポイント (CharacterManager.Set)
 		public const int CHECK_HALF = 0;
 		public const int CHECK_NEXT = 1;
 		public const int ACTION_STOP = 0;

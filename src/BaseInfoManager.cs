@@ -48,8 +48,13 @@ namespace LanreBex {
 
         public static byte[] tmpData = new byte[TMP_DATA_LEN];
 
+        // サーバーのアドレス: 設定 GAME_SERVER (既定はこのマシンの 3000 番)
+        static string ServerUrl() {
+            return (Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:3000").TrimEnd('/');
+        }
+
         public async static UniTask LoadFromRemote() {
-            UnityWebRequest uwr = UnityWebRequest.Get("http://203.0.113.2:3000/info/bi.bytes");
+            UnityWebRequest uwr = UnityWebRequest.Get(ServerUrl() + "/info/bi.bytes");
             await uwr.SendWebRequest();
 
             if (uwr.isHttpError || uwr.isNetworkError) {
@@ -289,7 +294,7 @@ namespace LanreBex {
             form.AddField("number", 0);
             form.AddBinaryData("datafile", data, "bi.bytes", "application/octet-stream");
 
-            await UnityWebRequest.Post("http://203.0.113.2:3000/savebi", form).SendWebRequest();
+            await UnityWebRequest.Post(ServerUrl() + "/savebi", form).SendWebRequest();
         }
 
         public static async UniTask SaveToLocal() {

@@ -173,8 +173,8 @@ namespace LanreBex
             {
                 // Each enemy starts invisible and stopped; a non-invisible action type is how
                 // Update finds the enemy that is on the field.
-                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, enemyCharaNumbers[i], -1, Const.CHARATYPE_ENEMY, i, 0);
-                Action.Set(c, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, enemyCharaNumbers[i], -1, CharacterManager.TYPE_ENEMY, i, 0);
+                Action.Set(c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
                 CharacterManager.InitChara(c);
                 CharacterManager.Stop(c);
                 enemys[i] = c;
@@ -182,8 +182,8 @@ namespace LanreBex
 
             for (var i = 0; i < BEAST_NUM; i++)
             {
-                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, beastCharaNumbers[i], -1, Const.CHARATYPE_MONSTER, i, 0);
-                Action.Set(c, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, beastCharaNumbers[i], -1, CharacterManager.TYPE_BEAST, i, 0);
+                Action.Set(c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
                 CharacterManager.InitChara(c);
                 CharacterManager.Stop(c);
                 beasts[i] = c;
@@ -196,7 +196,7 @@ namespace LanreBex
         public static async UniTask Update(float dtime)
         {
             //// 建物が未設置であれば終了
-            if (MapManager.objTypes[0] == Const.OBJ_BUILDING_EMPTY)
+            if (MapManager.objTypes[0] == MapManager.OBJ_TYPE_NONE)
             {
                 return;
             }
@@ -308,7 +308,7 @@ namespace LanreBex
             // Takes the first visible enemy; at most one is expected on the field at a time.
             for (var i = 0; i < ENEMY_NUM; i++)
             {
-                if (enemys[i].actionType != CharacterManager.ACTION_INVISIBLE)
+                if (enemys[i].actionType != Action.ACTION_DELETED)
                 {
                     enemy = enemys[i];
                     break;
@@ -321,8 +321,8 @@ namespace LanreBex
                 if (enemyLife == 0 && isWillDeleted == false)
                 {
                     isWillDeleted = true;
-                    Action.Set(enemy, CharacterManager.ACTION_DEATH, 0, 0.8f, new Vector3());
-                    Action.Reserve(-1, enemy, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+                    Action.Set(enemy, Action.ACTION_DAMAGE, 0, 0.8f, new Vector3());
+                    Action.Reserve(-1, enemy, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
                     Action.ChangeAnim(enemy, CharacterManager.ANIM_STOP);
 
                     BGMManager.Instance.FadeOut(1.0f);
@@ -355,9 +355,9 @@ namespace LanreBex
 
                     // Sets the level-75 flag once, the first time level 75 is reached while the
                     // flag is still NG.
-                    if (BaseInfoManager.jinjaLv == 75 && FlagManager.flags[FlagManager.F_IS_GOD_75] == FlagManager.NG)
+                    if (BaseInfoManager.jinjaLv == 75 && FlagManager.flags[FlagManager.FLAG_INDEX_MAP_2] == 0)
                     {
-                        FlagManager.flags[FlagManager.F_IS_GOD_75] = FlagManager.OK;
+                        FlagManager.flags[FlagManager.FLAG_INDEX_MAP_2] = 1;
                     }
                 }
                 else
@@ -395,8 +395,8 @@ namespace LanreBex
                 main.battleLevelUpPlate.GetComponent<RectTransform>().localScale = new Vector3(10, 10, 10);
                 main.battleLevelUpPlate.GetComponent<Image>().color = new Color(1, 1, 1, 0);
                 main.geneBlockPlate.SetActive(true);
-                UiManager.EndParts(UiManager.PART_GENE);
-                UiManager.EndParts(UiManager.PART_GENE_2);   
+                UiManager.EndParts(UiManager.TYPE_BATTLE_RIGHT_UP_PARTS);
+                UiManager.EndParts(UiManager.TYPE_BATTLE_RIGHT_PARTS);   
             }
             else if (isArrive == true)
             {
@@ -439,7 +439,7 @@ namespace LanreBex
             {
                 // Only the equipment event has its own enemy; other events fall through to the
                 // level rules.
-                if (eventNumber == EventEnter.EVENT_IDX_IT_EQUIP)
+                if (eventNumber == 1)
                 {
                     return INDEX_EVENT_1_ENEMY;
                 }
@@ -487,10 +487,10 @@ namespace LanreBex
             Action._SetPos(chara, enterPosition.x, enterPosition.y, enterPosition.z, CharacterManager.LAYER_CHARACTER_PLACE);
             // Enters at speed 0.015, stops for 1.5 s facing opposite to map object 9 (direction
             // plus 2, kept in 0..3), then turns invisible, which counts as arriving.
-            Action.Set(chara, CharacterManager.ACTION_ENTER, EnterManager.direction, 0.0f, new Vector3(-10000, -10000, -1), 0.015f, 0);
+            Action.Set(chara, Action.ACTION_CREEP, EnterManager.direction, 0.0f, new Vector3(-10000, -10000, -1), 0.015f, 0);
 
-            Action.Reserve(-1, chara, CharacterManager.ACTION_STOP, (MapManager.objDirections[9] + 2) & 3, 1.5F, new Vector3());
-            Action.Reserve(-1, chara, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+            Action.Reserve(-1, chara, Action.ACTION_STOP, (MapManager.objDirections[9] + 2) & 3, 1.5F, new Vector3());
+            Action.Reserve(-1, chara, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
             Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
 
             CharacterManager.Start(chara);
@@ -501,10 +501,10 @@ namespace LanreBex
         {
             for (var i = 0; i < ENEMY_NUM; i++)
             {
-                if (enemys[i].actionType != CharacterManager.ACTION_INVISIBLE)
+                if (enemys[i].actionType != Action.ACTION_DELETED)
                 {
                     var chara = enemys[i];
-                    Action.Set(chara, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+                    Action.Set(chara, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
                     Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
                 }
             }
@@ -533,7 +533,7 @@ namespace LanreBex
             Action._SetPos(chara, enterPosition.x, enterPosition.y, enterPosition.z, CharacterManager.LAYER_CHARACTER_PLACE);
             // Beasts warp in at 0.085 with nothing queued after, so they stay until
             // DeleteBeastAll.
-            Action.Set(chara, CharacterManager.ACTION_WARP, direction, 0.0f, new Vector3(-10000, -10000, -1), 0.085f, -1);
+            Action.Set(chara, Action.ACTION_FLY, direction, 0.0f, new Vector3(-10000, -10000, -1), 0.085f, -1);
             Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
 
             CharacterManager.Start(chara);
@@ -545,10 +545,10 @@ namespace LanreBex
         {
             for (var i = 0; i < BEAST_NUM; i++)
             {
-                if (beasts[i].actionType != CharacterManager.ACTION_INVISIBLE)
+                if (beasts[i].actionType != Action.ACTION_DELETED)
                 {
                     var chara = beasts[i];
-                    Action.Set(chara, CharacterManager.ACTION_INVISIBLE, 0, float.MaxValue, new Vector3());
+                    Action.Set(chara, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
                     Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
                 }
             }
@@ -650,9 +650,9 @@ namespace LanreBex
         {
             foreach (var c in CharacterManager.characters.Values)
             {
-                if (c.charaType == Const.CHARATYPE_STAFF)
+                if (c.charaType == CharacterManager.TYPE_STAFF)
                 {
-                    if (c.actionType != CharacterManager.ACTION_INVISIBLE)
+                    if (c.actionType != Action.ACTION_DELETED)
                     {
                         c.clearEventMapIndexs();
 
@@ -685,12 +685,12 @@ namespace LanreBex
                                 if (idx == 0)
                                 {
                                     // 最初の動作はWORKから入る
-                                    Action.Set(c, CharacterManager.ACTION_WORK, c.direction, battleWait - battleStartWait, new Vector3(), 0, -1, null, null, 0, 0, sm);
+                                    Action.Set(c, Action.ACTION_COUNTDOWN, c.direction, battleWait - battleStartWait, new Vector3(), 0, -1, null, null, 0, 0, sm);
                                 }
                                 else
                                 {
                                     // ２つ目以降はWORK決め打ち
-                                    Action.Reserve(-1, c, CharacterManager.ACTION_WORK, c.direction, battleWait - battleStartWait, new Vector3(), 0, -1, null, null, 0, 0, sm);
+                                    Action.Reserve(-1, c, Action.ACTION_COUNTDOWN, c.direction, battleWait - battleStartWait, new Vector3(), 0, -1, null, null, 0, 0, sm);
                                 }
                                 // Holds the end time of this skill so the next skill's length can
                                 // be worked out from it.
@@ -698,11 +698,11 @@ namespace LanreBex
                             }
 
                             // 最終はVICTORYへ向かう
-                            Action.Reserve(-1, c, CharacterManager.ACTION_VICTORY, c.direction, 6.0f, new Vector3(), 0, -1, null, null, 0, 0, null);
+                            Action.Reserve(-1, c, Action.ACTION_UNIQUE, c.direction, 6.0f, new Vector3(), 0, -1, null, null, 0, 0, null);
                         }
                         else
                         {
-                            Action.Set(c, CharacterManager.ACTION_VICTORY, c.direction, 6.0f, new Vector3());
+                            Action.Set(c, Action.ACTION_UNIQUE, c.direction, 6.0f, new Vector3());
                         }
 
                         Action.ChangeAnim(c, CharacterManager.ANIM_STOP);
@@ -719,7 +719,7 @@ namespace LanreBex
         {
             foreach (var c in CharacterManager.characters.Values)
             {
-                if (c.charaType == Const.CHARATYPE_STAFF)
+                if (c.charaType == CharacterManager.TYPE_STAFF)
                 {
                     var x = MapManager.xs[c.oi];
                     var y = MapManager.ys[c.oi];
@@ -732,8 +732,8 @@ namespace LanreBex
                         Action._SetPos(c, x, y, z, CharacterManager.LAYER_CHARACTER_PLACE);
                     }
 
-                    Action.Set(c, CharacterManager.ACTION_VICTORY, MapManager.objDirections[c.oi], 6.0f, new Vector3());
-                    Action.Reserve(-1, c, CharacterManager.ACTION_STOP, 0, float.MaxValue, new Vector3());
+                    Action.Set(c, Action.ACTION_UNIQUE, MapManager.objDirections[c.oi], 6.0f, new Vector3());
+                    Action.Reserve(-1, c, Action.ACTION_STOP, 0, float.MaxValue, new Vector3());
                     Action.ChangeAnim(c, CharacterManager.ANIM_STOP);
                 }
             }
@@ -772,7 +772,7 @@ namespace LanreBex
         {
             if (eventNumber > 0)
             {
-                if (eventNumber == EventEnter.EVENT_IDX_IT_EQUIP)
+                if (eventNumber == 1)
                 {
                     // The equipment event enemy is four times the given level, for example level 5
                     // becomes 20.

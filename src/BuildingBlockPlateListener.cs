@@ -44,7 +44,7 @@ namespace LanreBex
             //----------------------------------------
             // 建物ウィンドウ
             //----------------------------------------
-            BuildingWindow.SetState(BuildingWindow.STATE_SELECT);
+            BuildingWindow.SetState(BuildingWindow.STATE_END);
 
             // No await comes before this, so the flag is cleared in the same call that set it.
             isWorking = false;

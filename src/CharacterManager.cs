@@ -18,6 +18,10 @@ namespace LanreBex
         public const int TYPE_BEAST = 3;
         public const int TYPE_OVERLAP = 4;
 
+        // アニメーションの最初のコマ、キャラクターの表示レイヤー (Action._SetPos の既定値)
+        public const int ANIM_STOP = 0;
+        public const int LAYER_CHARACTER_PLACE = 6;
+
         #endregion
 
         #region メンバー変数
@@ -256,7 +260,7 @@ namespace LanreBex
                 Action.Set(chara, 5, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0);
                 // Action 5 is treated as "leaving" everywhere else: isExist, GetEnemy,
                 // GetAliveEnemy, GetStaff and GetStaffs all skip it.
-                Action.ChangeAnim(chara, (int)Character.DIRECTION.DOWN);
+                Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
             }
         }
 

@@ -204,8 +204,8 @@ namespace LanreBex
             // The stats are read fresh on each Disp, so the values shown are current when the
             // window opens, not live.
             main.configPowerText.text = TextManager.Get(175) + MapManager.power.ToString("N0");
-            main.configCoinText.text = TextManager.Get(176) + MaterialManager.GetMapCoin().ToString("N0");
-            main.configPrayerText.text = TextManager.Get(177) + MaterialManager.GetMapPrayer().ToString("N0");
+            main.configCoinText.text = TextManager.Get(176) + MaterialManager.GetMapCoin(3600).ToString("N0");
+            main.configPrayerText.text = TextManager.Get(177) + MaterialManager.GetMapPrayer(3600).ToString("N0");
             main.configMapBtn1Title.text = TextManager.Get(184);
             // The text for map 1 tells the current map apart from a selectable one. Map 1 has no
             // level requirement.

@@ -139,10 +139,15 @@ namespace LanreBex
             l.action(dtime, main);
         }
 
+        static float updatedTime = -1f;
+
         // ②更新処理（常に実行）
         // アクションを実行
         public static void Update(float dtime, Main main)
         {
+            // Several windows call this each frame; labels move one step a frame.
+            if (updatedTime == Time.time) return;
+            updatedTime = Time.time;
 
             // Each action runs inside this enumeration, so an action that adds or removes labels
             // from the dictionary would break the loop.

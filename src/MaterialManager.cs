@@ -179,21 +179,21 @@ namespace LanreBex
 			}
 
 			// 社 大社の場合は加算
-			if (ShrineManager.isShrine(mog.mos[(int)MapObjectGroup.StateType.CONSTRUCTION]))
+			if (ShrineManager.isShrine(mog.mos[0]))
 			{
 				// 斎主の時計 +5%
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SI, (int)SearchStaffSkill.CommonSkillId.COIN5))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_KANNUSHI, (int)SearchStaffSkill.CommonSkillId.COIN5))
 				{
 					tmpNum += resultNum * 0.05;
 				}
 				// 斎主の時計2: 本日のコイン獲得量が +10%
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SI, (int)SearchStaffSkill.CommonSkillId.COIN10))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_KANNUSHI, (int)SearchStaffSkill.CommonSkillId.COIN10))
 				{
 					tmpNum += resultNum * 0.1;
 				}
 
 				// 出納の秤: 本日のコイン獲得量が +5%
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.KA, (int)SearchStaffSkill.CommonSkillId.COIN5))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_MIKO, (int)SearchStaffSkill.CommonSkillId.COIN5))
 				{
 					tmpNum += resultNum * 0.05;
 				}
@@ -292,31 +292,31 @@ namespace LanreBex
 			}
 
 			// 朱色の鳥居の場合は加算 力
-			if (ShrineManager.isShrine(mog.mos[(int)MapObjectGroup.StateType.CONSTRUCTION]))
+			if (ShrineManager.isShrine(mog.mos[0]))
 			{
 				// 斎主の時計
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SI, (int)SearchStaffSkill.CommonSkillId.COIN5))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_KANNUSHI, (int)SearchStaffSkill.CommonSkillId.COIN5))
 				{
 					resultNum += val * 0.05;
 				}
 				// 斎主の時計2: 本日のコイン獲得量が +10%
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SI, (int)SearchStaffSkill.CommonSkillId.COIN10))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_KANNUSHI, (int)SearchStaffSkill.CommonSkillId.COIN10))
 				{
 					resultNum += val * 0.1;
 				}
 				// 出納の秤: 本日のコイン獲得量が +5%
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.KA, (int)SearchStaffSkill.CommonSkillId.COIN5))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_MIKO, (int)SearchStaffSkill.CommonSkillId.COIN5))
 				{
 					resultNum += val * 0.05;
 				}
 				// 職員レベルに応じて力量を加算
-				if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SH, (int)SearchStaffSkill.ShogunSkillId.POWER5))
+				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_DOG, (int)SearchStaffSkill.ShogunSkillId.POWER5))
 				{
 					// The staff bonus is flat, not a percentage: staff level * 15 with POWER10
 					// (EVENT_STONE_NUM is 15), otherwise staff level * 10. A level 4 staff adds 60
 					// or 40.
-					var magi = StaffManager.staffs[(int)StaffManager.StaffGameId.SH];
-					if (StaffManager.isSkillUnlocked((int)StaffManager.StaffGameId.SH, (int)SearchStaffSkill.ShogunSkillId.POWER10))
+					var magi = StaffManager.staffs[StaffManager.STAFF_NUMBER_DOG];
+					if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_DOG, (int)SearchStaffSkill.ShogunSkillId.POWER10))
 					{
 						resultNum += magi.level * MaterialManager.EVENT_STONE_NUM;
 					}

@@ -33,7 +33,7 @@ namespace LanreBex
 
 			Debug.Log("メッセージボタン 押下");
 			isWorking = true;
-			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.BtAccept], 1f, 0f, 1f, false, null);
+			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 			// func must be set before a click; a null func throws here and leaves isWorking stuck
 			// at true.
 			func(num, worker, pb, si);

@@ -254,8 +254,8 @@ namespace LanreBex
 			// spent.
 			if (num > BaseInfoManager.diamond)
 			{
-				MessageWindow.Disp(TextManager.Get((int)Tw.DIAMOND_NOT_ENOUGH), TextManager.Get((int)Tw.NO), OnClickCancelBtn,
-					TextManager.Get((int)Tw.YES), OnClickBuyDiamondBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SHORT_DIAMOND), TextManager.Get(TextManager.INDEX_NO), OnClickCancelBtn,
+					TextManager.Get(TextManager.INDEX_YES), OnClickBuyDiamondBtn);
 				return;
 			}
 			// The cast truncates toward zero, so 2.7 charges 2 diamonds.
@@ -303,7 +303,7 @@ namespace LanreBex
 			// case the dialog also stays open.
 			if (pb == null || pb.mapNumber != BaseInfoManager.mapNumber) return;
 
-			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.MaxUp], 1f, 0f, 1f, false, null);
+			SEManager.Instance.Play(Main.seKeys[7], 1f, 0f, 1f, false, null);
 
 			BaseInfoManager.AddOrb(-(int)orb);
 

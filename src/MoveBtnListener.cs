@@ -26,13 +26,13 @@ namespace LanreBex
 		/// <param name="eventData"></param>
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.BtAccept], 1f, 0f, 1f, false, null);
+			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 
 			// Step 100 means the tutorial is finished; before that, moving objects is refused.
 			if (TutorialManager.tutorialStep != 100)
 			{
-				MessageWindow.Disp(TextManager.Get((int)Tw.NoUse),
-					TextManager.Get((int)Tw.OK), MessageWindow.OnClickOkBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
+					TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 				return;
 			}
 

@@ -123,7 +123,7 @@ namespace LanreBex
 				CharacterManager.ChangeCharaColor(c, c.spriteColor, c.spriteColor, c.spriteColor);
 
 				c.clearEventMapIndexs();
-				Action._SetPos(c, piv.x + ax, piv.y + ay, piv.z, (int)MapObject.CharaAnimStateType.DOWN);
+				Action._SetPos(c, piv.x + ax, piv.y + ay, piv.z, CharacterManager.LAYER_CHARACTER_PLACE);
 				// Action type 11 sends the bird toward a far-off point at speed 0.05.
 				Action.Set(c, 11, direction, 0f, new Vector3(-10000f, -10000f, -1f),
 					0.05f, -1, null, null, 0, 0, null, 0.0f);

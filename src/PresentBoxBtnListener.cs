@@ -20,13 +20,13 @@ namespace LanreBex
 		/// <param name="eventData"></param>
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			AudioManager.SingletonMonoBehaviour<SEManager>.Instance.Play(Main.seKeys[(int)Main.SeKey.BtAccept], 1f, 0f, 1f, false, null);
+			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 
 			// Before step 100 (tutorial finished) the gift box is refused.
 			if (TutorialManager.tutorialStep != 100)
 			{
-				MessageWindow.Disp(TextManager.Get((int)Tw.NoUse),
-					TextManager.Get((int)Tw.OK), MessageWindow.OnClickOkBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
+					TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 				return;
 			}
 
@@ -37,7 +37,7 @@ namespace LanreBex
 				var ts = TimeSpan.FromSeconds(waitSec);
 				// The format hh:mm:ss wraps at 24 hours, so waits of a day or more show only the
 				// leftover hours.
-				MessageWindow.Disp(TextManager.Get((int)Tw.HOOH_SELECT_NG) + ts.ToString(@"hh\:mm\:ss"), TextManager.Get((int)Tw.OK), MessageWindow.OnClickOkBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_HOOH_NEXT_TIME) + ts.ToString(@"hh\:mm\:ss"), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 				return;
 			}
 

@@ -31,7 +31,7 @@ namespace LanreBex
             }
             // Waits while the information panel is open so two windows do not stack; a later call
             // can try again.
-            if (UiManager.GetState(UiManager.INFORMATION) != UiManager.STATE_NONE)
+            if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_DELETED)
             {
                 return;
             }
@@ -81,7 +81,7 @@ namespace LanreBex
             // The URL is opened before the window closes; the window state change does not depend
             // on the jump succeeding.
             GoToReview();
-            MessageWindow.SetState(MessageWindow.STATE_CLOSE);
+            MessageWindow.SetState(MessageWindow.STATE_END);
         }
 
         /// <summary>

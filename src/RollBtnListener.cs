@@ -42,7 +42,7 @@ namespace LanreBex
             SEManager.Instance.Play(Main.seKeys[1]);
 
             //チュートリアル中の場合
-            if (TutorialManager.tutorialStep != TutorialManager.STEP_NONE)
+            if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 // Rotation is blocked during the tutorial, with a notice instead.
                 MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
@@ -100,8 +100,8 @@ namespace LanreBex
             {
                 // An item picked from storage is refused when its grade is already at the
                 // placement limit.
-                if (main.selectedStorageInfo.type == Data.TYPE_PUT_BUILDING_DATA ||
-                    main.selectedStorageInfo.type == Data.TYPE_TEMPLE)
+                if (main.selectedStorageInfo.type == 3 ||
+                    main.selectedStorageInfo.type == 4)
                 {
                     int grade = Grade.GetGrade(main.selectedStorageInfo.type, main.selectedStorageInfo.number);
                     if (PutCount.counts[grade] >= PutCount.maxNum[grade])
@@ -131,9 +131,9 @@ namespace LanreBex
                 main.selectedMapObject = newMo; //新オブジェクトを上書き
                 main.baseZ = (int)chara.gamePos.z;
                 chara.direction = (byte)direction;
-                Action.Set(chara, Action.WAIT, direction, Action.DEFAULT_SPEED);
-                Action.Reserve(-1, chara, Action.DEFAULT, 0, float.MaxValue);
-                Action.ChangeAnim(chara, Character.STAND);
+                Action.Set(chara, Action.ACTION_UNIQUE_LOOP, direction, Action.DEFAULT_SPEED);
+                Action.Reserve(-1, chara, Action.ACTION_STOP, 0, float.MaxValue);
+                Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
                 MapManager.objDirections[chara.oi] = (byte)direction;
             }
             else if (newMo.isEnter())    //正門の場合

@@ -37,7 +37,7 @@ namespace LanreBex
             {
                 return;
             }
-            if (chara.charaType != Character.HUMAN)
+            if (chara.charaType != CharacterManager.TYPE_STAFF)
             {
                 return;
             }
@@ -51,19 +51,19 @@ namespace LanreBex
                 MessageWindow.Disp(TextManager.Get(306), TextManager.Get(5), MessageWindow.OnClickOkBtn);
                 Action._SetPos(chara, x, y, z);
                 Action.Set(
-                    chara, Action.WAIT,
+                    chara, Action.ACTION_UNIQUE_LOOP,
                     MapManager.objDirections[chara.oi],     //direction
                     Action.DEFAULT_SPEED
                     );
                 Action.Reserve(                                         //ランダム移動
-                    -1, chara, Action.DEFAULT, 0, float.MaxValue
+                    -1, chara, Action.ACTION_STOP, 0, float.MaxValue
                     );
-                Action.ChangeAnim(chara, Character.STAND);
+                Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
                 // The info panel is ended whenever it is not fully shown, so one in transition is
                 // not left behind.
-                if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+                if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_STOP)
                 {
-                    UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+                    UiManager.EndParts(UiManager.TYPE_CENTER_PARTS);
                 }
                 return;
             }
@@ -89,7 +89,7 @@ namespace LanreBex
             float vigilance;
 
             // Only the head priest with the skill unlocked can take a companion.
-            if (occupation == StaffManager.KANNUSHI && StaffManager.isSkillUnlocked(occupation, StaffManager.SKILL_SENPU))
+            if (occupation == StaffManager.STAFF_NUMBER_KANNUSHI && StaffManager.isSkillUnlocked(occupation, StaffManager.SKILL_SENPU))
             { //神主の場合
                 Character togetherChara = SanpoManager.GetTogetherChara();
                 if (togetherChara != null) //その横にいる人もいたら
@@ -97,22 +97,22 @@ namespace LanreBex
                     // The companion's route must be built before the queued steps that rely on the
                     // FREE goal.
                     SanpoManager.SetRouteTogether(togetherChara);
-                    chara.togetherType = Character.TOGETHER_MASTER;
+                    chara.togetherType = 1;
                     chara.moveTo = SanpoManager.GetMoveTo();
                     anim = 2;
                     vigilance = 0.05f;
                     // Order: walk to the companion, act toward them, chat, stroll the route, chat
                     // again, then wander in a random direction.
                     Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_FREE);
-                    Action.Reserve(-1, chara, Action.STAFF_ACTION, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f, Main.GameToMap(togetherChara.gamePos));
-                    Action.Reserve(-1, chara, Action.STAFF_CHAT, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f);
+                    Action.Reserve(-1, chara, Action.ACTION_TOGETHER, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f, Main.GameToMap(togetherChara.gamePos));
+                    Action.Reserve(-1, chara, Action.ACTION_UNIQUE, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f);
                     Action.Reserve(-1, chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
-                    Action.Reserve(-1, chara, Action.STAFF_CHAT, -1, Action.DEFAULT_SPEED);
+                    Action.Reserve(-1, chara, Action.ACTION_UNIQUE, -1, Action.DEFAULT_SPEED);
                     Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
-                    Action.ChangeAnim(chara, Character.STAND);
-                    if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+                    Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
+                    if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_STOP)
                     {
-                        UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+                        UiManager.EndParts(UiManager.TYPE_CENTER_PARTS);
                     }
                     return;
                 }
@@ -120,22 +120,22 @@ namespace LanreBex
 
             //神主以外、もしくは神主でもその横にいる人がいない場合は単独で歩く
 
-            chara.togetherType = Character.TOGETHER_NONE;
-            anim = Action.WALK;
+            chara.togetherType = 0;
+            anim = Action.ACTION_WALK;
             vigilance = 0.025f;
-            if (occupation == StaffManager.KANNUSHI)
+            if (occupation == StaffManager.STAFF_NUMBER_KANNUSHI)
             {
                 // The priest uses animation 2 and a higher vigilance even when strolling alone.
                 anim = 2;
                 vigilance = 0.05f;
             }
             Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
-            Action.Reserve(-1, chara, Action.STAFF_CHAT, direction, Action.DEFAULT_SPEED);
+            Action.Reserve(-1, chara, Action.ACTION_UNIQUE, direction, Action.DEFAULT_SPEED);
             Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
-            Action.ChangeAnim(chara, Character.STAND);
-            if (UiManager.GetState(UiManager.CHARACTER_INFORMATION) != UiManager.STATE_SHOW)
+            Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
+            if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_STOP)
             {
-                UiManager.EndParts(UiManager.CHARACTER_INFORMATION);
+                UiManager.EndParts(UiManager.TYPE_CENTER_PARTS);
             }
         }
     }

@@ -35,7 +35,7 @@ namespace LanreBex
         public static void ChangeSprite(GameObject go, int direction)
         {
             //6_6_direction_0_0_0_0
-            string code = MOKind.SANPO_ROUTE + "_" + MOKind.SANPO_ROUTE + "_" + direction + "_0_0_0_0";
+            string code = "6_6_" + direction + "_0_0_0_0";
             go.GetComponent<SpriteRenderer>().sprite = main.mapSprites[code];
         }
         //散歩ルート選択
@@ -57,7 +57,7 @@ namespace LanreBex
             {
                 return;
             }
-            MapManager.SetObjData(MapManager.INDEX_SANPOROUTE, MOKind.SANPO_ROUTE, MOKind.SANPO_ROUTE, (byte)direction, x, y, z);
+            MapManager.SetObjData(MapManager.INDEX_SANPOROUTE, 6, 6, (byte)direction, x, y, z);
             Vector3 WorldPos = Main.MapToWorld(x, y, z, 8);
             go.transform.position = WorldPos;
             go.SetActive(true);
@@ -77,7 +77,7 @@ namespace LanreBex
             int index = MapManager.INDEX_SANPOROUTE;
             // Moves only while the marker is on the map; x, y and z are offsets added to its
             // position.
-            if (MapManager.objTypes[index] != MOKind.NONE)
+            if (MapManager.objTypes[index] != MapManager.OBJ_TYPE_NONE)
             {
                 mapPos += new Vector3(x, y, z);
                 Vector3 gamePos = Main.MapToGame((int)mapPos.x, (int)mapPos.y, (int)mapPos.z);
@@ -95,7 +95,7 @@ namespace LanreBex
         public static void Remove()
         {
             int index = MapManager.INDEX_SANPOROUTE;
-            MapManager.objTypes[index] = MOKind.NONE;
+            MapManager.objTypes[index] = MapManager.OBJ_TYPE_NONE;
             // x = -1 marks the marker as absent, so isExist fails for every valid cell.
             MapManager.xs[index] = mapPos.x = -1;
             go.SetActive(false);
@@ -128,9 +128,9 @@ namespace LanreBex
                 //地上にいる人間参拝者で
                 //行き先が無い人を除外し
                 //待機している人を加える
-                if (c.charaType == Character.HUMAN &&
-                    c.actionType != Action.DELETED &&
-                    c.detailNo != StaffManager.KANNUSHI)
+                if (c.charaType == CharacterManager.TYPE_STAFF &&
+                    c.actionType != Action.ACTION_DELETED &&
+                    c.detailNo != StaffManager.STAFF_NUMBER_KANNUSHI)
                 {
                     mapPos = Main.GameToMap(c.gamePos.x, c.gamePos.y, c.gamePos.z);
                     var routeDirection = GetRouteDirection((int)mapPos.x, (int)mapPos.y, (int)mapPos.z);

@@ -32,7 +32,7 @@ namespace LanreBex
             isWorking = true;
 
             //ショップを閉じる
-            ShopManager.SetState(ShopManager.STATE_CLOSE);
+            ShopManager.SetState(ShopManager.STATE_END);
 
             isWorking = false;
             Debug.Log("ショップブロックプレート --");

@@ -74,7 +74,7 @@ namespace LanreBex
                 } catch(Exception ex2) {
 					Debug.Log(ex2);
 					// それでも読み込み失敗なら初期化
-					fileDataLen = SHOP_ITEMS_NUM * ShopItemPurchase.SIP_DATA_LEN;
+					fileDataLen = SHOP_ITEMS_NUM * ShopItemPurchase.TMP_DATA_LEN;
 					Clear();
 					await SaveToLocal();
 					return;
@@ -90,7 +90,7 @@ namespace LanreBex
 			if (data == null)
 				throw new Exception("sip data is null.");
 
-			byte[] buf = new byte[ShopItemPurchase.SIP_DATA_LEN];
+			byte[] buf = new byte[ShopItemPurchase.TMP_DATA_LEN];
 			int cnt = 0;
 			for(int i = 0; i < SHOP_ITEMS_NUM; i++) {
 				ShopItemPurchase sp = shopItemPurchases[i];
@@ -101,12 +101,12 @@ namespace LanreBex
 					// Each copy takes a whole SIP_DATA_LEN block starting at cnt. tmpData is sized
 					// for exactly SHOP_ITEMS_NUM records, so the copy stays in bounds even when
 					// the file ends partway through a record.
-					Buffer.BlockCopy(data, cnt, buf, 0, ShopItemPurchase.SIP_DATA_LEN);
+					Buffer.BlockCopy(data, cnt, buf, 0, ShopItemPurchase.TMP_DATA_LEN);
 					ShopItemPurchase.Deserialize(buf, sp);
 				} else {
 					shopItemPurchases[i].Clear();
 				}
-				cnt += ShopItemPurchase.SIP_DATA_LEN;
+				cnt += ShopItemPurchase.TMP_DATA_LEN;
 			}
 		}
 		public static async UniTask SaveToLocal()
@@ -155,14 +155,14 @@ namespace LanreBex
 		public static int Serialize()
 		{
 			int dataLen = 0;
-			byte[] buf = new byte[ShopItemPurchase.SIP_DATA_LEN];
+			byte[] buf = new byte[ShopItemPurchase.TMP_DATA_LEN];
 			for (int i = 0; i < SHOP_ITEMS_NUM; i++) {
 				ShopItemPurchase sp = shopItemPurchases[i];
 				dataLen += ShopItemPurchase.Serialize(sp, buf);
 				// Each record goes at offset SIP_DATA_LEN times i, no matter what Serialize
 				// returned. Record i in the file therefore always belongs to item number i, and a
 				// file written here matches the layout Deserialize reads.
-				Buffer.BlockCopy(buf, 0, tmpData, ShopItemPurchase.SIP_DATA_LEN * i, ShopItemPurchase.SIP_DATA_LEN);
+				Buffer.BlockCopy(buf, 0, tmpData, ShopItemPurchase.TMP_DATA_LEN * i, ShopItemPurchase.TMP_DATA_LEN);
 			}
 			// The return value is the sum of what ShopItemPurchase.Serialize reported, and it
 			// becomes the number of bytes written to disk.
@@ -969,7 +969,7 @@ namespace LanreBex
 		/// This is a buffer shared by load and save. It holds 17 records of SIP_DATA_LEN each.
 		/// LoadFromLocal reads the whole file into it, so a file larger than this would not fit.
 		/// </summary>
-		public static byte[] tmpData = new byte[SHOP_ITEMS_NUM * ShopItemPurchase.SIP_DATA_LEN];
+		public static byte[] tmpData = new byte[SHOP_ITEMS_NUM * ShopItemPurchase.TMP_DATA_LEN];
 
 		private static Main main = null;
 
@@ -981,7 +981,7 @@ namespace LanreBex
 		/// </summary>
 		public const int SHOP_ITEMS_LEN = 17;
 
-		public const int TMP_DATA_LEN = SHOP_ITEMS_NUM * ShopItemPurchase.SIP_DATA_LEN;		// 493
+		public const int TMP_DATA_LEN = SHOP_ITEMS_NUM * ShopItemPurchase.TMP_DATA_LEN;		// 493
 		public const int TIME_PLATE_OFFSET = 60;
 		public const float TIME_PLATE_Z = 0.01f;
 		public const float SCALE_SPEED = 0.1f;

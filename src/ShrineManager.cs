@@ -43,7 +43,7 @@ public sealed class ShrineManager
     }
 
     // Clears the old placement first so only one shrine exists; isMove keeps its assigned worker.
-    Remove(MapManager.xs[MapManager.shrineIndex], MapManager.ys[MapManager.shrineIndex], MapManager.zs[MapManager.shrineIndex], main, true);
+    Remove((int)MapManager.xs[MapManager.shrineIndex], (int)MapManager.ys[MapManager.shrineIndex], (int)MapManager.zs[MapManager.shrineIndex], main, true);
 
     main.PutMapObject(mo, x, y, z, 0, 1);
 
@@ -59,7 +59,7 @@ public sealed class ShrineManager
     // Packs the cell into one index as x + y*32 + z*1024; for example (3, 2, 1) gives 1091.
     main.selectedMapChipIndex = x + y * 32 + z * 32 * 32;
 
-    var pb = PutBuildingManager.putBuildings[PutBuildingManager.SHRINE_INDEX];
+    var pb = PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX];
 
     pb.mci = main.selectedMapChipIndex;
     pb.level = BaseInfoManager.shrineLv;
@@ -96,7 +96,7 @@ public sealed class ShrineManager
 
     MapManager.objTypes[shrineIndex] = MapManager.OBJ_TYPE_NONE;
 
-    var pb = PutBuildingManager.putBuildings[PutBuildingManager.SHRINE_INDEX];
+    var pb = PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX];
 
     // Level 0 marks the shrine as absent; MaxUpSet and ChangeLevel return early on it.
     pb.level = 0;
@@ -114,7 +114,7 @@ public sealed class ShrineManager
   /// map.
   /// </summary>
   public static async UniTask MaxUpSet(int level, int direction) {
-    var pb = PutBuildingManager.putBuildings[PutBuildingManager.SHRINE_INDEX];
+    var pb = PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX];
 
     if (pb.level == 0) {
       return;
@@ -162,7 +162,7 @@ public sealed class ShrineManager
   /// the map, then the building record.
   /// </summary>
   public static async UniTask ChangeLevel(int maxLevel, int level) {
-    var pb = PutBuildingManager.putBuildings[PutBuildingManager.SHRINE_INDEX];
+    var pb = PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX];
 
     if (pb == null || pb.mapNumber != BaseInfoManager.mapNumber) {
       return;
@@ -251,9 +251,9 @@ public sealed class ShrineManager
 
     int direction = MapManager.objDirections[MapManager.shrineIndex];
 
-    var x1 = MapManager.xs[MapManager.shrineIndex];
-    var y1 = MapManager.ys[MapManager.shrineIndex];
-    var z1 = MapManager.zs[MapManager.shrineIndex];
+    var x1 = (int)MapManager.xs[MapManager.shrineIndex];
+    var y1 = (int)MapManager.ys[MapManager.shrineIndex];
+    var z1 = (int)MapManager.zs[MapManager.shrineIndex];
 
 
     (var dxs, var dys) = (new int[8], new int[8]);
@@ -330,7 +330,7 @@ public sealed class ShrineManager
       }
 
       if (MapManager.isPassable(dxs[i], dys[i], z1, (byte)direction, 2)) {
-        RouteManager.SetGoal(RouteManager.PUTTING_SHRINE, dxs[i], dys[i], z1, direction);
+        RouteManager.SetGoal(RouteManager.TYPE_SHRINE, dxs[i], dys[i], z1, direction);
         break;
       }
     }

@@ -29,7 +29,7 @@ public sealed class SpeedBtnListener : MonoBehaviour, IPointerClickHandler
 
     isWorking = true;
 
-    SEManager.Instance.Play(Main.seKeys[(int)Main.se.CLICK], 1f, 0f, 1f, false);
+    SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false);
 
     // Disp runs synchronously here, so the flag below is cleared right away.
     ConfigSpeedWindow.Disp();

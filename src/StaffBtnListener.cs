@@ -20,9 +20,9 @@ public sealed class StaffBtnListener : MonoBehaviour, IPointerClickHandler
 
 
   public void OnPointerClick(PointerEventData eventData) {
-    SEManager.Instance.Play(Main.seKeys[(int)Main.se.CLICK], 1f, 0f, 1f, false);
+    SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false);
 
-    if (TutorialManager.tutorialStep != TutorialManager.TUTORIAL_END) {
+    if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED) {
       // Returns before StartStaffMode so staff mode stays closed during the tutorial.
       MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
       return;

@@ -82,10 +82,10 @@ public sealed class StaffInfo
 
   public static int GetDefaultMaxLevel(int staffNumber) {
     if (staffNumber == MapManager.OBJ_NUMBER_SHRINE_MAID) {
-      return BaseInfoManager.SHRINE_MAID_MAX_LEVEL;
+      return StaffManager.STAFF_MAX_LEVEL_KANNUSHI;
     }
 
-    return BaseInfoManager.MAX_LEVEL;
+    return StaffManager.STAFF_MAX_LEVEL_DEFAULT;
   }
 
 

@@ -15,7 +15,7 @@ public sealed class StaffListPlateListener : MonoBehaviour, IPointerClickHandler
   public byte staffNumber;
 
   public async void OnPointerClick(PointerEventData eventData) {
-    SEManager.Instance.Play(Main.seKeys[(int)Main.se.CLICK], 1f, 0f, 1f, false);
+    SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false);
 
     // func must be set before the first tap, or the call throws.
     await func(staffNumber);

@@ -42,6 +42,9 @@ namespace LanreBex
         public const int STAFF_NUMBER_DOG = 2;
         public const int STAFF_NUMBER_INAHO = 3;
 
+        // スキル番号：散歩同行 (skillMasters[11])
+        public const int SKILL_SENPU = 11;
+
         // 境内社情報
         public static StaffInfo[] staffs = new StaffInfo[STAFF_NUM];
 
@@ -371,7 +374,7 @@ namespace LanreBex
                 }
                 rectTrans.localPosition = new Vector3(posX, posY, 0);
                 // レベルプレートの表示
-                if (si.state != StaffState.closed)
+                if (si.state != StaffInfo.STATE_NONE)
                 {
                     StaffManager.SetLevelLabel(obj, si.level, staffMaster, 8, 89);
                 }
@@ -428,7 +431,7 @@ namespace LanreBex
 
                 string btnText;
                 int textFontSize = 16;
-                if (si.state != StaffState.closed)
+                if (si.state != StaffInfo.STATE_NONE)
                 {
                     btnText = TextManager.Get(41);
                     textFontSize = 15;
@@ -459,7 +462,7 @@ namespace LanreBex
 
                 // Only type-2 staff spend stones on a level-up, so only they show a stone count,
                 // and only once they are unlocked.
-                if (staffMaster.staffType == StaffManager.STAFF_TYPE_2 && si.state != StaffState.closed)
+                if (staffMaster.staffType == StaffManager.STAFF_TYPE_2 && si.state != StaffInfo.STATE_NONE)
                 {
                     SetMaterialLabel(btnPlate, si, staffMaster, 44, -12);
                 }
@@ -872,7 +875,7 @@ namespace LanreBex
                 var stfInf = staffs[i];
                 StaffMaster staffMaster = staffMasters[stfInf.staffNumber];
                 // 境内社が解放されている場合
-                if (staffMaster.isDisp && (stfInf.state != StaffState.closed))
+                if (staffMaster.isDisp && (stfInf.state != StaffInfo.STATE_NONE))
                 {
                     // レベルアップ中の場合
                     if (stfInf.isLevelUp != 0)
@@ -1197,7 +1200,7 @@ namespace LanreBex
             StaffInfo stfInfo = staffs[staffNumber];
 
             // 解放されていない場合
-            if (stfInfo.state == StaffState.closed)
+            if (stfInfo.state == StaffInfo.STATE_NONE)
             {
                 // A closed staff reports int.MaxValue seconds and an idle staff reports 0. The
                 // remaining time can turn negative once the finish time has passed and before
@@ -1255,7 +1258,7 @@ namespace LanreBex
             var staffMaster = staffMasters[staffInfo.staffNumber];
 
             // 解放されていない場合
-            if (staffInfo.state == StaffState.closed)
+            if (staffInfo.state == StaffInfo.STATE_NONE)
             {
                 MessageWindow.Disp(TextManager.Get(39), TextManager.Get(5), MessageWindow.OnClickOkBtn);
 
@@ -1331,7 +1334,7 @@ namespace LanreBex
             StaffMaster staffMaster = StaffManager.staffMasters[staffInfo.staffNumber];
 
             // 解放されていない場合
-            if (staffInfo.state == StaffState.closed)
+            if (staffInfo.state == StaffInfo.STATE_NONE)
             {
                 MessageWindow.Disp(TextManager.Get(39), TextManager.Get(5), MessageWindow.OnClickOkBtn);
 
@@ -1426,10 +1429,10 @@ namespace LanreBex
                 if (staffMaster.isDisp && level >= staffMaster.unlockLevel)
                 {
                     var stfInf = staffs[staffMaster.staffNumber];
-                    if (stfInf.state == StaffState.closed)
+                    if (stfInf.state == StaffInfo.STATE_NONE)
                     {
                         isUpdated = true;
-                        stfInf.state = StaffState.active;
+                        stfInf.state = StaffInfo.STATE_NEW;
 
                         // レベル表示の更新
                         StaffManager.SetLevelLabel(staffMaster.plate, stfInf.level, staffMaster, 8, 89);

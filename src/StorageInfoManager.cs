@@ -47,7 +47,7 @@ namespace LanreBex
                     {
                         // Each record starts from defaults before loading, so entries that a short
                         // or missing file does not cover keep these values.
-                        array[j] = new StorageInfo(i, j, 1, 0L, 0, 0L, 0L);
+                        array[j] = new StorageInfo(i, j, 1, 0, 0, 0, 0);
                     }
                 }
             }
@@ -67,9 +67,9 @@ namespace LanreBex
             storageInfo.type = type;
             storageInfo.number = number;
             storageInfo.count = 0;
-            storageInfo.total = 0L;
+            storageInfo.total = 0;
             storageInfo.state = 0;
-            storageInfo.stackIndex = 0L;
+            storageInfo.stackIndex = 0;
             storageInfo.checksum = StorageInfo.CreateCheckSum(storageInfo);
         }
 

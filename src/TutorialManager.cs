@@ -54,8 +54,8 @@ namespace LanreBex {
                 return;
             }
             if (tutorialStep == STEP_1_0) {
-                // 創立祭ボタン押下で次へ
-                if (UiManager.partsStateList[(int)PARTS.KENKOKU] == MY_STATE.PUSH) {
+                // 通常モードの右パーツ表示完了で次へ
+                if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
                     MessageWindow.Disp(TextManager.Get(249),
                         TextManager.Get(5), MessageWindow.OnClickOkBtn);
                     // Only SetTutorialStep is called here, with no CheckAndSaveSync, unlike most
@@ -76,8 +76,8 @@ namespace LanreBex {
                 }
             }
             else if (tutorialStep == STEP_2_0) {
-                // 創立祭ボタン押下で次へ
-                if (UiManager.partsStateList[(int) PARTS.KENKOKU] == MY_STATE.PUSH) {
+                // 通常モードの右パーツ表示完了で次へ
+                if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
                     MessageWindow.Disp(TextManager.Get(250),
                         TextManager.Get(5), MessageWindow.OnClickOkBtn);
                     // Like step 1_1, this stores the step without calling CheckAndSaveSync.
@@ -142,7 +142,7 @@ namespace LanreBex {
             else if (tutorialStep == STEP_2_5) {
                 // 「設置したら戻って」表示中で庭モードへ戻ってきたら次へ
                 if (main.currentMode == 0 &&
-                    UiManager.partsStateList[(int) PARTS.KENKOKU] == MY_STATE.PUSH) {
+                    UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
                     tutorialStep = STEP_2_6;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();
@@ -150,8 +150,8 @@ namespace LanreBex {
                 }
             }
             else if (tutorialStep == STEP_2_6) {
-                // 創立祭ボタンでチュートリアル終了
-                if (UiManager.partsStateList[(int)PARTS.KENKOKU] == MY_STATE.PUSH) {
+                // 通常モードの右パーツ表示完了でチュートリアル終了
+                if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
                     MessageWindow.Disp(TextManager.Get(254),
                         TextManager.Get(5), MessageWindow.OnClickOkBtn);
                     tutorialStep = STEP_ALL_FINISHED;

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace LanreBex {
+    /// <summary>例外表示</summary>
+    public sealed class ExceptionHandler : MonoBehaviour {
+        /// <summary>The error message shown to the player; Terminate reads it.</summary>
+        public static Text errorText;
+
+        /// <summary>The scene's error text.</summary>
+        public Text errorMessage;
+
+        void Awake() {
+            errorText = errorMessage;
+        }
+    }
+}
