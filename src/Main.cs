@@ -570,6 +570,7 @@ namespace LanreBex {
             currentMode = BATTLE_MODE;
             tapObjectInfo = null;
             BattleManager.InitBattleData(eventNumber);
+            BattleManager.InitEnemyLife(eventNumber > 0 ? FlagManager.GetEventLevel(eventNumber) : BaseInfoManager.jinjaLv, eventNumber);
             BattleManager.StartStaffToBattle();
             WorshiperManager.DeleteAll();
             gameSpeed = battleSpeed;
@@ -695,7 +696,7 @@ namespace LanreBex {
         }
 
         public void ChangeWaterState() {
-            throw new NotImplementedException("issue 8: Main.ChangeWaterState");
+            UiManager.ChangeWaterBtnImage(WaterManager.ChangeState());
         }
 
         public void UserChoseToWatchAd() {
@@ -733,9 +734,12 @@ namespace LanreBex {
             return GameToWorld(x, y, z, objType, sub);
         }
 
-        /// <summary>Only the top layer of an object has its own image, one per column.</summary>
+        /// <summary>
+        /// Only the bottom layer of an object has its own image, one per column (SuijinkyoManager
+        /// swaps the mirror's image on its base cell, "3_n_d_0_0_0_0").
+        /// </summary>
         public static bool CheckChipImg(int wx, int wy, int wz, int moWz) {
-            return wz == moWz - 1;
+            return wz == 0;
         }
 
         public static void FixStorage() {

@@ -486,6 +486,17 @@ namespace LanreBex {
             ShrineManager.Set(14, 8, 1, ShrineManager.shrineNumbers[n1], 0, main);
             //門 (-Y 向き, 社へ)
             EnterManager.Set(16, 24, 1, 1);
+            //鳥居: 門から社への道の上 (Lv.1 の敵 75 = 鳥居 50 + 社 25 で最初の戦闘に勝てる)
+            var torii = MapObjects.mapObjects["3_13_0"];
+            int pbi = PutBuildingManager.GetUseableIndex();
+            main.PutMapObject(torii, 16, 20, 1, 0, pbi);
+            var pb = PutBuildingManager.putBuildings[pbi];
+            pb.mapNumber = mapNumber;
+            pb.level = 1;
+            pb.maxLevel = Grade.DEFAULT_MAX_LEVEL;
+            pb.mci = main.GetMci(16, 20, 1);
+            pb.checksum = PutBuilding.CreateCheckSum(pb);
+            await PutBuildingManager.SaveToLocal(mapNumber);
             SanpoManager.Remove();
             //斎主
             CharacterManager.Set(12, 14, 1, StaffManager.staffMasters[OBJ_NUMBER_SHRINE_MAID].charaNumber, 2, main);
@@ -504,6 +515,12 @@ namespace LanreBex {
             if (objTypes[shrineIndex] != OBJ_TYPE_NONE) {
                 ShrineManager.SetRouteGoal(main);
                 RouteManager.SetRoute(RouteManager.TYPE_SHRINE);
+            }
+            // Worshipers walk back to the gate on route TYPE_ENTER (WorshiperManager.Update).
+            RouteManager.ClearRoute(RouteManager.TYPE_ENTER);
+            if (objTypes[0] != OBJ_TYPE_NONE) {
+                RouteManager.SetGoal(RouteManager.TYPE_ENTER, (int)EnterManager.mapPos.x, (int)EnterManager.mapPos.y, (int)EnterManager.mapPos.z, objDirections[0]);
+                RouteManager.SetRoute(RouteManager.TYPE_ENTER);
             }
             RouteManager.ClearRoute(RouteManager.TYPE_SANPO);
             if (objTypes[INDEX_SANPOROUTE] != OBJ_TYPE_NONE) {

@@ -16,8 +16,10 @@ public sealed class MapObjects{
         //
         // Footprints fixed by the code: the shrine (type 3, numbers 4 to 9) is 4x4x10
         // (ShrineManager.WIDTH, WIDTH_Z), the water mirror (type 3, numbers 38 to 41) 1x1x4
-        // (SuijinkyoManager.WIDTH, WIDTH_Z). Everything else is a plain default: 1x1x1, one
-        // animation frame, solid in every cell (collisions all true) and tappable in every cell.
+        // (SuijinkyoManager.WIDTH, WIDTH_Z). A building of AREA_INSIDE is walked through (its event
+        // fires on the walker's own cell, Action.Creep/Walk), so its cells are not solid. Everything
+        // else is a plain default: 1x1x1, one animation frame, solid in every cell (collisions all
+        // true) and tappable in every cell.
         mapObjects = new Dictionary<string, MapObject>();
 
         foreach(var mog in MapObjectGroups.mapObjectGroups.Values){
@@ -34,7 +36,11 @@ public sealed class MapObjects{
                 wz = SuijinkyoManager.WIDTH_Z;
             }
             for(int dir = 0; dir < mog.directionNum; dir++){
-                var mo = new MapObject(mog.type, mog.number, (byte)dir, wx, wy, wz, 1, AllTrue(wx * wy * wz), AllTrue(wx * wy * wz));
+                var collisions = AllTrue(wx * wy * wz);
+                if(mog.type == 3 && mog.areaType == MapObjectGroups.AREA_INSIDE){
+                    collisions = new bool[wx * wy * wz];
+                }
+                var mo = new MapObject(mog.type, mog.number, (byte)dir, wx, wy, wz, 1, collisions, AllTrue(wx * wy * wz));
                 mapObjects.Add(mog.type + "_" + mog.number + "_" + dir, mo);
             }
         }

@@ -519,12 +519,12 @@ namespace LanreBex
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_COINUP) {
-				if (FlagManager.isGeneUp()) {
+				if (FlagManager.isCoinUp()) {
 					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_PRAYERUP) {
-				if (FlagManager.isHoohUp()) {
+				if (FlagManager.isPrayerUp()) {
 					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
 					return;
 				}

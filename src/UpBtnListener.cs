@@ -16,7 +16,7 @@ public sealed class UpBtnListener : MonoBehaviour, IPointerDownHandler, IPointer
 	public void OnPointerDown (PointerEventData eventData)
 	{	
         if(TutorialManager.tutorialStep != 100) {
-			MessageWindow.Disp (TextManager.Get (251), TextManager.Get (5));
+			MessageWindow.Disp (TextManager.Get (251), TextManager.Get (5), MessageWindow.OnClickOkBtn);
 			return;
 		}
         Debug.Log("上==");

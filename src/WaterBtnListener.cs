@@ -20,7 +20,7 @@ public sealed class WaterBtnListener : MonoBehaviour, IPointerClickHandler {
 		SEManager.Instance.Play(Main.seKeys[1], 1, 0, 1);
 		// Water is unavailable until the jinja level reaches 25; the click sound plays either way.
 		if(BaseInfoManager.jinjaLv < 25) {
-			MessageWindow.Disp (TextManager.Get (253), TextManager.Get (5));
+			MessageWindow.Disp (TextManager.Get (253), TextManager.Get (5), MessageWindow.OnClickOkBtn);
 			return;
 		}
         main.ChangeWaterState();

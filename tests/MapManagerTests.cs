@@ -126,8 +126,9 @@ public class MapManagerTests
     public void RemoveAllBuildingTreeMovesThemToStorageKeepingLevels()
     {
         var main = StartGame(out var p);
-        Put(main, "3_1_0", 20, 20, 1, 2);
-        var pb = PutBuildingManager.putBuildings[2];
+        int pbi = PutBuildingManager.GetUseableIndex();
+        Put(main, "3_1_0", 20, 20, 1, pbi);
+        var pb = PutBuildingManager.putBuildings[pbi];
         pb.level = 7;
         pb.maxLevel = 20;
         pb.mci = main.GetMci(20, 20, 1);
