@@ -344,12 +344,17 @@ namespace LanreBex {
         /// <summary>One chip per cell, indexed by GetMci.</summary>
         public MapChip[] mapChips = new MapChip[MapManager.X_SIZE * MapManager.Y_SIZE * MapManager.Z_SIZE];
         /// <summary>Edit layer.</summary>
-        public int baseZ = 0;
+        public int baseZ = 1;
         /// <summary>Game seconds.</summary>
         public double ssTime = 0;
         public int gameSpeed = 1;
         public int battleSpeed = 1;
         public bool isTutorialPutDone = false;
+        /// <summary>Level and max level of the building about to be put from storage (InitPutLevel).</summary>
+        public int putLevel = 1;
+        public int putMaxLevel = Grade.DEFAULT_MAX_LEVEL;
+        /// <summary>Screen pixels per world unit (a pinch changes it).</summary>
+        public float pixelsPerUnit = 100f;
         /// <summary>UI sprites: "mainicon"+n, "numS"+k.</summary>
         public Dictionary<string, Sprite> rscSprites = new Dictionary<string, Sprite>();
         /// <summary>Map sprites: "type_num_dir_anim_x_y_z".</summary>
@@ -424,6 +429,12 @@ namespace LanreBex {
             MapManager.Init(this);
             await MapRect.Init(this, baseZ);
             await MapManager.LoadMapFromLocal(mapChips, BaseInfoManager.mapNumber);
+            mainCamera.transform.position = new Vector3(MapManager.cameraX, MapManager.cameraY, mainCamera.transform.position.z);
+            // The scene holds the tutorial arrows hidden; TutorialManager.Init shows the step's one.
+            tutorialArrow1.SetActive(false);
+            tutorialArrow2.SetActive(false);
+            tutorialArrow3.SetActive(false);
+            tutorialArrow4.SetActive(false);
             TutorialManager.Init(this);
 
             //----音量、数字
@@ -504,6 +515,7 @@ namespace LanreBex {
             float dtime = Time.deltaTime;
 
             InputManager.ReadInput(Time.time, dtime);
+            CheckInput();
             InputManager.ClearInputs();
 
             for (int i = 0; i < gameSpeed; i++) {
@@ -670,20 +682,197 @@ namespace LanreBex {
             return x + y * MapManager.X_SIZE + z * MapManager.X_SIZE * MapManager.Y_SIZE;
         }
 
+        /// <summary>The cell at layer z under a screen point (GameToWorld inverted through the camera).</summary>
         public Vector3 ScreenToMap(int sx, int sy, int z) {
-            throw new NotImplementedException("issue 7: Main.ScreenToMap");
+            var cam = mainCamera.transform.position;
+            float wx = cam.x + (sx - Screen.width / 2f) / pixelsPerUnit;
+            float wy = cam.y + (sy - Screen.height / 2f) / pixelsPerUnit;
+            float xMinusY = wx / 0.24f;
+            float xPlusY = (z * 0.24f - wy) / 0.12f;
+            return GameToMap((xPlusY + xMinusY) / 2f, (xPlusY - xMinusY) / 2f, z);
         }
 
-        public UniTask InitPutLevel() {
-            throw new NotImplementedException("issue 7: Main.InitPutLevel");
+        /// <summary>The level a building taken from storage is put with: the top of its storage stack.</summary>
+        public async UniTask InitPutLevel() {
+            putLevel = 1;
+            putMaxLevel = Grade.DEFAULT_MAX_LEVEL;
+            if (selectedStorageInfo == null || StorageStackManager.storageStacksList[selectedStorageInfo.type] == null) return;
+            var ssi = await StorageStackManager.Peek(selectedStorageInfo.type, selectedStorageInfo.number);
+            if (ssi != null) {
+                putLevel = ssi.level;
+                putMaxLevel = ssi.maxLevel;
+            }
+        }
+
+        //--------入力
+        /// <summary>A tap selects or edits, a drag pans the camera, a pinch zooms, Up/Down change the edit layer.</summary>
+        void CheckInput() {
+            if (InputManager.Check(InputManager.MOUSE_UP_L) && InputManager.isNotDragOrPinchDone()) {
+                if (currentMode == 0) TapNormal((int)InputManager.msPos.x, (int)InputManager.msPos.y);
+                if (currentMode == 6) TapEdit((int)InputManager.msPos.x, (int)InputManager.msPos.y);
+            } else if (InputManager.isDrag()) {
+                float dx = (InputManager.msPos.x - InputManager.msPosPre.x) / pixelsPerUnit;
+                float dy = (InputManager.msPos.y - InputManager.msPosPre.y) / pixelsPerUnit;
+                mainCamera.transform.position -= new Vector3(dx, dy, 0f);
+                MapManager.cameraX = mainCamera.transform.position.x;
+                MapManager.cameraY = mainCamera.transform.position.y;
+            }
+            if (InputManager.Check(InputManager.PINCH_OUT)) pixelsPerUnit = Math.Min(pixelsPerUnit * 1.25f, 200f);
+            if (InputManager.Check(InputManager.PINCH_IN)) pixelsPerUnit = Math.Max(pixelsPerUnit / 1.25f, 50f);
+            if (currentMode == 6 && InputManager.Check(InputManager.KEY_DOWN_U_ARROW)) MapRect.ChangeBaseZ(1);
+            if (currentMode == 6 && InputManager.Check(InputManager.KEY_DOWN_D_ARROW)) MapRect.ChangeBaseZ(-1);
+        }
+
+        /// <summary>
+        /// Normal mode: the topmost character, gate, walk marker or tappable map chip under the point
+        /// becomes tapObjectInfo and the centre panel shows it; a tap on nothing ends the panel.
+        /// </summary>
+        void TapNormal(int sx, int sy) {
+            tapObjectInfo = null;
+            for (int z = MapManager.Z_SIZE - 1; z >= 0 && tapObjectInfo == null; z--) {
+                var p = ScreenToMap(sx, sy, z);
+                int x = (int)p.x, y = (int)p.y;
+                if (!isInMap(x, y, z)) continue;
+                foreach (var c in CharacterManager.characters.Values) {
+                    var cp = GameToMap(c.gamePos);
+                    if (c.actionType != Action.ACTION_DELETED && cp.x == x && cp.y == y && cp.z == z) {
+                        tapObjectInfo = new TapObjectInfo(c, null, p);
+                    }
+                }
+                var mc = mapChips[GetMci(x, y, z)];
+                if (tapObjectInfo != null) break;
+                if (EnterManager.isExist(x, y, z)) tapObjectInfo = new TapObjectInfo(null, null, p, -1, true);
+                else if (SanpoManager.isExist(x, y, z)) tapObjectInfo = new TapObjectInfo(null, null, p, -1, false, true);
+                else if (mc != null && mc.mo.isTappables[mc.cx + mc.cy * mc.mo.wx + mc.cz * mc.mo.wx * mc.mo.wy] && !mc.isGroundStep()) {
+                    tapObjectInfo = new TapObjectInfo(null, mc, p, mc.mo.isWaterSrc() ? mc.mo.direction : -1);
+                }
+            }
+            if (tapObjectInfo == null) {
+                UiManager.EndParts(UiManager.TYPE_CENTER_PARTS);
+                return;
+            }
+            DispTapLevel();
+            UiManager.StartParts(UiManager.TYPE_CENTER_PARTS);
+        }
+
+        /// <summary>The centre panel's level, max level and level-up cost, as WorkerManager and StaffManager refresh them.</summary>
+        void DispTapLevel() {
+            int level = 0, maxLevel = 0;
+            double need = 0;
+            int materialType = 0;
+            bool isMaterial = false;
+            var c = tapObjectInfo.chara;
+            if (c != null && c.charaType == CharacterManager.TYPE_STAFF) {
+                var si = StaffManager.staffs[c.detailNo];
+                level = si.level;
+                maxLevel = si.maxLevel;
+                isMaterial = StaffManager.staffMasters[c.detailNo].staffType != StaffManager.STAFF_TYPE_1;
+                need = MaterialManager.GetLevelUpStoneNum();
+                materialType = 6;
+            } else if (tapObjectInfo.mc != null && tapObjectInfo.mc.pbi != 0) {
+                var pb = PutBuildingManager.putBuildings[tapObjectInfo.mc.pbi];
+                var mog = tapObjectInfo.mc.mo.mog;
+                level = pb.level;
+                maxLevel = pb.maxLevel;
+                isMaterial = true;
+                need = MaterialManager.GetLevelUpMaterialNum(pb.level + 1, mog.grade);
+                materialType = mog.GetMaterialType() == 0 ? 1 : 0;
+            }
+            UiManager.SetSelectedLevel(level);
+            UiManager.SetSelectedMaxLevel(maxLevel);
+            levelUpMaxIcon.SetActive(level == maxLevel);
+            levelUpTypeIcon.SetActive(level != maxLevel && isMaterial);
+            if (level != maxLevel && isMaterial) UiManager.SetLevelUpMaterialNumber(need, materialType);
+        }
+
+        /// <summary>
+        /// Edit mode: a tap on layer baseZ selects the cell and moves the cursor; in delete mode the
+        /// object there goes to storage; in put mode main.selectedMapObject is put there (from storage,
+        /// or moved from selectedMapChipIndex), where it fits.
+        /// </summary>
+        async void TapEdit(int sx, int sy) {
+            var p = ScreenToMap(sx, sy, baseZ);
+            int x = (int)p.x, y = (int)p.y, z = baseZ;
+            if (!isInMap(x, y, z)) return;
+            int mci = GetMci(x, y, z);
+            rectc.transform.position = MapToWorld(x, y, z, 2);
+            MapRect.ClearRedRect();
+            var mo = selectedMapObject;
+            if (currentDrawMode == 1) {
+                var mc = mapChips[mci];
+                if (mc == null || mc.mo.isShrine() || mc.mo.isSuijinkyo()) return;
+                int origin = mci - (mc.cx + mc.cy * MapManager.X_SIZE + mc.cz * MapManager.X_SIZE * MapManager.Y_SIZE);
+                if (await MapManager.RemoveToStorage(mapChips, origin, BaseInfoManager.mapNumber)) await WorkerManager.SaveToLocal();
+            } else if (mo == null) {
+                selectedMapChipIndex = mci;
+                return;
+            } else if (mo.isChara()) {
+                CharacterManager.Set(x, y, z, mo.number, mo.direction, this);
+                CharacterManager.Start(CharacterManager.GetChara(mo.number));
+            } else if (mo.isEnter()) {
+                EnterManager.Set(x, y, z, mo.direction);
+            } else if (mo.isSanpo()) {
+                SanpoManager.Set(x, y, z, mo.direction);
+            } else if (mo.isShrine()) {
+                ShrineManager.Set(x, y, z, mo.number, mo.direction, this);
+            } else if (mo.isSuijinkyo()) {
+                SuijinkyoManager.Set(x, y, z, mo.number, mo.direction, this);
+            } else if (selectedStorageInfo != null) {
+                // From storage: a count left, the grade's limit (as RollBtnListener checks it), and room.
+                if (selectedStorageInfo.count <= 0 || PutCount.counts[mo.mog.grade] >= PutCount.maxNum[mo.mog.grade]) return;
+                if (!MapManager.isPuttable(mo, x, y, z, -1)) {
+                    MapRect.SetRedRect(mo, x, y, z);
+                    return;
+                }
+                int pbi = 0;
+                if (mo.isBuilding()) {
+                    pbi = PutBuildingManager.GetUseableIndex();
+                    var pb = PutBuildingManager.putBuildings[pbi];
+                    PutBuildingManager.Clear(PutBuildingManager.putBuildings, BaseInfoManager.mapNumber, pbi);
+                    pb.level = putLevel;
+                    pb.maxLevel = putMaxLevel;
+                    pb.mci = mci;
+                    pb.checksum = PutBuilding.CreateCheckSum(pb);
+                    if (StorageStackManager.storageStacksList[mo.type] != null) {
+                        await StorageStackManager.Pop(mo.type, mo.number);
+                        StorageStackManager.ReserveForSave(mo.type, mo.number);
+                        await InitPutLevel();
+                    }
+                }
+                selectedStorageInfo.Add(-1);
+                PutCount.AddGradeCount(mo.mog.grade, 1);
+                PutMapObject(mo, x, y, z, 0, pbi);
+                isTutorialPutDone = true;
+            } else if (selectedMapChipIndex >= 0 && mapChips[selectedMapChipIndex] != null) {
+                // Moving what MoveBtnListener picked up: its pbi goes with it.
+                int pbi = mapChips[selectedMapChipIndex].pbi;
+                if (!MapManager.isPuttable(mo, x, y, z, pbi)) {
+                    MapRect.SetRedRect(mo, x, y, z);
+                    return;
+                }
+                RemoveMapObject(selectedMapChipIndex);
+                PutMapObject(mo, x, y, z, PUT_MOVING, pbi);
+                if (pbi != 0) PutBuildingManager.putBuildings[pbi].mci = mci;
+            } else {
+                return;
+            }
+            selectedMapChipIndex = mci;
+            PutBuildingManager.SetTreeFlg(mapChips);
+            MapManager.SetTotals();
+            MapManager.SetRoutes();
+            MapRect.SetRectsZ(baseZ);
         }
 
         public UniTask OnClickMapNumber(int map) {
             throw new NotImplementedException("issue 8: Main.OnClickMapNumber");
         }
 
+        /// <summary>Centres the camera on the map.</summary>
         public void ResetCamera() {
-            throw new NotImplementedException("issue 5: Main.ResetCamera");
+            var center = MapToWorld(MapManager.X_SIZE / 2, MapManager.Y_SIZE / 2, 0, 0);
+            mainCamera.transform.position = new Vector3(center.x, center.y, mainCamera.transform.position.z);
+            MapManager.cameraX = center.x;
+            MapManager.cameraY = center.y;
         }
 
         /// <summary>削除モード(1)なら赤色に、それ以外は白色に</summary>

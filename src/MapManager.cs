@@ -543,6 +543,32 @@ namespace LanreBex {
         /// with a PutBuilding keeps its level on the storage stack, and its worker is released);
         /// the rest of the map stays. Then everything is saved.
         /// </summary>
+        /// <summary>
+        /// Takes the object whose origin is mci off the map into storage, as Terminate.cs does: a
+        /// building's level goes onto the storage stack and its worker is released (returns true
+        /// then: the workers need saving).
+        /// </summary>
+        public static async UniTask<bool> RemoveToStorage(MapChip[] mapChips, int mci, int mapNumber) {
+            var mc = mapChips[mci];
+            var mo = mc.mo;
+            bool needRelease = false;
+            //倉庫に格納する
+            StorageInfoManager.Get(mo.type, mo.number).Add(1, false);
+            if (mc.pbi != 0) {
+                var pb = PutBuildingManager.putBuildings[mc.pbi];
+                await StorageStackManager.Push(mo.type, mo.number, new StorageStackInfo(pb.level, pb.maxLevel));
+                StorageStackManager.ReserveForSave(mo.type, mo.number);
+                if (pb.workerIndex != 0) {
+                    needRelease = true;
+                    WorkerManager.workers[pb.workerIndex].Release();
+                }
+                PutBuildingManager.Clear(PutBuildingManager.putBuildings, mapNumber, mc.pbi);
+            }
+            main.RemoveMapObject(mci);
+            PutCount.AddGradeCount(mo.mog.grade, -1);
+            return needRelease;
+        }
+
         public static async UniTask RemoveAllBuildingTree(MapChip[] mapChips, int mapNumber) {
             bool needRelease = false;
             for (int mci = 0; mci < CHIP_NUM; mci++) {
@@ -554,20 +580,7 @@ namespace LanreBex {
                 if (!mo.isBuildingTree() || mo.isShrine() || mo.isSuijinkyo()) {
                     continue;
                 }
-                //倉庫に格納する
-                StorageInfoManager.Get(mo.type, mo.number).Add(1, false);
-                if (mc.pbi != 0) {
-                    var pb = PutBuildingManager.putBuildings[mc.pbi];
-                    await StorageStackManager.Push(mo.type, mo.number, new StorageStackInfo(pb.level, pb.maxLevel));
-                    StorageStackManager.ReserveForSave(mo.type, mo.number);
-                    if (pb.workerIndex != 0) {
-                        needRelease = true;
-                        WorkerManager.workers[pb.workerIndex].Release();
-                    }
-                    PutBuildingManager.Clear(PutBuildingManager.putBuildings, mapNumber, mc.pbi);
-                }
-                main.RemoveMapObject(mci);
-                PutCount.AddGradeCount(mo.mog.grade, -1);
+                needRelease |= await RemoveToStorage(mapChips, mci, mapNumber);
             }
             PutBuildingManager.SetTreeFlg(mapChips);
             SetTotals();
