@@ -12,6 +12,14 @@ namespace LanreBex {
 
         void Awake() {
             errorText = errorMessage;
+            // An exception the player reports (Unity's log) shows its message on the error screen,
+            // whose quit button is Terminate.ExceptionQuitApplication.
+            Application.logMessageReceived += (condition, stackTrace, type) => {
+                if (type == LogType.Exception) {
+                    errorText.text = condition;
+                    errorText.gameObject.SetActive(true);
+                }
+            };
         }
     }
 }

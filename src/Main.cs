@@ -452,6 +452,58 @@ namespace LanreBex {
             StartNormalMode();
             BGMManager.Instance.Play(bgmKeys[bgmIndex], 1f, 0f, 1f, true, false);
             isStarted = true;
+            await PayAbsence();
+        }
+
+        /// <summary>
+        /// The time away (since BaseInfoManager.lastTime, a minute or more) pays through the absence
+        /// window; lastTime is then now.
+        /// </summary>
+        async UniTask PayAbsence() {
+            double sec = (DateTime.UtcNow - BaseInfoManager.lastTime).TotalSeconds;
+            if (sec >= 60) {
+                AbsenceWindow.Disp(MaterialManager.GetAbsenceCoin(sec), MaterialManager.GetAbsencePrayer(sec));
+            }
+            BaseInfoManager.SetLastTime(DateTime.UtcNow);
+            await BaseInfoManager.CheckAndSave();
+        }
+
+        /// <summary>Once a UTC day: the free event ticket (F) and the event ad again.</summary>
+        void CheckEventTicket() {
+            if (TimeManager.GetLastEventTicket().Date >= DateTime.UtcNow.Date) return;
+            FlagManager.SetEventTicketF(1);
+            FlagManager.SetEventMovieCount(0);
+            FlagManager.CheckAndSaveSync();
+            TimeManager.SetLastEventTicket(DateTime.UtcNow);
+            TimeManager.CheckAndSaveSync();
+        }
+
+        /// <summary>Leaving the app saves everything at once, with the time it was left.</summary>
+        void SaveAllSync() {
+            BaseInfoManager.SetLastTime(DateTime.UtcNow);
+            BaseInfoManager.CheckAndSaveSync();
+            FlagManager.CheckAndSaveSync();
+            TimeManager.CheckAndSaveSync();
+            ShopManager.SaveToLocalSync();
+            foreach (int type in new int[] { 1, 2, 3, 4, 6 }) {
+                StorageInfoManager.SaveToLocalSync(type);
+            }
+            PutBuildingManager.SaveToLocalSync(BaseInfoManager.mapNumber, false);
+            MapManager.SaveMapToLocalSync(mapChips, BaseInfoManager.mapNumber, mainCamera.transform.position.x, mainCamera.transform.position.y);
+            WorkerManager.SaveToLocalSync();
+        }
+
+        async void OnApplicationPause(bool pause) {
+            if (!isStarted) return;
+            if (pause) {
+                SaveAllSync();
+            } else {
+                await PayAbsence();
+            }
+        }
+
+        void OnApplicationQuit() {
+            if (isStarted) SaveAllSync();
         }
 
         /// <summary>Runs a loader; when it throws (checksum), resets and saves as the loaders do.</summary>
@@ -514,6 +566,7 @@ namespace LanreBex {
             if (!isStarted) return;
             float dtime = Time.deltaTime;
 
+            CheckEventTicket();
             InputManager.ReadInput(Time.time, dtime);
             CheckInput();
             InputManager.ClearInputs();
@@ -568,6 +621,7 @@ namespace LanreBex {
             tapObjectInfo = null;
             MapRect.ChangeRectDisp(false);
             ShowParts(UiManager.TYPE_STATUS_PARTS, UiManager.TYPE_LEFT_PARTS, UiManager.TYPE_RIGHT_PARTS);
+            ReviewManager.AskReview();
         }
 
         public void StartEditMode() {
@@ -863,8 +917,28 @@ namespace LanreBex {
             MapRect.SetRectsZ(baseZ);
         }
 
-        public UniTask OnClickMapNumber(int map) {
-            throw new NotImplementedException("issue 8: Main.OnClickMapNumber");
+        /// <summary>
+        /// Saves the current map (map, buildings, storage and its stacks, workers), then puts map
+        /// `map` in place: staff, worshipers, labels and the map's chips of the old map go first.
+        /// </summary>
+        public async UniTask OnClickMapNumber(int map) {
+            if (WaterManager.isOn) ChangeWaterState();
+            await MapManager.Save(mapChips, BaseInfoManager.mapNumber, mainCamera.transform.position.x, mainCamera.transform.position.y);
+            BaseInfoManager.mapNumber = (short)map;
+            await BaseInfoManager.CheckAndSave();
+            tapObjectInfo = null;
+            foreach (var c in CharacterManager.GetStaffs()) {
+                CharacterManager.Remove(c);
+            }
+            WorshiperManager.DeleteAll();
+            LabelManager.DeleteAll();
+            for (int i = 0; i < mapChips.Length; i++) {
+                if (mapChips[i] != null) RemoveMapObject(i);
+            }
+            await PutBuildingManager.LoadFromLocal(map);
+            await MapManager.LoadMapFromLocal(mapChips, map);
+            mainCamera.transform.position = new Vector3(MapManager.cameraX, MapManager.cameraY, mainCamera.transform.position.z);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, MapManager.power);
         }
 
         /// <summary>Centres the camera on the map.</summary>
@@ -888,8 +962,9 @@ namespace LanreBex {
             UiManager.ChangeWaterBtnImage(WaterManager.ChangeState());
         }
 
+        /// <summary>Shows the video; the result reaches EventSelectWindow through adMovieState.</summary>
         public void UserChoseToWatchAd() {
-            throw new NotImplementedException("issue 8: Main.UserChoseToWatchAd");
+            GameAdManager.Instance.ShowVideo(() => adMovieState = AD_STATE_SUCCESS, () => adMovieState = AD_STATE_SKIP);
         }
 
 
@@ -931,8 +1006,29 @@ namespace LanreBex {
             return wz == 0;
         }
 
+        /// <summary>
+        /// Storage repair: for every item, what is in storage plus what is placed on both maps is
+        /// what is owned (StorageInfo.total); counts that drifted are set right, the grade counts
+        /// recounted, and storage saved.
+        /// </summary>
         public static void FixStorage() {
-            throw new NotImplementedException("issue 8: Main.FixStorage");
+            var placed = new Dictionary<string, int>();
+            for (int map = 1; map <= 2; map++) {
+                MapManager.CountPlaced(map, placed);
+            }
+            foreach (var infos in StorageInfoManager.storageInfosList) {
+                if (infos == null) continue;
+                foreach (var si in infos) {
+                    placed.TryGetValue(si.type + "_" + si.number, out int n);
+                    if (si.count + n == si.total) continue;
+                    si.count = Math.Max(0, si.total - n);
+                    si.total = si.count + n;
+                    si.checksum = StorageInfo.CreateCheckSum(si);
+                }
+            }
+            foreach (int type in new int[] { 1, 2, 3, 4, 6 }) {
+                StorageInfoManager.SaveToLocalSync(type);
+            }
         }
     }
 }

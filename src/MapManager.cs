@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using UnityEngine;
 using UniRx.Async;
 
@@ -379,7 +380,13 @@ namespace LanreBex {
             PutBuildingManager.SetWorkerIndex(mapNumber);
             SetTotals();
 
-            //置いた建物・木の数
+            if (RecountGrades(mapChips)) {
+                throw new Exception("MAX_NUM: map " + mapNumber + " has more objects of a grade than allowed.");
+            }
+        }
+
+        /// <summary>Counts the buildings and trees placed per grade (PutCount); true when a grade is over its limit.</summary>
+        public static bool RecountGrades(MapChip[] mapChips) {
             PutCount.Clear();
             bool isOver = false;
             for (int i = 0; i < CHIP_NUM; i++) {
@@ -390,9 +397,43 @@ namespace LanreBex {
                     }
                 }
             }
-            if (isOver) {
-                throw new Exception("MAX_NUM: map " + mapNumber + " has more objects of a grade than allowed.");
+            return isOver;
+        }
+
+        /// <summary>
+        /// Adds what map mapNumber has placed, per "type_number", to counts: the loaded map from its
+        /// chips, the other from its file (nothing when it has none). The shrine and mirrors are
+        /// placed by their managers, not from storage, and are left out.
+        /// </summary>
+        public static void CountPlaced(int mapNumber, Dictionary<string, int> counts) {
+            if (mapNumber == BaseInfoManager.mapNumber) {
+                for (int i = 0; i < CHIP_NUM; i++) {
+                    var mc = main.mapChips[i];
+                    if (mc != null && mc.cx == 0 && mc.cy == 0 && mc.cz == 0 && !mc.mo.isShrine() && !mc.mo.isSuijinkyo()) {
+                        Count(counts, mc.mo.type, mc.mo.number);
+                    }
+                }
+                RecountGrades(main.mapChips);
+                return;
             }
+            var fname = Path.Combine(Application.persistentDataPath, "map_" + mapNumber);
+            foreach (var path in new string[] { fname + ".bytes", fname + "_.bytes" }) {
+                if (!File.Exists(path)) continue;
+                var data = File.ReadAllBytes(path);
+                if (data.Length != TMP_DATA_LEN || BitConverter.ToDouble(data, 1) != CreateCheckSum(data)) continue;
+                int pos = 1 + 8 + 8 + OBJ_NUM * OBJ_DATA_LEN;
+                for (int i = 0; i < CHIP_NUM; i++, pos += CHIP_DATA_LEN) {
+                    if (data[pos] != OBJ_TYPE_NONE) {
+                        Count(counts, data[pos], data[pos + 1]);
+                    }
+                }
+                return;
+            }
+        }
+
+        static void Count(Dictionary<string, int> counts, int type, int number) {
+            counts.TryGetValue(type + "_" + number, out int n);
+            counts[type + "_" + number] = n + 1;
         }
 
         /// <summary>Empties every slot.</summary>
