@@ -428,6 +428,7 @@ namespace LanreBex {
             SanpoManager.Init(this);
             MapManager.Init(this);
             await MapRect.Init(this, baseZ);
+            WaterManager.Clear();   // the water is not saved: it starts off
             await MapManager.LoadMapFromLocal(mapChips, BaseInfoManager.mapNumber);
             mainCamera.transform.position = new Vector3(MapManager.cameraX, MapManager.cameraY, mainCamera.transform.position.z);
             // The scene holds the tutorial arrows hidden; TutorialManager.Init shows the step's one.

@@ -26,8 +26,25 @@ public class Player
     {
         if (dataFolder != null) Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
         foreach (var go in GameObject.roots) Object.Destroy(go);
+        if (current != null) FreshStatics();
         Time.time = 0f;
         Time.deltaTime = 1f / 60f;
+    }
+
+    /// <summary>
+    /// A new player is a new process: after a first game, the game's static fields get their
+    /// initial values again (their type initializers re-run), so a second game in one test run
+    /// starts as a fresh one.
+    /// The object catalogues (Grade's pools, MapObjectGroups, MapObjects) are built once and kept.
+    /// </summary>
+    static void FreshStatics()
+    {
+        var kept = new[] { typeof(LanreBex.Grade), typeof(LanreBex.MapObjectGroups), typeof(LanreBex.MapObjects) };
+        foreach (var t in game.GetTypes())
+        {
+            if (t.TypeInitializer == null || t.ContainsGenericParameters || t.Name.StartsWith("<") || kept.Contains(t)) continue;
+            t.TypeInitializer.Invoke(null, null);
+        }
     }
 
     /// <summary>Makes the scene's roots, calls Awake, OnEnable and Start on them, and runs frames
