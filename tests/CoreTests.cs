@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using LanreBex;
 using UniRx.Async;
 using Xunit;
@@ -65,7 +64,13 @@ public class CoreTests
         Run(p, FlagManager.LoadFromLocal());
         Assert.Equal((200, TutorialManager.STEP_2_3, 1234), (FlagManager.GetHoohCount(), FlagManager.GetTutorialStep(), FlagManager.GetEventTicketM()));
 
-        File.WriteAllBytes(DataFile("f.bytes"), File.ReadAllBytes(DataFile("f.bytes")).Take(20).ToArray());
+        // A short main file: the backup is read (saved again with other values first, so neither
+        // the files nor the save buffer hold the backup's values).
+        var backup = File.ReadAllBytes(DataFile("f_.bytes"));
+        FlagManager.SetHoohCount(7);
+        Run(p, FlagManager.SaveToLocal());
+        File.WriteAllBytes(DataFile("f_.bytes"), backup);
+        File.WriteAllBytes(DataFile("f.bytes"), new byte[20]);
         FlagManager.Clear();
         Run(p, FlagManager.LoadFromLocal());
         Assert.Equal((200, TutorialManager.STEP_2_3, 1234), (FlagManager.GetHoohCount(), FlagManager.GetTutorialStep(), FlagManager.GetEventTicketM()));

@@ -59,7 +59,6 @@ public class ShopTests
 
         Assert.True(p.Click("shopBtnPrefab(Clone)"));    // the first plate: the 3-pack
         p.Frames(5);
-        System.IO.File.WriteAllLines("/tmp/dbg.txt", p.Texts().FindAll(t => !t.Contains("shopView/")));
         Assert.Equal("Main/messageText: " + TextManager.Get(TextManager.INDEX_CANCEL), Message(p));
         Buy(p, ShopManager.ITEM_NUMBER_DIAMOND_50);
         Assert.Equal("Main/messageText: " + TextManager.Get(TextManager.INDEX_CANCEL), Message(p));
