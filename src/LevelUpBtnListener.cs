@@ -108,7 +108,8 @@ namespace LanreBex
                     Debug.Log("pb.mapNumber != BaseInfoManager.mapNumber : " + pb.mapNumber);
                     pb.mapNumber = BaseInfoManager.mapNumber;
                     // The map index packs x, y and z as x + 32y + 1024z, so (3, 2, 1) gives 1091.
-                    pb.mci = (int)(toi.mapPos.x + toi.mapPos.y * 32 + toi.mapPos.z * 1024);
+                    // Mended: the building's origin, not the tapped cell (a tap high on the shrine put it there on the orb's MaxUpSet).
+                    pb.mci = toi.GetOriginMci();
                     if (pb.pbi == 1)
                     {
                         pb.level = BaseInfoManager.shrineLv;
@@ -134,7 +135,7 @@ namespace LanreBex
                 if(toiMapChip == null || toiMapChip.mo == null)
                 {
                     // データ不正のため登録しなおす
-                    pb.mci = (int)(toi.mapPos.x + toi.mapPos.y * 32 + toi.mapPos.z * 1024);
+                    pb.mci = toi.GetOriginMci();    // mended as above
                     await PutBuildingManager.SaveToLocal(BaseInfoManager.mapNumber, false);
                 }
 

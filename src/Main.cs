@@ -413,9 +413,10 @@ namespace LanreBex {
             await StaffManager.Init(this);
             await ShopManager.Init(this);
             WorkerManager.Init(this);
-            await WorkerManager.LoadFromLocal();
+            await Load(WorkerManager.LoadFromLocal, WorkerManager.Clear, WorkerManager.SaveToLocal);
             PutBuildingManager.Init(this);
-            await PutBuildingManager.LoadFromLocal(BaseInfoManager.mapNumber);
+            int map = BaseInfoManager.mapNumber;
+            await Load(() => PutBuildingManager.LoadFromLocal(map), () => PutBuildingManager.Clear(map), () => PutBuildingManager.SaveToLocal(map));
 
             //----マップ
             LabelManager.Init(this);
@@ -598,8 +599,10 @@ namespace LanreBex {
             ConfigEtcWindow.Update(dtime);
             ConfigSoundWindow.Update(dtime);
             ConfigSpeedWindow.Update(dtime);
-            AbsenceWindow.Update(dtime);
+            // The event window takes its ad result (adMovieState) before the absence window, whose
+            // ad button pays at once yet leaves it waiting for one.
             EventSelectWindow.Update(dtime);
+            AbsenceWindow.Update(dtime);
             HoohWindow.Update(dtime);
             GeneWindow.Update(dtime);
         }

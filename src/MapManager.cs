@@ -374,6 +374,8 @@ namespace LanreBex {
                 await SetFirstMap(mapChips, mapNumber);
             }
             main.selectedMapChipIndex = -1;
+            // Mended: CharacterManager.Set leaves a staff paused; the map's staff act, as TapEdit starts one it puts.
+            foreach (var c in CharacterManager.GetStaffs()) CharacterManager.Start(c);
 
             SetRoutes();
             PutBuildingManager.SetTreeFlg(mapChips);

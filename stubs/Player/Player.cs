@@ -26,26 +26,49 @@ public class Player
     {
         if (dataFolder != null) Environment.SetEnvironmentVariable("GAME_DATA", dataFolder);
         foreach (var go in GameObject.roots) Object.Destroy(go);
-        if (current != null) FreshStatics();
+        FreshStatics();
         Time.time = 0f;
         Time.deltaTime = 1f / 60f;
     }
 
     /// <summary>
-    /// A new player is a new process: after a first game, the game's static fields get their
-    /// initial values again (their type initializers re-run), so a second game in one test run
-    /// starts as a fresh one.
-    /// The object catalogues (Grade's pools, MapObjectGroups, MapObjects) are built once and kept.
+    /// A new player is a new process: the game's static fields of plain values (numbers, enums,
+    /// dates, strings, arrays of them) and its empty collections get back the values they had
+    /// before the first game, so a second game in one test run starts as a fresh one. Their
+    /// initial values are read once, before the first game (Grade.Init first, as Main.Start does,
+    /// since reading them builds the object catalogues, which are kept).
     /// </summary>
     static void FreshStatics()
     {
-        var kept = new[] { typeof(LanreBex.Grade), typeof(LanreBex.MapObjectGroups), typeof(LanreBex.MapObjects) };
-        foreach (var t in game.GetTypes())
+        if (initial == null)
         {
-            if (t.TypeInitializer == null || t.ContainsGenericParameters || t.Name.StartsWith("<") || kept.Contains(t)) continue;
-            t.TypeInitializer.Invoke(null, null);
+            LanreBex.Grade.Init();
+            initial = new Dictionary<FieldInfo, object>();
+            foreach (var t in game.GetTypes())
+            {
+                if (t.ContainsGenericParameters || t.Name.StartsWith("<") || catalogues.Contains(t)) continue;
+                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (f.IsLiteral || f.IsInitOnly) continue;
+                    var v = f.GetValue(null);
+                    var type = f.FieldType;
+                    if (type.IsValueType || type == typeof(string)) initial[f] = v;
+                    else if (v is Array a && type.GetElementType().IsValueType) initial[f] = a.Clone();
+                    else if (v is System.Collections.ICollection c && c.Count == 0 && type.GetConstructor(Type.EmptyTypes) != null) initial[f] = type;
+                }
+            }
+            return;
+        }
+        foreach (var (f, v) in initial)
+        {
+            if (v is Array a) f.SetValue(null, a.Clone());
+            else if (v is Type type) f.SetValue(null, Activator.CreateInstance(type));
+            else f.SetValue(null, v);
         }
     }
+
+    static Dictionary<FieldInfo, object> initial;
+    static readonly Type[] catalogues = { typeof(LanreBex.Grade), typeof(LanreBex.MapObjectGroups), typeof(LanreBex.MapObjects) };
 
     /// <summary>Makes the scene's roots, calls Awake, OnEnable and Start on them, and runs frames
     /// (without Update) until every Start that returned an awaitable has completed.</summary>

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using LanreBex;
+using UniRx.Async;
+using Xunit;
+
+/// <summary>Main (issue 5) through the player: a new game, a second start, the map in memory, the modes, a battle.</summary>
+public class GameTests : IDisposable
+{
+    /// <summary>
+    /// A game started in this process is not a new process (Player's FreshStatics re-runs no type
+    /// initializer on .NET 10): what a new game reads from statics before its files (the base info
+    /// a missing bi.bytes is written from, UiManager's parts and digit lists, built once, the
+    /// characters, the arrivals, the water) is put back as a new process has it, before each
+    /// start and after each test.
+    /// </summary>
+    internal static void Fresh()
+    {
+        BaseInfoManager.jinjaLv = BaseInfoManager._jinjaLv = 1;
+        BaseInfoManager.shrineLv = BaseInfoManager._shrineLv = 1;
+        BaseInfoManager.coin = BaseInfoManager._coin = 0;
+        BaseInfoManager.prayer = BaseInfoManager._prayer = 0;
+        BaseInfoManager.orb = BaseInfoManager._orb = 1;
+        BaseInfoManager.diamond = BaseInfoManager._diamond = 20;
+        foreach (var name in new[] { "partsList", "partsStateList", "numbersList", "numbersParents" })
+            typeof(UiManager).GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
+        CharacterManager.DeleteAll();
+        WorshiperManager.comingCount = 1;
+        WorshiperManager.entryWait = 0;
+        WorshiperManager.nextIndex = 0;
+        WaterManager.Clear();
+    }
+
+    public void Dispose() => Fresh();
+
+    internal static Main Start(string dir, out Player p)
+    {
+        Fresh();
+        p = new Player(dir);
+        p.Start();
+        return EnterManager.main;
+    }
+
+    internal static string NewDir() => Directory.CreateTempSubdirectory("game").FullName;
+
+    /// <summary>Runs a second of frames at a time until cond holds, at most seconds times.</summary>
+    internal static bool Until(Player p, Func<bool> cond, int seconds)
+    {
+        for (int i = 0; i < seconds && !cond(); i++) p.Frames(60);
+        return cond();
+    }
+
+    internal static void Run(Player p, UniTask task)
+    {
+        var a = task.GetAwaiter();
+        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
+        a.GetResult();
+    }
+
+    /// <summary>A tap on the screen point over map cell (x, y, z).</summary>
+    internal static void Tap(Player p, Main main, int x, int y, int z)
+    {
+        var w = Main.MapToWorld(x, y, z, 0);
+        var c = main.mainCamera.transform.position;
+        p.Tap(540 + (w.x - c.x) * main.pixelsPerUnit, 960 + (w.y - c.y) * main.pixelsPerUnit);
+    }
+
+    static List<string> Digits(Player p, string panel) =>
+        p.Show(panel).Where(l => l.Contains(": sprite numS")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToList();
+
+    static List<string> Chips(Main main) =>
+        main.mapChips.Select((mc, i) => mc == null ? null : i + " " + mc.mo.type + "_" + mc.mo.number + "_" + mc.mo.direction + " " + mc.pbi).Where(s => s != null).ToList();
+
+    [Fact]
+    public void NewGameShowsDefaultHudAndWorshipersArrive()
+    {
+        var main = Start(NewDir(), out var p);
+
+        // numS + colour offset + digit: level white (0), orb green (36), diamond blue (48).
+        Assert.Equal(new[] { "numS1" }, Digits(p, "levelPanel"));
+        Assert.Equal(new[] { "numS37" }, Digits(p, "orbPanel"));
+        Assert.Equal(new[] { "numS50", "numS48" }, Digits(p, "diamondPanel"));
+        Assert.Equal(0, main.currentMode);
+
+        int coming = WorshiperManager.comingCount;
+        Assert.True(Until(p, () => WorshiperManager.comingCount > coming, 60));
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void SecondStartLoadsWhatTheFirstSaved()
+    {
+        string dir = NewDir();
+        var main = Start(dir, out var p);
+        BaseInfoManager.AddLevel(2);
+        BaseInfoManager.SetDiamond(7);
+        Run(p, BaseInfoManager.CheckAndSave());
+        FlagManager.SetTutorialStep(TutorialManager.STEP_2_3);
+        FlagManager.CheckAndSaveSync();
+        StorageInfoManager.Get(4, 1).Add(3, true);
+        main.PutMapObject(MapObjects.mapObjects["4_1_0"], 3, 3, 1, 0, 0);
+        main.mainCamera.transform.position += new UnityEngine.Vector3(1f, 2f, 0f);
+        Run(p, MapManager.Save(main.mapChips, BaseInfoManager.mapNumber, main.mainCamera.transform.position.x, main.mainCamera.transform.position.y));
+        var chips = Chips(main);
+        var camera = main.mainCamera.transform.position;
+        Assert.Empty(p.Errors);
+        p.Quit();
+
+        main = Start(dir, out p);
+        Assert.Equal(new[] { "numS3" }, Digits(p, "levelPanel"));
+        Assert.Equal(new[] { "numS55" }, Digits(p, "diamondPanel"));
+        Assert.Equal(TutorialManager.STEP_2_3, TutorialManager.tutorialStep);
+        Assert.Equal(3, StorageInfoManager.Get(4, 1).count);
+        Assert.Equal(chips, Chips(main));
+        Assert.Equal(camera, main.mainCamera.transform.position);
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void PutFillsEveryCellAndRemoveClearsThemAllAndReturnsThePbi()
+    {
+        var main = Start(NewDir(), out var p);
+        var shrine = main.mapChips[main.GetMci(14, 8, 1)].mo;
+        int Cells() => main.mapChips.Count(mc => mc != null && mc.mo == shrine);
+        Assert.Equal((4, 4, 10, 160), (shrine.wx, shrine.wy, shrine.wz, Cells()));
+
+        Assert.Equal(1, main.RemoveMapObject(17, 11, 10));    // its far top cell
+        Assert.Equal(0, Cells());
+        Assert.Equal(0, main.RemoveMapObject(17, 11, 10));
+
+        main.PutMapObject(shrine, 2, 3, 1, 0, 5);
+        Assert.Equal(160, Cells());
+        for (int z = 0; z < 10; z++)
+            for (int y = 0; y < 4; y++)
+                for (int x = 0; x < 4; x++)
+                {
+                    var mc = main.mapChips[main.GetMci(2 + x, 3 + y, 1 + z)];
+                    Assert.Equal((x, y, z, 5), ((int)mc.cx, (int)mc.cy, (int)mc.cz, mc.pbi));
+                }
+        Assert.Equal(5, main.RemoveMapObject(main.GetMci(3, 5, 4)));
+        Assert.Equal(0, Cells());
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void EachModeShowsItsParts()
+    {
+        var main = Start(NewDir(), out var p);
+        TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
+        void Expect(int mode, params int[] parts)
+        {
+            p.Frames(20);
+            Assert.Equal(mode, main.currentMode);
+            for (int i = UiManager.TYPE_LEFT_PARTS; i <= UiManager.TYPE_BATTLE_RIGHT_PARTS; i++)
+                if (i != UiManager.TYPE_CENTER_PARTS)
+                    Assert.True(UiManager.partsStateList[i] == (parts.Contains(i) ? UiManager.UI_STATE_STOP : UiManager.UI_STATE_DELETED), "part " + i);
+            Assert.Equal(UiManager.UI_STATE_STOP, UiManager.partsStateList[UiManager.TYPE_STATUS_PARTS]);
+        }
+        Expect(0, UiManager.TYPE_LEFT_PARTS, UiManager.TYPE_RIGHT_PARTS);
+
+        p.Click("StorageBtnListener");
+        Expect(7);
+        Assert.True(main.storageParts.activeSelf);
+
+        p.Click("StorageCloseBtnListener");
+        Expect(6, UiManager.TYPE_EDIT_RIGHT_UP_PARTS, UiManager.TYPE_EDIT_LEFT_PARTS, UiManager.TYPE_EDIT_RIGHT_PARTS, UiManager.TYPE_EDIT_OP_PARTS);
+        Assert.True(MapRect.rects[0].activeSelf);
+
+        p.Click("EditCloseBtnListener");
+        Assert.True(Until(p, () => main.currentMode == 0, 5));
+        Expect(0, UiManager.TYPE_LEFT_PARTS, UiManager.TYPE_RIGHT_PARTS);
+        Assert.False(MapRect.rects[0].activeSelf);
+
+        p.Click("BattleBtnListener");
+        Expect(Main.BATTLE_MODE, UiManager.TYPE_BATTLE_RIGHT_UP_PARTS, UiManager.TYPE_BATTLE_RIGHT_PARTS);
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void BattleFromTheButtonIsWonAtLevelOne()
+    {
+        var main = Start(NewDir(), out var p);
+        TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
+        p.Click("BattleBtnListener");
+        Assert.Equal(Main.BATTLE_MODE, main.currentMode);
+        Assert.True(Until(p, () => BattleManager.state == BattleManager.STATE_GENE_DISP_START, 120));
+        Assert.Equal(2, BaseInfoManager.jinjaLv);
+        Assert.NotEqual(GeneWindow.STATE_DELETED, GeneWindow.state);    // the gene window opens on the win
+        Assert.Equal(1, main.gameSpeed);
+        Assert.Empty(p.Errors);
+    }
+}
