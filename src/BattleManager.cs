@@ -704,8 +704,8 @@ namespace LanreBex
                         {
                             Action.Set(c, Action.ACTION_UNIQUE, c.direction, 6.0f, new Vector3());
                         }
-                        // Mended: stop after the victory action, as ReturnStaffFromBattle does; the
-                        // step past it read an empty slot and threw every frame, halting the enemy.
+                        // A stop follows the victory action, as in ReturnStaffFromBattle, so the
+                        // step past it finds an action.
                         Action.Reserve(-1, c, Action.ACTION_STOP, 0, float.MaxValue, new Vector3());
 
                         Action.ChangeAnim(c, CharacterManager.ANIM_STOP);

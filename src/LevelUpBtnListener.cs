@@ -107,8 +107,8 @@ namespace LanreBex
                 {
                     Debug.Log("pb.mapNumber != BaseInfoManager.mapNumber : " + pb.mapNumber);
                     pb.mapNumber = BaseInfoManager.mapNumber;
-                    // The map index packs x, y and z as x + 32y + 1024z, so (3, 2, 1) gives 1091.
-                    // Mended: the building's origin, not the tapped cell (a tap high on the shrine put it there on the orb's MaxUpSet).
+                    // The building's origin cell (x + 32y + 1024z), not the tapped one, which may lie
+                    // anywhere in a larger building.
                     pb.mci = toi.GetOriginMci();
                     if (pb.pbi == 1)
                     {
@@ -135,7 +135,7 @@ namespace LanreBex
                 if(toiMapChip == null || toiMapChip.mo == null)
                 {
                     // データ不正のため登録しなおす
-                    pb.mci = toi.GetOriginMci();    // mended as above
+                    pb.mci = toi.GetOriginMci();
                     await PutBuildingManager.SaveToLocal(BaseInfoManager.mapNumber, false);
                 }
 

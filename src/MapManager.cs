@@ -374,7 +374,7 @@ namespace LanreBex {
                 await SetFirstMap(mapChips, mapNumber);
             }
             main.selectedMapChipIndex = -1;
-            // Mended: CharacterManager.Set leaves a staff paused; the map's staff act, as TapEdit starts one it puts.
+            // CharacterManager.Set leaves a character paused: the map's staff act once it is loaded.
             foreach (var c in CharacterManager.GetStaffs()) CharacterManager.Start(c);
 
             SetRoutes();
@@ -540,6 +540,11 @@ namespace LanreBex {
             pb.mci = main.GetMci(16, 20, 1);
             pb.checksum = PutBuilding.CreateCheckSum(pb);
             await PutBuildingManager.SaveToLocal(mapNumber);
+            //地面と鳥居は持ち物 (倉庫に戻せる)
+            AddTotal(1, 1, X_SIZE * Y_SIZE);
+            AddTotal(3, 13, 1);
+            await StorageInfoManager.SaveToLocal(1);
+            await StorageInfoManager.SaveToLocal(3);
             SanpoManager.Remove();
             //斎主
             CharacterManager.Set(12, 14, 1, StaffManager.staffMasters[OBJ_NUMBER_SHRINE_MAID].charaNumber, 2, main);
@@ -547,6 +552,12 @@ namespace LanreBex {
             //カメラ: マップの中央
             var center = Main.MapToWorld(X_SIZE / 2, Y_SIZE / 2, 0, 0);
             await SaveMapToLocal(mapChips, mapNumber, center.x, center.y);
+        }
+
+        static void AddTotal(int type, int number, int num) {
+            var si = StorageInfoManager.Get(type, number);
+            si.total += num;
+            si.checksum = StorageInfo.CreateCheckSum(si);
         }
 
         /// <summary>

@@ -4,10 +4,8 @@ using LanreBex;
 using Xunit;
 
 /// <summary>Taps on the map, the centre panel's buttons and edit mode (issue 7), through the player.</summary>
-public class EditTests : IDisposable
+public class EditTests
 {
-    public void Dispose() => GameTests.Fresh();
-
     // The first map: the shrine (4x4x10) at (14,8,1) with pbi 1, a torii (1x1x1) at (16,20,1) with pbi 2.
     static Main Start(string dir, out Player p)
     {
@@ -97,7 +95,7 @@ public class EditTests : IDisposable
         p.Click("EditDeleteBtnListener");
         PutBuildingManager.putBuildings[2].level = 4;    // kept on the storage stack
         Tap(p, main, 16, 20, 1);
-        Assert.Null(At(main, 16, 20, 1));
+        Assert.True(GameTests.Until(p, () => At(main, 16, 20, 1) == null, 1));
         Assert.Equal(count + 1, Count());
 
         p.Click("EditDeleteBtnListener");
@@ -106,6 +104,7 @@ public class EditTests : IDisposable
         GameTests.Run(p, StorageManager.OnClickChipPlate(3, 13, 0, 0));
         Assert.Equal(6, main.currentMode);
         Tap(p, main, 10, 20, 1);
+        Assert.True(GameTests.Until(p, () => At(main, 10, 20, 1) != null, 1));
         Assert.StartsWith("3_13_0 pbi ", At(main, 10, 20, 1));
         Assert.Equal(4, PutBuildingManager.putBuildings[main.mapChips[main.GetMci(10, 20, 1)].pbi].level);
         Assert.Equal(count, Count());
@@ -136,6 +135,7 @@ public class EditTests : IDisposable
 
         PutCount.counts[grade] = put;
         Tap(p, main, 10, 20, 1);
+        Assert.True(GameTests.Until(p, () => At(main, 10, 20, 1) != null, 1));
         Assert.Equal("rectWhite", red.sprite.name);
         Assert.StartsWith("3_13_0 pbi ", At(main, 10, 20, 1));
         Assert.Equal((0, put + 1), (torii.count, PutCount.counts[grade]));

@@ -1,44 +1,18 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using LanreBex;
 using UniRx.Async;
 using Xunit;
 
 /// <summary>Main (issue 5) through the player: a new game, a second start, the map in memory, the modes, a battle.</summary>
-public class GameTests : IDisposable
+public class GameTests
 {
-    /// <summary>
-    /// A game started in this process is not a new process (Player's FreshStatics re-runs no type
-    /// initializer on .NET 10): what a new game reads from statics before its files (the base info
-    /// a missing bi.bytes is written from, UiManager's parts and digit lists, built once, the
-    /// characters, the arrivals, the water) is put back as a new process has it, before each
-    /// start and after each test.
-    /// </summary>
-    internal static void Fresh()
-    {
-        BaseInfoManager.jinjaLv = BaseInfoManager._jinjaLv = 1;
-        BaseInfoManager.shrineLv = BaseInfoManager._shrineLv = 1;
-        BaseInfoManager.coin = BaseInfoManager._coin = 0;
-        BaseInfoManager.prayer = BaseInfoManager._prayer = 0;
-        BaseInfoManager.orb = BaseInfoManager._orb = 1;
-        BaseInfoManager.diamond = BaseInfoManager._diamond = 20;
-        foreach (var name in new[] { "partsList", "partsStateList", "numbersList", "numbersParents" })
-            typeof(UiManager).GetField(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).SetValue(null, null);
-        CharacterManager.DeleteAll();
-        WorshiperManager.comingCount = 1;
-        WorshiperManager.entryWait = 0;
-        WorshiperManager.nextIndex = 0;
-        WaterManager.Clear();
-    }
-
-    public void Dispose() => Fresh();
-
+    /// <summary>Starts a game on dir.</summary>
     internal static Main Start(string dir, out Player p)
     {
-        Fresh();
         p = new Player(dir);
         p.Start();
         return EnterManager.main;
@@ -46,17 +20,21 @@ public class GameTests : IDisposable
 
     internal static string NewDir() => Directory.CreateTempSubdirectory("game").FullName;
 
-    /// <summary>Runs a second of frames at a time until cond holds, at most seconds times.</summary>
+    /// <summary>
+    /// Runs frames until cond holds: at most seconds of game time, and at least 5 s of the clock
+    /// when it does not (saves and loads complete on the clock, not by frames).
+    /// </summary>
     internal static bool Until(Player p, Func<bool> cond, int seconds)
     {
-        for (int i = 0; i < seconds && !cond(); i++) p.Frames(60);
+        var clock = Stopwatch.StartNew();
+        for (int i = 0; !cond() && (i < seconds * 60 || clock.ElapsedMilliseconds < 5000); i++) p.Frames(1);
         return cond();
     }
 
     internal static void Run(Player p, UniTask task)
     {
         var a = task.GetAwaiter();
-        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
+        Until(p, () => a.IsCompleted, 10);
         a.GetResult();
     }
 

@@ -24,17 +24,10 @@ public class StaffBuildingTests
         return EnterManager.main;
     }
 
-    /// <summary>
-    /// A new game in a new data folder. The base info a new process starts with is set first: on
-    /// this runtime the player's reset of the game's statics (TypeInitializer.Invoke) leaves them
-    /// as the last game left them, and a new save is written from them.
-    /// </summary>
+    /// <summary>A new game in a new data folder.</summary>
     static Player NewGame()
     {
         var p = new Player(Directory.CreateTempSubdirectory("staff").FullName);
-        BaseInfoManager.jinjaLv = BaseInfoManager.shrineLv = 1;
-        BaseInfoManager.shrineMaxLv = 15;
-        (BaseInfoManager.coin, BaseInfoManager.prayer, BaseInfoManager.orb, BaseInfoManager.diamond) = (0, 0, 1, 20);
         p.Start();
         return p;
     }

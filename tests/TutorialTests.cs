@@ -4,10 +4,8 @@ using LanreBex;
 using Xunit;
 
 /// <summary>The tutorial (issue 6), played through the player from a new game.</summary>
-public class TutorialTests : IDisposable
+public class TutorialTests
 {
-    public void Dispose() => GameTests.Fresh();
-
     [Fact]
     public void TutorialRunsStepByStepToTheEndAndIsSaved()
     {
@@ -17,16 +15,12 @@ public class TutorialTests : IDisposable
         // Every step the game passes through, with the arrows (1-4) shown at it.
         string Arrows() => "" + (main.tutorialArrow1.activeSelf ? 1 : 0) + (main.tutorialArrow2.activeSelf ? 1 : 0) + (main.tutorialArrow3.activeSelf ? 1 : 0) + (main.tutorialArrow4.activeSelf ? 1 : 0);
         var steps = new List<string> { TutorialManager.tutorialStep + " " + Arrows() };
-        bool Until(Func<bool> cond, int seconds)
+        bool Until(Func<bool> cond, int seconds) => GameTests.Until(p, () =>
         {
-            for (int i = 0; i < seconds * 60 && !cond(); i++)
-            {
-                p.Frames(1);
-                string s = TutorialManager.tutorialStep + " " + Arrows();
-                if (s != steps[^1]) steps.Add(s);
-            }
+            string s = TutorialManager.tutorialStep + " " + Arrows();
+            if (s != steps[^1]) steps.Add(s);
             return cond();
-        }
+        }, seconds);
 
         Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_1_1, 2));
         Assert.Equal(TextManager.Get(249), main.messageText.text);

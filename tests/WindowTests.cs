@@ -276,6 +276,7 @@ public class WindowTests
 
         try
         {
+            PurchaseManager.Init(main);    // as the shop does when it opens
             StandInStore.CompleteNextPurchase();
             p.Call("ShopManager.OnClickShopBtn", ShopManager.ITEM_NUMBER_SPEED_10.ToString());
             p.Frames(5);

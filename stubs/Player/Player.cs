@@ -33,7 +33,7 @@ public class Player
 
     /// <summary>
     /// A new player is a new process: the game's static fields of plain values (numbers, enums,
-    /// dates, strings, arrays of them) and its empty collections get back the values they had
+    /// dates, strings, arrays of them), its empty collections and its null fields get back the values they had
     /// before the first game, so a second game in one test run starts as a fresh one. Their
     /// initial values are read once, before the first game (Grade.Init first, as Main.Start does,
     /// since reading them builds the object catalogues, which are kept).
@@ -55,6 +55,7 @@ public class Player
                     if (type.IsValueType || type == typeof(string)) initial[f] = v;
                     else if (v is Array a && type.GetElementType().IsValueType) initial[f] = a.Clone();
                     else if (v is System.Collections.ICollection c && c.Count == 0 && type.GetConstructor(Type.EmptyTypes) != null) initial[f] = type;
+                    else if (v == null) initial[f] = DBNull.Value;
                 }
             }
             return;
@@ -63,6 +64,7 @@ public class Player
         {
             if (v is Array a) f.SetValue(null, a.Clone());
             else if (v is Type type) f.SetValue(null, Activator.CreateInstance(type));
+            else if (v is DBNull) f.SetValue(null, null);
             else f.SetValue(null, v);
         }
     }
