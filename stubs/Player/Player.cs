@@ -162,6 +162,7 @@ public class Player
         }
         if (update) foreach (var b in Behaviours()) Invoke(b, "Update");
         MonoBehaviour.StepCoroutines();
+        GameThread.Settle(50);
         GameThread.EndFrame();
         Input.EndFrame();
         Time.time += Time.deltaTime;

@@ -38,10 +38,17 @@ namespace UniRx.Async {
 
         public static AsyncUniTaskMethodBuilder Create() => new AsyncUniTaskMethodBuilder { inner = AsyncTaskMethodBuilder.Create() };
         public UniTask Task => new UniTask(inner.Task);
-        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => inner.Start(ref stateMachine);
+        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine {
+            GameThread.Began();
+            inner.Start(ref stateMachine);
+        }
         public void SetStateMachine(IAsyncStateMachine stateMachine) => inner.SetStateMachine(stateMachine);
-        public void SetResult() => inner.SetResult();
+        public void SetResult() {
+            GameThread.Ended();
+            inner.SetResult();
+        }
         public void SetException(Exception exception) {
+            GameThread.Ended();
             inner.SetException(exception);
             GameThread.Faulted(inner.Task, exception);
         }
@@ -56,10 +63,17 @@ namespace UniRx.Async {
 
         public static AsyncUniTaskMethodBuilder<T> Create() => new AsyncUniTaskMethodBuilder<T> { inner = AsyncTaskMethodBuilder<T>.Create() };
         public UniTask<T> Task => new UniTask<T>(inner.Task);
-        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine => inner.Start(ref stateMachine);
+        public void Start<TStateMachine>(ref TStateMachine stateMachine) where TStateMachine : IAsyncStateMachine {
+            GameThread.Began();
+            inner.Start(ref stateMachine);
+        }
         public void SetStateMachine(IAsyncStateMachine stateMachine) => inner.SetStateMachine(stateMachine);
-        public void SetResult(T result) => inner.SetResult(result);
+        public void SetResult(T result) {
+            GameThread.Ended();
+            inner.SetResult(result);
+        }
         public void SetException(Exception exception) {
+            GameThread.Ended();
             inner.SetException(exception);
             GameThread.Faulted(inner.Task, exception);
         }
@@ -73,11 +87,33 @@ namespace UniRx.Async {
     public static class GameThread {
         sealed class Context : SynchronizationContext {
             internal readonly Queue<(SendOrPostCallback callback, object state)> queue = new Queue<(SendOrPostCallback, object)>();
-            public override void Post(SendOrPostCallback d, object state) { lock (queue) queue.Enqueue((d, state)); }
+            public override void Post(SendOrPostCallback d, object state) {
+                lock (queue) queue.Enqueue((d, state));
+                posted.Set();
+            }
             public override SynchronizationContext CreateCopy() => this;
         }
 
         static Context context;
+        static readonly AutoResetEvent posted = new AutoResetEvent(false);
+        static int running;     // UniTask methods begun and not yet ended
+
+        internal static void Began() => Interlocked.Increment(ref running);
+        internal static void Ended() => Interlocked.Decrement(ref running);
+
+        // End of a frame: while a UniTask method waits on other threads' work (file or network I/O)
+        // and nothing is queued or frame-bound, waits up to timeoutMs for that work to come back, so
+        // frames keep pace with I/O as they would in real time.
+        public static void Settle(int timeoutMs) {
+            Context c = context;
+            if (c == null) return;
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (Volatile.Read(ref running) > 0 && DateTime.UtcNow < end) {
+                lock (c.queue) if (c.queue.Count > 0) return;
+                lock (waits) if (waits.Count > 0) return;
+                posted.WaitOne(1);
+            }
+        }
         static readonly List<(int frame, TaskCompletionSource done)> waits = new List<(int, TaskCompletionSource)>();
         static readonly ConditionalWeakTable<Task, object> awaited = new ConditionalWeakTable<Task, object>();
 
