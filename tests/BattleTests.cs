@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using KanKikuchi.AudioManager;
 using LanreBex;
@@ -12,16 +11,7 @@ public class BattleTests
     /// battles at x6 (the speed window's third choice).</summary>
     static Player AfterTutorial(out string dir, int level = 1)
     {
-        dir = Directory.CreateTempSubdirectory("battle").FullName;
-        new Player(dir).Start();
-        TutorialManager.tutorialStep = 100;
-        FlagManager.SetTutorialStep(100);
-        FlagManager.CheckAndSaveSync();
-        BaseInfoManager.SetLevel(level);
-        BaseInfoManager.CheckAndSaveSync();
-        var p = new Player(dir);
-        p.Start();
-        p.Frames(10);
+        var p = Play.AfterTutorial(out dir, level);
         BattleManager.SetBattleSpeed(2);
         return p;
     }
@@ -29,13 +19,6 @@ public class BattleTests
     static Player AfterTutorial(int level = 1) => AfterTutorial(out _, level);
 
     static Main main => EnterManager.main;
-
-    /// <summary>Runs frames until the condition holds (saves and loads run on the thread pool between frames).</summary>
-    static void Until(Player p, Func<bool> done, int max = 4000)
-    {
-        for (int i = 0; i < max && !done(); i++) p.Frames(1);
-        Assert.True(done());
-    }
 
     /// <summary>The message window's text, when it is shown.</summary>
     static string Message(Player p) => main.messagePlate.activeSelf ? main.messageText.text : null;
@@ -53,7 +36,7 @@ public class BattleTests
     /// Frames until a won battle's gene window is open and the win's saves are done (they end with
     /// the battle buttons going; frames here outrun the files, which the 1.1 s level-up display covers in play).
     /// </summary>
-    static void Won(Player p) => Until(p, () => GeneWindow.state == GeneWindow.STATE_STOP
+    static void Won(Player p) => Play.Until(p, () => GeneWindow.state == GeneWindow.STATE_STOP
         && UiManager.partsStateList[UiManager.TYPE_BATTLE_RIGHT_PARTS] != UiManager.UI_STATE_STOP);
 
     static void Win(Player p)
@@ -73,7 +56,7 @@ public class BattleTests
         Assert.Equal(Main.bgmKeys[3], BGMManager.Instance.Key);
 
         // After the wait the normal enemy enters at the gate, its life bar full.
-        Until(p, () => Enemy() != null);
+        Play.Until(p, () => Enemy() != null);
         Assert.Same(BattleManager.enemys[BattleManager.INDEX_NORMAL_ENEMY], Enemy());
         Assert.Equal(EnterManager.mapPos, Main.GameToMap(Enemy().gamePos));
         Assert.Equal(75, BattleManager.enemyLife);
@@ -90,7 +73,7 @@ public class BattleTests
 
         // Saved before the window opened: a restart keeps the level and the pending gene.
         p.Quit();
-        new Player(dir).Start();
+        Play.Start(dir, out _);
         Assert.Equal((2, 1), (BaseInfoManager.jinjaLv, (int)BaseInfoManager.geneLevel));
     }
 
@@ -120,7 +103,7 @@ public class BattleTests
         {
             int hint = 131 + BattleManager.defeatCount % 3;
             Assert.True(p.Click("BattleBtnListener"));
-            Until(p, () => main.currentMode == 0);
+            Play.Until(p, () => main.currentMode == 0);
             Assert.Equal(TextManager.Get(hint), Message(p));
             Assert.Equal(30, BaseInfoManager.jinjaLv);
             Assert.Null(Enemy());
@@ -135,8 +118,7 @@ public class BattleTests
     [Fact]
     public void BattleRefusedDuringTheTutorialAndWithoutTheGate()
     {
-        var p = new Player(Directory.CreateTempSubdirectory("battle").FullName);
-        p.Start();
+        Play.Start(out var p);
         p.Frames(10);
         TutorialManager.tutorialStep = TutorialManager.STEP_2_0;
         Assert.True(p.Click("BattleBtnListener"));
@@ -158,7 +140,7 @@ public class BattleTests
     {
         var p = AfterTutorial();
         Assert.True(p.Click("BattleBtnListener"));
-        Until(p, () => Enemy() != null);
+        Play.Until(p, () => Enemy() != null);
 
         Assert.True(p.Click("BattleCloseBtnListener"));
         Assert.Equal(0, main.currentMode);
@@ -184,7 +166,7 @@ public class BattleTests
         Assert.Equal(GeneWindow.STATE_STOP, GeneWindow.state);
 
         Assert.True(p.Click("geneBtn2"));
-        Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT && BaseInfoManager.geneLevel == 0);
+        Play.Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT && BaseInfoManager.geneLevel == 0);
         Assert.Same(teahouse, GeneWindow.resultMog);
         Assert.Equal(count + 1, StorageInfoManager.Get(3, 31).count);
         Assert.Contains("Main/geneResult/selectorPrefab(Clone): sprite 3_31_0_0_0_0_0", p.Show("geneResult"));
@@ -194,7 +176,7 @@ public class BattleTests
         Assert.Contains(p.Texts(), t => t.StartsWith("Main/buildingPlate/") && t.EndsWith(" 18,000"));    // its coin an hour
 
         Assert.True(p.Click("geneBtn4"));
-        Until(p, () => GeneWindow.state == GeneWindow.STATE_DELETED);
+        Play.Until(p, () => GeneWindow.state == GeneWindow.STATE_DELETED);
         Assert.Equal(0, main.currentMode);
         Assert.False(main.genePlate.activeSelf);
         Assert.Empty(p.Errors);
@@ -206,19 +188,17 @@ public class BattleTests
         var p = AfterTutorial();
         Win(p);
         Assert.True(p.Click("geneBtn2"));
-        Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT);
+        Play.Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT);
         var stored = StorageInfoManager.Get(3, 31);
 
         Assert.True(p.Click("geneBtn3"));
-        Until(p, () => main.currentMode == 6);
+        Play.Until(p, () => main.currentMode == 6);
         Assert.Same(GeneWindow.resultMog.mos[0], main.selectedMapObject);
         Assert.Same(stored, main.selectedStorageInfo);
         Assert.Null(Enemy());
 
-        var w = Main.MapToWorld(20, 16, main.baseZ, 0);
-        var c = main.mainCamera.transform.position;
-        p.Tap(540 + (w.x - c.x) * main.pixelsPerUnit, 960 + (w.y - c.y) * main.pixelsPerUnit);
-        Until(p, () => stored.count == 0);
+        Play.Tap(p, main, 20, 16, main.baseZ);
+        Play.Until(p, () => stored.count == 0);
         Assert.Same(main.selectedMapObject.mog, main.mapChips[main.GetMci(20, 16, main.baseZ)].mo.mog);
         Assert.Empty(p.Errors);
     }
@@ -233,7 +213,7 @@ public class BattleTests
             (GeneManager.GetDropKind(50), GeneManager.GetDropKind(100), GeneManager.GetDropKind(150)));
         Assert.Equal(GeneManager.DROP_N, GeneManager.GetDropKind(100, 1));    // events: no guarantee
 
-        new Player(Directory.CreateTempSubdirectory("battle").FullName).Start();
+        Play.Start(out _);
         Assert.Same(MapObjectGroups.Get(3, 31), GeneManager.GetResult(1, 0));
         for (int i = 0; i < 200; i++)
         {
@@ -299,7 +279,7 @@ public class BattleTests
         Assert.True(p.Click("eventSelectBtn2"));
         Assert.Equal((Main.BATTLE_MODE, 1), (main.currentMode, BattleManager.battleEventNumber));
         Assert.Equal(MaterialManager.GetEnemyLife(1, 1), BattleManager.enemyLife);
-        Until(p, () => Enemy() != null);
+        Play.Until(p, () => Enemy() != null);
         Assert.Same(BattleManager.enemys[BattleManager.INDEX_EVENT_1_ENEMY], Enemy());
         Assert.False(main.eventSelectPlate.activeSelf);
 
@@ -309,9 +289,9 @@ public class BattleTests
         Assert.Equal(string.Format(TextManager.Get(319), 15), main.geneHelp1Text.text);
         Assert.Equal(1, FlagManager.GetGeneEventNumber());
         p.Click("geneBtn2");
-        Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT && FlagManager.GetGeneEventNumber() == 0);
+        Play.Until(p, () => GeneWindow.mode == GeneWindow.GENE_MODE_RESULT && FlagManager.GetGeneEventNumber() == 0);
         p.Click("geneBtn4");
-        Until(p, () => GeneWindow.state == GeneWindow.STATE_DELETED);
+        Play.Until(p, () => GeneWindow.state == GeneWindow.STATE_DELETED);
 
         // The second: the ad ticket.
         Assert.True(p.Click("EventBtnListener"));

@@ -1,27 +1,11 @@
 using System;
 using System.IO;
 using LanreBex;
-using UniRx.Async;
 using Xunit;
 
 /// <summary>Texts, the flag and worker save files, the map object catalogue, and names joined in issue 3.</summary>
 public class CoreTests
 {
-    static Main StartGame(out Player p)
-    {
-        p = new Player(Directory.CreateTempSubdirectory("core").FullName);
-        p.Start();
-        return EnterManager.main;
-    }
-
-    /// <summary>Runs frames until the task is done, then returns or throws as it did.</summary>
-    static void Run(Player p, UniTask task)
-    {
-        var a = task.GetAwaiter();
-        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
-        a.GetResult();
-    }
-
     static string DataFile(string name) => Path.Combine(UnityEngine.Application.persistentDataPath, name);
 
     [Fact]
@@ -53,57 +37,57 @@ public class CoreTests
     [Fact]
     public void FlagsSaveAndReloadAndUseBackupWhenMainFileHasWrongLength()
     {
-        StartGame(out var p);
+        Play.Start(out var p);
         FlagManager.SetHoohCount(200);
         FlagManager.SetTutorialStep(TutorialManager.STEP_2_3);
         FlagManager.SetEventTicketM(1234);
-        Run(p, FlagManager.SaveToLocal());
+        Play.Run(p, FlagManager.SaveToLocal());
         Assert.Equal(FlagManager.TMP_DATA_LEN, new FileInfo(DataFile("f.bytes")).Length);
 
         FlagManager.Clear();
-        Run(p, FlagManager.LoadFromLocal());
+        Play.Run(p, FlagManager.LoadFromLocal());
         Assert.Equal((200, TutorialManager.STEP_2_3, 1234), (FlagManager.GetHoohCount(), FlagManager.GetTutorialStep(), FlagManager.GetEventTicketM()));
 
         // A short main file: the backup is read (saved again with other values first, so neither
         // the files nor the save buffer hold the backup's values).
         var backup = File.ReadAllBytes(DataFile("f_.bytes"));
         FlagManager.SetHoohCount(7);
-        Run(p, FlagManager.SaveToLocal());
+        Play.Run(p, FlagManager.SaveToLocal());
         File.WriteAllBytes(DataFile("f_.bytes"), backup);
         File.WriteAllBytes(DataFile("f.bytes"), new byte[20]);
         FlagManager.Clear();
-        Run(p, FlagManager.LoadFromLocal());
+        Play.Run(p, FlagManager.LoadFromLocal());
         Assert.Equal((200, TutorialManager.STEP_2_3, 1234), (FlagManager.GetHoohCount(), FlagManager.GetTutorialStep(), FlagManager.GetEventTicketM()));
     }
 
     [Fact]
     public void TamperedFlagFileIsRejectedByChecksum()
     {
-        StartGame(out var p);
-        Run(p, FlagManager.SaveToLocal());
+        Play.Start(out var p);
+        Play.Run(p, FlagManager.SaveToLocal());
         var data = File.ReadAllBytes(DataFile("f.bytes"));
         data[9 + FlagManager.FLAG_INDEX_HOOH_COUNT] = 99;    // version(1) + checksum(8), then the flags
         File.WriteAllBytes(DataFile("f.bytes"), data);
 
-        var e = Assert.ThrowsAny<Exception>(() => Run(p, FlagManager.LoadFromLocal()));
+        var e = Assert.ThrowsAny<Exception>(() => Play.Run(p, FlagManager.LoadFromLocal()));
         Assert.Equal("f is invalid.", e.Message);
     }
 
     [Fact]
     public void WorkerRecordsRoundTripAndTamperedRecordIsRejected()
     {
-        StartGame(out var p);
+        Play.Start(out var p);
         var done = new DateTime(2030, 1, 2, 3, 4, 5, DateTimeKind.Utc);
         var w = WorkerManager.workers[2];
         w.mapNumber = 1;
         w.pbi = 5;
         w.completeDateTime = done;
-        Run(p, WorkerManager.SaveToLocal());
+        Play.Run(p, WorkerManager.SaveToLocal());
         Assert.Equal(WorkerManager.WORKERS_LEN * 33, new FileInfo(DataFile("wk.bytes")).Length);
 
         w.Release();
         WorkerManager.workers[1].unlock = 0;
-        Run(p, WorkerManager.LoadFromLocal());
+        Play.Run(p, WorkerManager.LoadFromLocal());
         Assert.Equal((2, 1, 1, 5, done), (w.index, w.unlock, w.mapNumber, w.pbi, w.completeDateTime));
         Assert.Equal(1, WorkerManager.workers[1].unlock);
 
@@ -112,14 +96,14 @@ public class CoreTests
         var data = File.ReadAllBytes(DataFile("wk.bytes"));
         BitConverter.GetBytes(done.AddHours(-1).ToBinary()).CopyTo(data, 2 * 33 + 1 + 8 + 16);
         File.WriteAllBytes(DataFile("wk.bytes"), data);
-        var e = Assert.ThrowsAny<Exception>(() => Run(p, WorkerManager.LoadFromLocal()));
+        var e = Assert.ThrowsAny<Exception>(() => Play.Run(p, WorkerManager.LoadFromLocal()));
         Assert.Equal("wk is invalid.", e.Message);
     }
 
     [Fact]
     public void MapObjectsHoldEveryGroupAndDirection()
     {
-        StartGame(out _);
+        Play.Start(out _);
         int count = 0;
         foreach (var mog in MapObjectGroups.mapObjectGroups.Values)
         {
@@ -143,7 +127,7 @@ public class CoreTests
     [Fact]
     public void ShrineCoinRisesFivePercentWhenKannushiUnlocksCoin5()
     {
-        StartGame(out _);
+        Play.Start(out _);
         var shrine = MapObjectGroups.mapObjectGroups["3_4"];
         var kannushi = StaffManager.staffs[StaffManager.STAFF_NUMBER_KANNUSHI];
 
@@ -159,7 +143,7 @@ public class CoreTests
     [Fact]
     public void StaffAndRollButtonsRefuseUntilTutorialFinished()
     {
-        var main = StartGame(out var p);
+        var main = Play.Start(out var p);
         string locked = TextManager.Get(TextManager.INDEX_LOCK_BTN_1);
         Assert.NotEqual(TutorialManager.STEP_ALL_FINISHED, TutorialManager.tutorialStep);
 

@@ -9,7 +9,7 @@ public class EditTests
     // The first map: the shrine (4x4x10) at (14,8,1) with pbi 1, a torii (1x1x1) at (16,20,1) with pbi 2.
     static Main Start(string dir, out Player p)
     {
-        var main = GameTests.Start(dir, out p);
+        var main = Play.Start(dir, out p);
         TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
         return main;
     }
@@ -20,17 +20,11 @@ public class EditTests
         return mc == null ? null : mc.mo.type + "_" + mc.mo.number + "_" + mc.mo.direction + " pbi " + mc.pbi;
     }
 
-    static void Tap(Player p, Main main, int x, int y, int z)
-    {
-        GameTests.Tap(p, main, x, y, z);
-        p.Frames(10);
-    }
-
     [Fact]
     public void TappedShrineShowsItsWindowAndLevelsUpWhenTheBuilderFinishes()
     {
-        var main = Start(GameTests.NewDir(), out var p);
-        Tap(p, main, 15, 9, 1);
+        var main = Start(Play.NewDir(), out var p);
+        Play.Tap(p, main, 15, 9, 1, 10);
         Assert.True(main.tapObjectInfo.mc.mo.isShrine());
         Assert.Equal(UiManager.UI_STATE_STOP, UiManager.partsStateList[UiManager.TYPE_CENTER_PARTS]);
 
@@ -44,16 +38,16 @@ public class EditTests
         BaseInfoManager.SetPrayer(1e6);
         double need = MaterialManager.GetLevelUpMaterialNum(2, main.tapObjectInfo.mc.mo.mog.grade);
         p.Click("LevelUpBtnListener");
-        Assert.True(GameTests.Until(p, () => BaseInfoManager.coin + BaseInfoManager.prayer < 2e6, 2));
+        Play.Until(p, () => BaseInfoManager.coin + BaseInfoManager.prayer < 2e6, 2);
         Assert.Equal(2e6 - need, BaseInfoManager.coin + BaseInfoManager.prayer);
         // The builder takes 5 s of the clock: move it on.
         Assert.Equal(1, pb.level);
         WorkerManager.workers[pb.workerIndex].completeDateTime = DateTime.UtcNow;
-        Assert.True(GameTests.Until(p, () => pb.level == 2, 2));
+        Play.Until(p, () => pb.level == 2, 2);
         Assert.Equal((0, 2), (pb.workerIndex, BaseInfoManager.shrineLv));
 
         // A tap on nothing ends the panel.
-        Tap(p, main, 3, 28, 1);
+        Play.Tap(p, main, 3, 28, 1, 10);
         Assert.Null(main.tapObjectInfo);
         Assert.Equal(UiManager.UI_STATE_DELETED, UiManager.partsStateList[UiManager.TYPE_CENTER_PARTS]);
         Assert.Empty(p.Errors);
@@ -62,19 +56,19 @@ public class EditTests
     [Fact]
     public void MovedAndRotatedToriiKeepsItsPbiAndIsThereAfterRestart()
     {
-        string dir = GameTests.NewDir();
+        string dir = Play.NewDir();
         var main = Start(dir, out var p);
-        Tap(p, main, 16, 20, 1);
+        Play.Tap(p, main, 16, 20, 1, 10);
         p.Click("MoveBtnListener");
         Assert.Equal(6, main.currentMode);
         p.Click("RollBtnListener");
         Assert.Equal("3_13_1 pbi 2", At(main, 16, 20, 1));
-        Tap(p, main, 20, 16, 1);
+        Play.Tap(p, main, 20, 16, 1, 10);
         Assert.Null(At(main, 16, 20, 1));
         Assert.Equal("3_13_1 pbi 2", At(main, 20, 16, 1));
         Assert.Equal(main.GetMci(20, 16, 1), PutBuildingManager.putBuildings[2].mci);
         p.Click("EditCloseBtnListener");
-        Assert.True(GameTests.Until(p, () => main.currentMode == 0, 5));
+        Play.Until(p, () => main.currentMode == 0, 5);
         Assert.Empty(p.Errors);
         p.Quit();
 
@@ -87,24 +81,24 @@ public class EditTests
     [Fact]
     public void DeletedToriiGoesToStorageAndIsPutBackFromThere()
     {
-        var main = Start(GameTests.NewDir(), out var p);
+        var main = Start(Play.NewDir(), out var p);
         int Count() => StorageInfoManager.Get(3, 13).count;
         int count = Count();
         p.Click("StorageBtnListener");
         p.Click("StorageCloseBtnListener");
         p.Click("EditDeleteBtnListener");
         PutBuildingManager.putBuildings[2].level = 4;    // kept on the storage stack
-        Tap(p, main, 16, 20, 1);
-        Assert.True(GameTests.Until(p, () => At(main, 16, 20, 1) == null, 1));
+        Play.Tap(p, main, 16, 20, 1, 10);
+        Play.Until(p, () => At(main, 16, 20, 1) == null, 1);
         Assert.Equal(count + 1, Count());
 
         p.Click("EditDeleteBtnListener");
         p.Click("StorageBtnListener2");
-        Assert.True(GameTests.Until(p, () => main.currentMode == 7, 5));
-        GameTests.Run(p, StorageManager.OnClickChipPlate(3, 13, 0, 0));
+        Play.Until(p, () => main.currentMode == 7, 5);
+        Play.Run(p, StorageManager.OnClickChipPlate(3, 13, 0, 0));
         Assert.Equal(6, main.currentMode);
-        Tap(p, main, 10, 20, 1);
-        Assert.True(GameTests.Until(p, () => At(main, 10, 20, 1) != null, 1));
+        Play.Tap(p, main, 10, 20, 1, 10);
+        Play.Until(p, () => At(main, 10, 20, 1) != null, 1);
         Assert.StartsWith("3_13_0 pbi ", At(main, 10, 20, 1));
         Assert.Equal(4, PutBuildingManager.putBuildings[main.mapChips[main.GetMci(10, 20, 1)].pbi].level);
         Assert.Equal(count, Count());
@@ -114,33 +108,33 @@ public class EditTests
     [Fact]
     public void PutFromStorageIsRefusedWhereItDoesNotFitOverTheGradeLimitAndWithNoneLeft()
     {
-        var main = Start(GameTests.NewDir(), out var p);
+        var main = Start(Play.NewDir(), out var p);
         var torii = StorageInfoManager.Get(3, 13);
         torii.Add(1, true);
         p.Click("StorageBtnListener");
-        GameTests.Run(p, StorageManager.OnClickChipPlate(3, 13, 0, 0));
+        Play.Run(p, StorageManager.OnClickChipPlate(3, 13, 0, 0));
         var before = main.mapChips.ToArray();
         var red = MapRect.rects[15 + 9 * 32].GetComponent<UnityEngine.SpriteRenderer>();
 
-        Tap(p, main, 15, 9, 1);    // on the shrine: the torii's cell goes red
+        Play.Tap(p, main, 15, 9, 1, 10);    // on the shrine: the torii's cell goes red
         Assert.Equal("rectRed", red.sprite.name);
         Assert.Equal(before, main.mapChips);
 
         int grade = MapObjects.mapObjects["3_13_0"].mog.grade;
         int put = PutCount.counts[grade];
         PutCount.counts[grade] = PutCount.maxNum[grade];
-        Tap(p, main, 10, 20, 1);
+        Play.Tap(p, main, 10, 20, 1, 10);
         Assert.Equal(before, main.mapChips);
         Assert.Equal(1, torii.count);
 
         PutCount.counts[grade] = put;
-        Tap(p, main, 10, 20, 1);
-        Assert.True(GameTests.Until(p, () => At(main, 10, 20, 1) != null, 1));
+        Play.Tap(p, main, 10, 20, 1, 10);
+        Play.Until(p, () => At(main, 10, 20, 1) != null, 1);
         Assert.Equal("rectWhite", red.sprite.name);
         Assert.StartsWith("3_13_0 pbi ", At(main, 10, 20, 1));
         Assert.Equal((0, put + 1), (torii.count, PutCount.counts[grade]));
 
-        Tap(p, main, 12, 20, 1);
+        Play.Tap(p, main, 12, 20, 1, 10);
         Assert.Null(At(main, 12, 20, 1));
         Assert.Equal((0, put + 1), (torii.count, PutCount.counts[grade]));
         Assert.Empty(p.Errors);

@@ -1,51 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using LanreBex;
-using UniRx.Async;
 using Xunit;
 
 /// <summary>Main (issue 5) through the player: a new game, a second start, the map in memory, the modes, a battle.</summary>
 public class GameTests
 {
-    /// <summary>Starts a game on dir.</summary>
-    internal static Main Start(string dir, out Player p)
-    {
-        p = new Player(dir);
-        p.Start();
-        return EnterManager.main;
-    }
-
-    internal static string NewDir() => Directory.CreateTempSubdirectory("game").FullName;
-
-    /// <summary>
-    /// Runs frames until cond holds: at most seconds of game time, and at least 5 s of the clock
-    /// when it does not (saves and loads complete on the clock, not by frames).
-    /// </summary>
-    internal static bool Until(Player p, Func<bool> cond, int seconds)
-    {
-        var clock = Stopwatch.StartNew();
-        for (int i = 0; !cond() && (i < seconds * 60 || clock.ElapsedMilliseconds < 5000); i++) p.Frames(1);
-        return cond();
-    }
-
-    internal static void Run(Player p, UniTask task)
-    {
-        var a = task.GetAwaiter();
-        Until(p, () => a.IsCompleted, 10);
-        a.GetResult();
-    }
-
-    /// <summary>A tap on the screen point over map cell (x, y, z).</summary>
-    internal static void Tap(Player p, Main main, int x, int y, int z)
-    {
-        var w = Main.MapToWorld(x, y, z, 0);
-        var c = main.mainCamera.transform.position;
-        p.Tap(540 + (w.x - c.x) * main.pixelsPerUnit, 960 + (w.y - c.y) * main.pixelsPerUnit);
-    }
-
     static List<string> Digits(Player p, string panel) =>
         p.Show(panel).Where(l => l.Contains(": sprite numS")).Select(l => l.Substring(l.LastIndexOf(' ') + 1)).ToList();
 
@@ -55,7 +15,7 @@ public class GameTests
     [Fact]
     public void NewGameShowsDefaultHudAndWorshipersArrive()
     {
-        var main = Start(NewDir(), out var p);
+        var main = Play.Start(out var p);
 
         // numS + colour offset + digit: level white (0), orb green (36), diamond blue (48).
         Assert.Equal(new[] { "numS1" }, Digits(p, "levelPanel"));
@@ -64,30 +24,30 @@ public class GameTests
         Assert.Equal(0, main.currentMode);
 
         int coming = WorshiperManager.comingCount;
-        Assert.True(Until(p, () => WorshiperManager.comingCount > coming, 60));
+        Play.Until(p, () => WorshiperManager.comingCount > coming, 60);
         Assert.Empty(p.Errors);
     }
 
     [Fact]
     public void SecondStartLoadsWhatTheFirstSaved()
     {
-        string dir = NewDir();
-        var main = Start(dir, out var p);
+        string dir = Play.NewDir();
+        var main = Play.Start(dir, out var p);
         BaseInfoManager.AddLevel(2);
         BaseInfoManager.SetDiamond(7);
-        Run(p, BaseInfoManager.CheckAndSave());
+        Play.Run(p, BaseInfoManager.CheckAndSave());
         FlagManager.SetTutorialStep(TutorialManager.STEP_2_3);
         FlagManager.CheckAndSaveSync();
         StorageInfoManager.Get(4, 1).Add(3, true);
         main.PutMapObject(MapObjects.mapObjects["4_1_0"], 3, 3, 1, 0, 0);
         main.mainCamera.transform.position += new UnityEngine.Vector3(1f, 2f, 0f);
-        Run(p, MapManager.Save(main.mapChips, BaseInfoManager.mapNumber, main.mainCamera.transform.position.x, main.mainCamera.transform.position.y));
+        Play.Run(p, MapManager.Save(main.mapChips, BaseInfoManager.mapNumber, main.mainCamera.transform.position.x, main.mainCamera.transform.position.y));
         var chips = Chips(main);
         var camera = main.mainCamera.transform.position;
         Assert.Empty(p.Errors);
         p.Quit();
 
-        main = Start(dir, out p);
+        main = Play.Start(dir, out p);
         Assert.Equal(new[] { "numS3" }, Digits(p, "levelPanel"));
         Assert.Equal(new[] { "numS55" }, Digits(p, "diamondPanel"));
         Assert.Equal(TutorialManager.STEP_2_3, TutorialManager.tutorialStep);
@@ -100,7 +60,7 @@ public class GameTests
     [Fact]
     public void PutFillsEveryCellAndRemoveClearsThemAllAndReturnsThePbi()
     {
-        var main = Start(NewDir(), out var p);
+        var main = Play.Start(out var p);
         var shrine = main.mapChips[main.GetMci(14, 8, 1)].mo;
         int Cells() => main.mapChips.Count(mc => mc != null && mc.mo == shrine);
         Assert.Equal((4, 4, 10, 160), (shrine.wx, shrine.wy, shrine.wz, Cells()));
@@ -126,7 +86,7 @@ public class GameTests
     [Fact]
     public void EachModeShowsItsParts()
     {
-        var main = Start(NewDir(), out var p);
+        var main = Play.Start(out var p);
         TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
         void Expect(int mode, params int[] parts)
         {
@@ -148,7 +108,7 @@ public class GameTests
         Assert.True(MapRect.rects[0].activeSelf);
 
         p.Click("EditCloseBtnListener");
-        Assert.True(Until(p, () => main.currentMode == 0, 5));
+        Play.Until(p, () => main.currentMode == 0, 5);
         Expect(0, UiManager.TYPE_LEFT_PARTS, UiManager.TYPE_RIGHT_PARTS);
         Assert.False(MapRect.rects[0].activeSelf);
 
@@ -160,11 +120,11 @@ public class GameTests
     [Fact]
     public void BattleFromTheButtonIsWonAtLevelOne()
     {
-        var main = Start(NewDir(), out var p);
+        var main = Play.Start(out var p);
         TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
         p.Click("BattleBtnListener");
         Assert.Equal(Main.BATTLE_MODE, main.currentMode);
-        Assert.True(Until(p, () => BattleManager.state == BattleManager.STATE_GENE_DISP_START, 120));
+        Play.Until(p, () => BattleManager.state == BattleManager.STATE_GENE_DISP_START, 120);
         Assert.Equal(2, BaseInfoManager.jinjaLv);
         Assert.NotEqual(GeneWindow.STATE_DELETED, GeneWindow.state);    // the gene window opens on the win
         Assert.Equal(1, main.gameSpeed);

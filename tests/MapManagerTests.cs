@@ -2,36 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using LanreBex;
-using UniRx.Async;
 using Xunit;
 
 /// <summary>MapManager on a started game (a fresh data folder: Main.Start makes the first map).</summary>
 public class MapManagerTests
 {
-    static Main StartGame(out Player p)
-    {
-        p = new Player(Directory.CreateTempSubdirectory("map").FullName);
-        p.Start();
-        return EnterManager.main;
-    }
-
-    /// <summary>Runs frames until the task is done, then returns its result or throws its exception.</summary>
-    static void Run(Player p, UniTask task)
-    {
-        var a = task.GetAwaiter();
-        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
-        a.GetResult();
-    }
-
-    static T Run<T>(Player p, UniTask<T> task)
-    {
-        var a = task.GetAwaiter();
-        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
-        return a.GetResult();
-    }
-
-    static void Put(Main main, string key, int x, int y, int z, int pbi = 0) => main.PutMapObject(MapObjects.mapObjects[key], x, y, z, 0, pbi);
-
     /// <summary>Every chip, slot and the camera as text.</summary>
     static List<string> Snapshot(Main main)
     {
@@ -52,18 +27,18 @@ public class MapManagerTests
     {
         Array.Clear(main.mapChips);
         MapManager.cameraX = MapManager.cameraY = 0;
-        Run(p, MapManager.LoadMapFromLocal(main.mapChips, 1));
+        Play.Run(p, MapManager.LoadMapFromLocal(main.mapChips, 1));
     }
 
     [Fact]
     public void SavedMapLoadsBackTheSame()
     {
-        var main = StartGame(out var p);
-        Put(main, "4_1_0", 3, 3, 1);
-        Put(main, "3_1_1", 20, 20, 1, 2);
-        Put(main, "2_1_3", 5, 5, 1);
+        var main = Play.Start(out var p);
+        Play.Put(main, "4_1_0", 3, 3, 1);
+        Play.Put(main, "3_1_1", 20, 20, 1, 2);
+        Play.Put(main, "2_1_3", 5, 5, 1);
         SanpoManager.Set(8, 8, 1, 0);
-        Run(p, MapManager.SaveMapToLocal(main.mapChips, 1, 1.25f, -3.5f));
+        Play.Run(p, MapManager.SaveMapToLocal(main.mapChips, 1, 1.25f, -3.5f));
         var saved = Snapshot(main);
 
         Reload(p, main);
@@ -75,9 +50,9 @@ public class MapManagerTests
     [Fact]
     public void TamperedMapFileFallsBackToBackup()
     {
-        var main = StartGame(out var p);
-        Put(main, "4_1_0", 3, 3, 1);
-        Run(p, MapManager.SaveMapToLocal(main.mapChips, 1, 0, 0));
+        var main = Play.Start(out var p);
+        Play.Put(main, "4_1_0", 3, 3, 1);
+        Play.Run(p, MapManager.SaveMapToLocal(main.mapChips, 1, 0, 0));
         var path = Path.Combine(UnityEngine.Application.persistentDataPath, "map_1.bytes");
         var data = File.ReadAllBytes(path);
         int tree = MapManager.TMP_DATA_LEN - MapManager.CHIP_NUM * MapManager.CHIP_DATA_LEN + main.GetMci(3, 3, 1) * MapManager.CHIP_DATA_LEN;
@@ -93,8 +68,8 @@ public class MapManagerTests
     [Fact]
     public void PuttableRefusesOverlapAndAcceptsSamePbi()
     {
-        var main = StartGame(out var p);
-        Put(main, "3_1_0", 20, 20, 1, 2);
+        var main = Play.Start(out var p);
+        Play.Put(main, "3_1_0", 20, 20, 1, 2);
         var building = MapObjects.mapObjects["3_1_1"];
         var shrine = MapObjects.mapObjects["3_4_1"];
 
@@ -109,9 +84,9 @@ public class MapManagerTests
     [Fact]
     public void PassableStopsAtWallAndClimbsStepFromItsFront()
     {
-        var main = StartGame(out var p);
-        Put(main, "4_1_0", 6, 20, 1);
-        Put(main, "2_1_0", 6, 22, 1);    // direction 0: its front (low side) is -x
+        var main = Play.Start(out var p);
+        Play.Put(main, "4_1_0", 6, 20, 1);
+        Play.Put(main, "2_1_0", 6, 22, 1);    // direction 0: its front (low side) is -x
 
         Assert.True(MapManager.isPassable(5, 20, 1, 2, 2, false, false, true));
         Assert.False(MapManager.isPassable(6, 20, 1, 2, 2, false, false, true));
@@ -125,14 +100,14 @@ public class MapManagerTests
     [Fact]
     public void RemoveAllBuildingTreeMovesThemToStorageKeepingLevels()
     {
-        var main = StartGame(out var p);
+        var main = Play.Start(out var p);
         int pbi = PutBuildingManager.GetUseableIndex();
-        Put(main, "3_1_0", 20, 20, 1, pbi);
+        Play.Put(main, "3_1_0", 20, 20, 1, pbi);
         var pb = PutBuildingManager.putBuildings[pbi];
         pb.level = 7;
         pb.maxLevel = 20;
         pb.mci = main.GetMci(20, 20, 1);
-        Put(main, "4_1_0", 3, 3, 1);
+        Play.Put(main, "4_1_0", 3, 3, 1);
         var building = StorageInfoManager.Get(3, 1);
         var tree = StorageInfoManager.Get(4, 1);
         building.total++;
@@ -140,7 +115,7 @@ public class MapManagerTests
         int buildings = building.count;
         int trees = tree.count;
 
-        Run(p, MapManager.RemoveAllBuildingTree(main.mapChips, 1));
+        Play.Run(p, MapManager.RemoveAllBuildingTree(main.mapChips, 1));
 
         Assert.Null(main.mapChips[main.GetMci(20, 20, 1)]);
         Assert.Null(main.mapChips[main.GetMci(3, 3, 1)]);
@@ -149,7 +124,7 @@ public class MapManagerTests
         Assert.Equal(buildings + 1, building.count);
         Assert.Equal(trees + 1, tree.count);
         Assert.Equal(0, pb.level);
-        var ssi = Run(p, StorageStackManager.Peek(3, 1));
+        var ssi = Play.Run(p, StorageStackManager.Peek(3, 1));
         Assert.Equal(7, ssi.level);
         Assert.Equal(20, ssi.maxLevel);
     }
@@ -157,7 +132,7 @@ public class MapManagerTests
     [Fact]
     public void FirstMapHasRouteFromGateToShrine()
     {
-        var main = StartGame(out var p);
+        var main = Play.Start(out var p);
         Assert.Equal(MapManager.OBJ_TYPE_SHRINE, MapManager.objTypes[MapManager.shrineIndex]);
         Assert.Contains((byte)5, MapManager.objTypes);
         Assert.NotEqual(255, EnterManager.GetRouteDirection());

@@ -4,7 +4,6 @@ using System.IO;
 using com.moogle.gameworks;
 using Game.Managers;
 using LanreBex;
-using UniRx.Async;
 using UnityEngine.Purchasing;
 using Xunit;
 
@@ -15,8 +14,7 @@ public class ShopTests
     /// <summary>A new game past its tutorial, the store forgetting what earlier tests bought.</summary>
     static Player StartGame()
     {
-        var p = new Player(Directory.CreateTempSubdirectory("shop").FullName);
-        p.Start();
+        Play.Start(out var p);
         TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
         StandInStore.Own(null);
         return p;
@@ -41,13 +39,6 @@ public class ShopTests
     }
 
     static string Message(Player p) => p.Texts().Find(t => t.StartsWith("Main/messageText: "));
-
-    static void Run(Player p, UniTask task)
-    {
-        var a = task.GetAwaiter();
-        for (int i = 0; i < 600 && !a.IsCompleted; i++) p.Frames(1);
-        a.GetResult();
-    }
 
     [Fact]
     public void UnpaidPurchaseAndRestoreChangeNothing()
@@ -85,8 +76,8 @@ public class ShopTests
 
         BaseInfoManager.diamond = 0;
         ShopManager.shopItemPurchases[ShopManager.ITEM_NUMBER_DIAMOND_50].totalCount = 0;
-        Run(p, BaseInfoManager.LoadFromLocal());
-        Run(p, ShopManager.LoadFromLocal());
+        Play.Run(p, BaseInfoManager.LoadFromLocal());
+        Play.Run(p, ShopManager.LoadFromLocal());
         Assert.Equal(diamond + 50, BaseInfoManager.diamond);
         Assert.Equal(1, ShopManager.shopItemPurchases[ShopManager.ITEM_NUMBER_DIAMOND_50].totalCount);
         Assert.Empty(p.Errors);
@@ -105,8 +96,8 @@ public class ShopTests
 
         FlagManager.SetWorker4(0);
         WorkerManager.workers[4].unlock = 0;
-        Run(p, FlagManager.LoadFromLocal());
-        Run(p, WorkerManager.LoadFromLocal());
+        Play.Run(p, FlagManager.LoadFromLocal());
+        Play.Run(p, WorkerManager.LoadFromLocal());
         Assert.True(FlagManager.isWorker4());
         Assert.NotEqual(0, WorkerManager.workers[4].unlock);
 
@@ -198,10 +189,10 @@ public class ShopTests
         {
             var p = StartGame();
             int diamond = BaseInfoManager.diamond;
-            Run(p, BaseInfoManager.SaveToRemote());
+            Play.Run(p, BaseInfoManager.SaveToRemote());
             BaseInfoManager.SetDiamond(diamond + 99);
 
-            Run(p, BaseInfoManager.LoadFromRemote());
+            Play.Run(p, BaseInfoManager.LoadFromRemote());
 
             Assert.Equal(diamond, BaseInfoManager.diamond);
             Assert.Empty(p.Errors);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using LanreBex;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -16,40 +15,12 @@ public class StaffBuildingTests
     /// <summary>A new game with the tutorial finished.</summary>
     static Main AfterTutorial(out Player p)
     {
-        p = NewGame();
+        var main = Play.Start(out p);
         TutorialManager.tutorialStep = TutorialManager.STEP_ALL_FINISHED;
         FlagManager.SetTutorialStep(TutorialManager.STEP_ALL_FINISHED);
         FlagManager.CheckAndSaveSync();
         p.Frames(20);
-        return EnterManager.main;
-    }
-
-    /// <summary>A new game in a new data folder.</summary>
-    static Player NewGame()
-    {
-        var p = new Player(Directory.CreateTempSubdirectory("staff").FullName);
-        p.Start();
-        return p;
-    }
-
-    /// <summary>Runs frames (saves finish on other threads) until cond holds.</summary>
-    static void Until(Player p, Func<bool> cond)
-    {
-        for (int i = 0; i < 1000 && !cond(); i++)
-        {
-            p.Frames(1);
-            Thread.Sleep(1);
-        }
-        Assert.True(cond());
-    }
-
-    /// <summary>Taps map cell (x, y, z) in normal or edit mode.</summary>
-    static void TapCell(Player p, Main main, int x, int y, int z)
-    {
-        var w = Main.MapToWorld(x, y, z, 0);
-        var c = main.mainCamera.transform.position;
-        p.Tap(540 + (w.x - c.x) * main.pixelsPerUnit, 960 + (w.y - c.y) * main.pixelsPerUnit);
-        p.Frames(15);
+        return main;
     }
 
     /// <summary>A click on this very object, where several share its name.</summary>
@@ -117,13 +88,13 @@ public class StaffBuildingTests
         Assert.Equal(StaffInfo.IS_LEVELUP, priest.isLevelUp);
         Assert.Matches(@"^00 : 0\d$", priest.levelUpText.text);
         priest.completeDateTime = DateTime.UtcNow.AddSeconds(-1);    // its time has passed
-        Until(p, () => priest.level == 2 && priest.levelUpText.text == TextManager.Get(41));
+        Play.Until(p, () => priest.level == 2 && priest.levelUpText.text == TextManager.Get(41));
 
         Click(p, "staffListBtn1Prefab(Clone)");    // level 3 takes 10 s
         Click(p, "staffListBtn1Prefab(Clone)");    // while it runs: finish with diamonds?
         Assert.Equal(TextManager.Get(17), Message(main));
         Click(p, "messageBtn2");
-        Until(p, () => priest.level == 3);
+        Play.Until(p, () => priest.level == 3);
         Assert.Equal(20 - 1, BaseInfoManager.diamond);
         Assert.Equal(StaffInfo.IS_NOT_LEVELUP, priest.isLevelUp);
         Assert.Empty(p.Errors);
@@ -150,7 +121,7 @@ public class StaffBuildingTests
         CloseMessage(p);
         FlagManager.SetStone(7);
         p.Call("StaffManager.OnClickStaffBtn1", "2");
-        Until(p, () => dog.isLevelUp == StaffInfo.IS_LEVELUP);
+        Play.Until(p, () => dog.isLevelUp == StaffInfo.IS_LEVELUP);
         Assert.Equal(2, FlagManager.GetStone());
 
         var priest = StaffManager.staffs[StaffManager.STAFF_NUMBER_KANNUSHI];
@@ -170,7 +141,7 @@ public class StaffBuildingTests
         Assert.Equal(6, main.currentMode);
         Assert.Same(MapObjects.mapObjects["5_1_0"], main.selectedMapObject);
 
-        TapCell(p, main, 8, 14, 1);
+        Play.Tap(p, main, 8, 14, 1, 15);
         var priest = CharacterManager.GetChara(1);
         Assert.Equal(new Vector3(8, 14, 1), priest.gamePos);
         Assert.Equal((8f, 14f), (MapManager.xs[priest.oi], MapManager.ys[priest.oi]));
@@ -183,11 +154,11 @@ public class StaffBuildingTests
     {
         var main = AfterTutorial(out var p);
         var priest = StaffManager.staffs[StaffManager.STAFF_NUMBER_KANNUSHI];
-        TapCell(p, main, 12, 14, 1);
+        Play.Tap(p, main, 12, 14, 1, 15);
         Assert.Equal(1, main.tapObjectInfo.chara.number);
 
         Click(p, "LevelUpBtnListener");
-        Until(p, () => priest.isLevelUp == StaffInfo.IS_LEVELUP);
+        Play.Until(p, () => priest.isLevelUp == StaffInfo.IS_LEVELUP);
         Click(p, "LevelUpBtnListener");
         Assert.Equal(TextManager.Get(17), Message(main));
         CloseMessage(p);
@@ -202,9 +173,8 @@ public class StaffBuildingTests
     [Fact]
     public void TheTutorialRefusesStaffStorageAndLevelUp()
     {
-        var p = NewGame();
-        var main = EnterManager.main;
-        TapCell(p, main, 16, 20, 1);
+        var main = Play.Start(out var p);
+        Play.Tap(p, main, 16, 20, 1, 15);
         foreach (var listener in new[] { "StaffBtnListener", "StorageBtnListener", "StorageBtnListener2", "LevelUpBtnListener" })
         {
             Click(p, listener);
@@ -225,33 +195,33 @@ public class StaffBuildingTests
         BaseInfoManager.AddCoin(100);
         BaseInfoManager.AddPrayer(100);
 
-        TapCell(p, main, 16, 20, 1);    // the torii: coin
+        Play.Tap(p, main, 16, 20, 1, 15);    // the torii: coin
         Assert.Equal(2, main.tapObjectInfo.mc.pbi);
         Assert.Equal(UiManager.UI_STATE_STOP, UiManager.GetState(UiManager.TYPE_CENTER_PARTS));
         var torii = PutBuildingManager.putBuildings[2];
         double coinCost = MaterialManager.GetLevelUpMaterialNum(2, main.tapObjectInfo.mc.mo.mog.grade);
         Click(p, "LevelUpBtnListener");
-        Until(p, () => BaseInfoManager.coin == 100 - coinCost);
+        Play.Until(p, () => BaseInfoManager.coin == 100 - coinCost);
         Assert.Equal(100, BaseInfoManager.prayer);
         Assert.Equal(1, torii.workerIndex);
 
-        TapCell(p, main, 15, 9, 1);    // the shrine: prayer
+        Play.Tap(p, main, 15, 9, 1, 15);    // the shrine: prayer
         Assert.Equal(1, main.tapObjectInfo.mc.pbi);
         double prayerCost = MaterialManager.GetLevelUpMaterialNum(2, main.tapObjectInfo.mc.mo.mog.grade);
         Click(p, "LevelUpBtnListener");
-        Until(p, () => BaseInfoManager.prayer == 100 - prayerCost);
+        Play.Until(p, () => BaseInfoManager.prayer == 100 - prayerCost);
         var shrine = PutBuildingManager.putBuildings[1];
         Assert.Equal(2, shrine.workerIndex);
         Assert.Equal(0, WorkerManager.GetWorkerNum());
 
         WorkerManager.workers[2].completeDateTime = DateTime.UtcNow.AddSeconds(-1);    // the shrine's time has passed
-        Until(p, () => shrine.level == 2 && BaseInfoManager.shrineLv == 2);
+        Play.Until(p, () => shrine.level == 2 && BaseInfoManager.shrineLv == 2);
 
-        TapCell(p, main, 16, 20, 1);
+        Play.Tap(p, main, 16, 20, 1, 15);
         Click(p, "LevelUpBtnListener");    // the torii still builds: finish with diamonds?
         Assert.Equal(TextManager.Get(17), Message(main));
         Click(p, "messageBtn2");
-        Until(p, () => torii.level == 2 && torii.workerIndex == 0);
+        Play.Until(p, () => torii.level == 2 && torii.workerIndex == 0);
         Assert.Equal(20 - 1, BaseInfoManager.diamond);
         Assert.Equal(2, WorkerManager.GetWorkerNum());
         Assert.Empty(p.Errors);
@@ -261,7 +231,7 @@ public class StaffBuildingTests
     public void BuildingLevelUpIsRefusedWhenShortWithoutFreeBuilderAndAtMaxWithoutOrb()
     {
         var main = AfterTutorial(out var p);
-        TapCell(p, main, 16, 20, 1);
+        Play.Tap(p, main, 16, 20, 1, 15);
         var torii = PutBuildingManager.putBuildings[2];
         double cost = MaterialManager.GetLevelUpMaterialNum(2, main.tapObjectInfo.mc.mo.mog.grade);
 
@@ -293,17 +263,15 @@ public class StaffBuildingTests
         AfterTutorial(out var p);
         BaseInfoManager.shrineLv = BaseInfoManager.shrineMaxLv = 15;
         p.Quit();
-        p = new Player(Application.persistentDataPath);    // the save loaded: the shrine's record takes this map at its first level-up
-        p.Start();
-        var main = EnterManager.main;
-        TapCell(p, main, 15, 9, 1);    // a tap high on the shrine
+        var main = Play.Start(Application.persistentDataPath, out p);    // the save loaded: the shrine's record takes this map at its first level-up
+        Play.Tap(p, main, 15, 9, 1, 15);    // a tap high on the shrine
         Assert.NotEqual(0, main.tapObjectInfo.mc.cz);
 
         Click(p, "LevelUpBtnListener");
         Assert.Equal(TextManager.Get(22), Message(main));
         Click(p, "messageBtn2");
         var shrine = PutBuildingManager.putBuildings[1];
-        Until(p, () => MessageWindow.state == MessageWindow.STATE_DELETED);
+        Play.Until(p, () => MessageWindow.state == MessageWindow.STATE_DELETED);
         Assert.Equal((15, 15 + MaterialManager.MAX_LEVEL_ADD), (shrine.level, shrine.maxLevel));
         Assert.Equal(0d, BaseInfoManager.orb);
         Assert.Equal(main.GetMci(14, 8, 1), shrine.mci);
@@ -351,7 +319,7 @@ public class StaffBuildingTests
         main.StartEditMode();
         Click(p, "StorageBtnListener2", 0);
         Assert.Equal(TextManager.Get(37), main.saveText.text);
-        Until(p, () => main.currentMode == 7 && !StorageBtnListener2.isWorking);
+        Play.Until(p, () => main.currentMode == 7 && !StorageBtnListener2.isWorking);
         Assert.True(File.Exists(map));
         Assert.Empty(p.Errors);
     }
@@ -390,7 +358,7 @@ public class StaffBuildingTests
     {
         var main = AfterTutorial(out var p);
         var priest = CharacterManager.GetChara(1);
-        TapCell(p, main, 12, 14, 1);
+        Play.Tap(p, main, 12, 14, 1, 15);
         Click(p, "SanpoBtnListener");
         Assert.Equal(TextManager.Get(305), Message(main));
         CloseMessage(p);
@@ -401,18 +369,18 @@ public class StaffBuildingTests
         p.Frames(2);
         Press(p, StorageManager.storageViewContents[4].GetChild(1).gameObject);
         Assert.Same(MapObjects.mapObjects["6_6_0"], main.selectedMapObject);
-        TapCell(p, main, 16, 16, 1);
+        Play.Tap(p, main, 16, 16, 1, 15);
         Assert.True(SanpoManager.isExist(16, 16, 1));
         main.StartNormalMode();
 
-        TapCell(p, main, 12, 14, 1);
+        Play.Tap(p, main, 12, 14, 1, 15);
         Click(p, "SanpoBtnListener", 0);
         Assert.Null(Message(main));
-        Until(p, () => Main.GameToMap(priest.gamePos).Equals(new Vector3(16, 16, 1)));
+        Play.Until(p, () => Main.GameToMap(priest.gamePos).Equals(new Vector3(16, 16, 1)));
         Assert.True(SanpoManager.isGoalPos(16, 16, 1));
 
         // Away from home: pulled back with message 306.
-        TapCell(p, main, 16, 16, 1);
+        Play.Tap(p, main, 16, 16, 1, 15);
         Click(p, "SanpoBtnListener");
         Assert.Equal(TextManager.Get(306), Message(main));
         Assert.Equal(new Vector3(12, 14, 1), priest.gamePos);

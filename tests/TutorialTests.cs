@@ -9,20 +9,20 @@ public class TutorialTests
     [Fact]
     public void TutorialRunsStepByStepToTheEndAndIsSaved()
     {
-        string dir = GameTests.NewDir();
-        var main = GameTests.Start(dir, out var p);
+        string dir = Play.NewDir();
+        var main = Play.Start(dir, out var p);
 
         // Every step the game passes through, with the arrows (1-4) shown at it.
         string Arrows() => "" + (main.tutorialArrow1.activeSelf ? 1 : 0) + (main.tutorialArrow2.activeSelf ? 1 : 0) + (main.tutorialArrow3.activeSelf ? 1 : 0) + (main.tutorialArrow4.activeSelf ? 1 : 0);
         var steps = new List<string> { TutorialManager.tutorialStep + " " + Arrows() };
-        bool Until(Func<bool> cond, int seconds) => GameTests.Until(p, () =>
+        void Until(Func<bool> cond, int seconds) => Play.Until(p, () =>
         {
             string s = TutorialManager.tutorialStep + " " + Arrows();
             if (s != steps[^1]) steps.Add(s);
             return cond();
         }, seconds);
 
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_1_1, 2));
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_1_1, 2);
         Assert.Equal(TextManager.Get(249), main.messageText.text);
         p.Click("messageBtn1");
         // A locked button says so instead of opening.
@@ -32,25 +32,25 @@ public class TutorialTests
         p.Click("messageBtn1");
 
         // Two worshipers, then the message pointing at the battle button.
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_1, 120));
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_1, 120);
         Assert.True(WorshiperManager.comingCount >= 2);
         Assert.Equal(TextManager.Get(250), main.messageText.text);
         p.Click("messageBtn1");
 
         p.Click("BattleBtnListener");
-        Assert.True(Until(() => BattleManager.state == BattleManager.STATE_GENE_DISP_START, 120));
+        Until(() => BattleManager.state == BattleManager.STATE_GENE_DISP_START, 120);
         Assert.Equal(2, BaseInfoManager.jinjaLv);
         p.Click("geneBtn2");
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_3, 10));
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_3, 10);
         p.Click("geneBtn3");
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_4, 2));
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_4, 2);
         Assert.Equal(6, main.currentMode);
 
-        GameTests.Tap(p, main, 20, 20, 1);
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_5, 2));
+        Play.Tap(p, main, 20, 20, 1);
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_2_5, 2);
         Assert.True(main.isTutorialPutDone);
         p.Click("EditCloseBtnListener");
-        Assert.True(Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_ALL_FINISHED, 10));
+        Until(() => TutorialManager.tutorialStep == TutorialManager.STEP_ALL_FINISHED, 10);
         Assert.Equal(0, main.currentMode);
         Assert.Equal(TextManager.Get(254), main.messageText.text);
         p.Click("messageBtn1");
@@ -60,7 +60,7 @@ public class TutorialTests
         p.Quit();
 
         // A second start finds the tutorial done: the settings button opens its window.
-        main = GameTests.Start(dir, out p);
+        main = Play.Start(dir, out p);
         Assert.Equal(TutorialManager.STEP_ALL_FINISHED, FlagManager.GetTutorialStep());
         p.Frames(30);
         main.messageText.text = "";

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using LanreBex;
 using UnityEngine.UI;
@@ -9,13 +8,10 @@ public class WaterTests
 {
     static Main StartGame(out Player p)
     {
-        p = new Player(Directory.CreateTempSubdirectory("water").FullName);
-        p.Start();
+        var main = Play.Start(out p);
         WaterManager.Clear();    // static state of the previous test's game
-        return EnterManager.main;
+        return main;
     }
-
-    static void Put(Main main, string key, int x, int y, int z) => main.PutMapObject(MapObjects.mapObjects[key], x, y, z, 0, 0);
 
     static string Icon(Main main) => main.waterBtnIcon.GetComponent<Image>().sprite.name;
 
@@ -24,8 +20,8 @@ public class WaterTests
     {
         var main = StartGame(out var p);
         BaseInfoManager.jinjaLv = 25;
-        Put(main, "6_2_2", 2, 3, 1);    // runs +x
-        Put(main, "4_1_0", 7, 3, 1);
+        Play.Put(main, "6_2_2", 2, 3, 1);    // runs +x
+        Play.Put(main, "4_1_0", 7, 3, 1);
 
         p.Click("WaterBtnListener");
 
@@ -40,7 +36,7 @@ public class WaterTests
     {
         var main = StartGame(out var p);
         BaseInfoManager.jinjaLv = 25;
-        Put(main, "6_2_2", 2, 3, 1);
+        Play.Put(main, "6_2_2", 2, 3, 1);
         SuijinkyoManager.Set(5, 3, 1, 38, 0, main);
         var mirror = main.mapChips[main.GetMci(5, 3, 1)];
 
@@ -76,7 +72,7 @@ public class WaterTests
         var at = Main.GameToMap(w.gamePos);
         int d = w.direction;
         // the source one cell behind the walker, running the way it walks
-        Put(main, "6_2_" + d, (int)at.x + (d == 0 ? 1 : d == 2 ? -1 : 0), (int)at.y + (d == 1 ? 1 : d == 3 ? -1 : 0), (int)at.z);
+        Play.Put(main, "6_2_" + d, (int)at.x + (d == 0 ? 1 : d == 2 ? -1 : 0), (int)at.y + (d == 1 ? 1 : d == 3 ? -1 : 0), (int)at.z);
 
         p.Click("WaterBtnListener");
         Assert.True(WaterManager.isWater((int)at.x, (int)at.y, (int)at.z));
@@ -90,7 +86,7 @@ public class WaterTests
     {
         var main = StartGame(out var p);
         BaseInfoManager.jinjaLv = 24;
-        Put(main, "6_2_2", 2, 3, 1);
+        Play.Put(main, "6_2_2", 2, 3, 1);
 
         p.Click("WaterBtnListener");
 

@@ -11,26 +11,6 @@ using Xunit;
 /// box, the ad panel, the absence window, the message window and the small window, through the player.</summary>
 public class WindowTests
 {
-    /// <summary>A new game saved past its tutorial, then started again on that save.</summary>
-    static Player Game(out string dir)
-    {
-        dir = Directory.CreateTempSubdirectory("win").FullName;
-        var p = new Player(dir);
-        p.Start();
-        TutorialManager.tutorialStep = 100;
-        FlagManager.SetTutorialStep(100);
-        FlagManager.CheckAndSaveSync();
-        return Restart(dir);
-    }
-
-    static Player Restart(string dir)
-    {
-        var p = new Player(dir);
-        p.Start();
-        p.Frames(10);
-        return p;
-    }
-
     /// <summary>Clicks NAME and runs frames until its handler's saves are done, then a window's grow or shrink.</summary>
     static void Click(Player p, string name)
     {
@@ -75,8 +55,7 @@ public class WindowTests
     [Fact]
     public void TutorialRefusesSettingsDailyBonusAndPhoenixAndOkCloses()
     {
-        var p = new Player(Directory.CreateTempSubdirectory("win").FullName);
-        p.Start();
+        Play.Start(out var p);
         p.Frames(10);
         int diamond = BaseInfoManager.diamond;
         foreach (var button in new[] { "ConfigBtnListener", "DailyBonusBtnListener", "PresentBoxBtnListener" })
@@ -99,7 +78,7 @@ public class WindowTests
     [Fact]
     public void SettingsShowPowerCoinAndPrayerAndClose()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         OpenSettings(p);
         Assert.True(Active(p, "configPlate") && Active(p, "configBlockPlate"));
         Assert.True(MapManager.power > 0 && MapManager.addCoin > 0 && MapManager.addPrayer > 0);
@@ -116,7 +95,7 @@ public class WindowTests
     [Fact]
     public void SoundLevelsStepWithin0To9AreSavedAndApplied()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         OpenSettings(p, "configSubBtn5");
         Assert.Equal("9", Text(p, "configBgmNumText"));
         Assert.Equal("9", Text(p, "configSeNumText"));
@@ -134,7 +113,7 @@ public class WindowTests
         Click(p, "ConfigSoundBlockListener");
         Assert.False(Active(p, "configSoundPlate") || Active(p, "configSoundBlockPlate"));
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         Assert.Equal(1f / 9, BGMManager.Instance.BaseVolume, 5);
         Assert.Equal(8f / 9, SEManager.Instance.BaseVolume, 5);
         OpenSettings(p, "configSubBtn5");
@@ -146,7 +125,7 @@ public class WindowTests
     [Fact]
     public void PresentGivesTenDiamondsOnceEvenAfterARestart()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         int diamond = BaseInfoManager.diamond;
         OpenSettings(p, "configSubBtn3");
         Assert.Equal(ConfigEtcWindow.STATE_STOP, ConfigEtcWindow.state);
@@ -158,7 +137,7 @@ public class WindowTests
         Assert.Equal(TextManager.Get(277), Text(p, "messageText"));
         Assert.Equal(diamond + 10, BaseInfoManager.diamond);
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         OpenSettings(p, "configSubBtn3");
         Click(p, "configEtcSubBtn1");
         Assert.Equal(TextManager.Get(277), Text(p, "messageText"));
@@ -172,7 +151,7 @@ public class WindowTests
     [Fact]
     public void RepairBuildersReleasesAStuckBuilderAndSavesIt()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         var stuck = WorkerManager.workers[1];
         Assert.NotEqual(0, stuck.unlock);
         stuck.mapNumber = 1;    // busy, with no building
@@ -184,7 +163,7 @@ public class WindowTests
         Assert.Equal(0, stuck.mapNumber);
         Assert.Equal(free + 1, BaseInfoManager.worker);
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         Assert.Equal(0, WorkerManager.workers[1].mapNumber);
         Assert.Empty(p.Errors);
     }
@@ -192,7 +171,7 @@ public class WindowTests
     [Fact]
     public void LanguageIsSavedQuitsAndTheNextStartSpeaksIt()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         Assert.Equal(TextManager.LANG_CN, TextManager.selectedLang);
         OpenSettings(p, "configSubBtn3");
         Click(p, "configEtcLangBtn1");
@@ -200,7 +179,7 @@ public class WindowTests
         Assert.Equal(TextManager.LANG_CN, TextManager.selectedLang);    // not before the restart
         Assert.Contains("Application.Quit", Printed(() => Click(p, "messageBtn1")));
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         Assert.Equal(TextManager.LANG_EN, TextManager.selectedLang);
         Assert.Equal(TextManager.enTexts[294], Text(p, "configSpeedSubBtn1Text"));
         Assert.Empty(p.Errors);
@@ -209,7 +188,7 @@ public class WindowTests
     [Fact]
     public void LicenseReviewAndPolicyLinksOpen()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         OpenSettings(p);
         string review = Printed(() => Click(p, "configSubBtn1"));
         string policy = Printed(() => Click(p, "configPolicyBtn"));
@@ -225,7 +204,7 @@ public class WindowTests
     [Fact]
     public void CreditsOpenScrollAreaTapAndClose()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         var main = EnterManager.main;
         OpenSettings(p, "configSubBtn4");
         Assert.Equal(CreditWindow.STATE_STOP, CreditWindow.state);
@@ -245,7 +224,7 @@ public class WindowTests
     [Fact]
     public void BattleSpeedIsSavedAndApplied()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         var main = EnterManager.main;
         Assert.Equal(1, main.battleSpeed);
         Click(p, "SpeedBtnListener");
@@ -255,7 +234,7 @@ public class WindowTests
         Assert.Equal("X6", Text(p, "speedBtnText"));
         Assert.False(Active(p, "configSpeedPlate") || Active(p, "configSpeedBlockPlate"));
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         main = EnterManager.main;
         Assert.Equal(6, main.battleSpeed);
         Assert.Equal("X6", Text(p, "speedBtnText"));
@@ -265,7 +244,7 @@ public class WindowTests
     [Fact]
     public void TenTimesSpeedIsRefusedUntilBought()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         var main = EnterManager.main;
         Click(p, "SpeedBtnListener");
         Click(p, "configSpeedSubBtn4");
@@ -297,7 +276,7 @@ public class WindowTests
     [Fact]
     public void DailyBonusOnceAUtcDayThenAgainNextDayDoubledAfterAnAd()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         int orb = BaseInfoManager.orb, diamond = BaseInfoManager.diamond;
         Click(p, "DailyBonusBtnListener");
         Assert.Equal(TextManager.Get(162) + "1" + TextManager.Get(163) + "2" + TextManager.Get(164), Text(p, "dailyText2"));
@@ -307,7 +286,7 @@ public class WindowTests
         Assert.False(Active(p, "dailyPlate"));
 
         // The same day, even after a restart: both buttons only close.
-        p = Restart(dir);
+        p = Play.Restart(dir);
         foreach (var button in new[] { "dailyBtn", "newBtn" })
         {
             Click(p, "DailyBonusBtnListener");
@@ -330,7 +309,7 @@ public class WindowTests
     [Fact]
     public void FailedAdsPayNothingInDailyPhoenixAndAbsence()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         int orb = BaseInfoManager.orb, diamond = BaseInfoManager.diamond;
         GameAdManager.Fail = true;
         try
@@ -370,7 +349,7 @@ public class WindowTests
     [Fact]
     public void PhoenixPaysAfterAnAdThenWaitsAndKeepsItsCountAndCooldown()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         double addCoin = MaterialManager.GetHoohCoin(0), addPrayer = MaterialManager.GetHoohPrayer(0);
         Click(p, "PresentBoxBtnListener");
         PaysNothing(p, "hoohBtn1");    // no, thanks
@@ -387,7 +366,7 @@ public class WindowTests
         Assert.Matches("^" + Regex.Escape(TextManager.Get(TextManager.INDEX_HOOH_NEXT_TIME)) + @"\d\d:\d\d:\d\d$", Text(p, "messageText"));
         Assert.Equal(HoohWindow.STATE_DELETED, HoohWindow.state);
 
-        p = Restart(dir);
+        p = Play.Restart(dir);
         Assert.Equal(1, FlagManager.GetHoohCount());
         Assert.InRange(HoohWindow.GetHoohWait(), 1, 240);
         Click(p, "PresentBoxBtnListener");
@@ -407,7 +386,7 @@ public class WindowTests
     [Fact]
     public void PhoenixCooldownGrowsWithTheCountAndEndsAtUtcMidnight()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         double toMidnight = (DateTime.UtcNow.Date.AddDays(1) - DateTime.UtcNow).TotalSeconds;
         Assert.Equal(0, HoohWindow.GetHoohWait());    // the first is free
 
@@ -426,7 +405,7 @@ public class WindowTests
     [Fact]
     public void AdPanelShowsPaysCountsDownAndCloses()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         var ad = UnityEngine.GameObject.roots.First(g => g.name == "ShowAdVideo").GetComponent<ShowAdVideo>();
         Assert.True(Active(p, "Watchprint"));    // no wait pending
 
@@ -469,11 +448,11 @@ public class WindowTests
     [Fact]
     public void AbsenceWindowPaysByEachOfItsThreeButtons()
     {
-        var p = Game(out var dir);
+        var p = Play.AfterTutorial(out var dir);
         BaseInfoManager.SetLastTime(DateTime.UtcNow.AddHours(-1));
         BaseInfoManager.CheckAndSaveSync();
 
-        p = Restart(dir);    // an hour away
+        p = Play.Restart(dir);    // an hour away
         p.Frames(10);
         double c = AbsenceWindow.addCoinPre, pr = AbsenceWindow.addPrayerPre;
         Assert.InRange(c, MaterialManager.GetAbsenceCoin(3600), MaterialManager.GetAbsenceCoin(3610));
@@ -498,7 +477,7 @@ public class WindowTests
     [Fact]
     public void MessageWindowNoClosesAndBuyDiamondsOpensTheShop()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         // A yes/no question from settings (clear map 1): the cancel button only closes it.
         OpenSettings(p);
         Click(p, "configInitMapBtn1");
@@ -534,7 +513,7 @@ public class WindowTests
     [Fact]
     public void SmallWindowShowsASkillNoteAndClosesOnTap()
     {
-        var p = Game(out _);
+        var p = Play.AfterTutorial(out _);
         p.Call("StaffWindow.OnClickSkillPlate", "55");    // what a staff member's skill plate calls
         p.Frames(15);
         Assert.Equal(SmallWindow.STATE_STOP, SmallWindow.state);
