@@ -98,7 +98,7 @@ namespace LanreBex
 				// falls past fileDataLen is cleared instead of read. This lets a shorter file from
 				// a version with fewer items load, with the newer items starting at zero.
 				if(cnt < fileDataLen) {
-					// Each copy takes a whole SIP_DATA_LEN block starting at cnt. tmpData is sized
+					// Each copy takes a whole TMP_DATA_LEN block starting at cnt. tmpData is sized
 					// for exactly SHOP_ITEMS_NUM records, so the copy stays in bounds even when
 					// the file ends partway through a record.
 					Buffer.BlockCopy(data, cnt, buf, 0, ShopItemPurchase.TMP_DATA_LEN);
@@ -159,7 +159,7 @@ namespace LanreBex
 			for (int i = 0; i < SHOP_ITEMS_NUM; i++) {
 				ShopItemPurchase sp = shopItemPurchases[i];
 				dataLen += ShopItemPurchase.Serialize(sp, buf);
-				// Each record goes at offset SIP_DATA_LEN times i, no matter what Serialize
+				// Each record goes at offset TMP_DATA_LEN times i, no matter what Serialize
 				// returned. Record i in the file therefore always belongs to item number i, and a
 				// file written here matches the layout Deserialize reads.
 				Buffer.BlockCopy(buf, 0, tmpData, ShopItemPurchase.TMP_DATA_LEN * i, ShopItemPurchase.TMP_DATA_LEN);
@@ -966,7 +966,7 @@ namespace LanreBex
 		public static ShopItemPurchase[] shopItemPurchases = new ShopItemPurchase[SHOP_ITEMS_NUM];
 
 		/// <summary>
-		/// This is a buffer shared by load and save. It holds 17 records of SIP_DATA_LEN each.
+		/// This is a buffer shared by load and save. It holds 17 records of TMP_DATA_LEN each.
 		/// LoadFromLocal reads the whole file into it, so a file larger than this would not fit.
 		/// </summary>
 		public static byte[] tmpData = new byte[SHOP_ITEMS_NUM * ShopItemPurchase.TMP_DATA_LEN];
