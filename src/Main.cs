@@ -431,7 +431,6 @@ namespace LanreBex {
             await MapRect.Init(this, baseZ);
             WaterManager.Clear();   // the water is not saved: it starts off
             await MapManager.LoadMapFromLocal(mapChips, BaseInfoManager.mapNumber);
-            mainCamera.transform.position = new Vector3(MapManager.cameraX, MapManager.cameraY, mainCamera.transform.position.z);
             // The scene holds the tutorial arrows hidden; TutorialManager.Init shows the step's one.
             tutorialArrow1.SetActive(false);
             tutorialArrow2.SetActive(false);
@@ -449,7 +448,6 @@ namespace LanreBex {
             BaseInfoManager.SetDiamond(BaseInfoManager.diamond);
             BaseInfoManager.SetWorker(WorkerManager.GetWorkerNum());
             BaseInfoManager.SetWorkerMax(BaseInfoManager.workerMax);
-            UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, MapManager.power);
 
             StartNormalMode();
             BGMManager.Instance.Play(bgmKeys[bgmIndex], 1f, 0f, 1f, true, false);
@@ -777,6 +775,7 @@ namespace LanreBex {
             }
             if (InputManager.Check(InputManager.PINCH_OUT)) pixelsPerUnit = Math.Min(pixelsPerUnit * 1.25f, 200f);
             if (InputManager.Check(InputManager.PINCH_IN)) pixelsPerUnit = Math.Max(pixelsPerUnit / 1.25f, 50f);
+            mainCamera.orthographicSize = Screen.height / 2f / pixelsPerUnit;
             if (currentMode == 6 && InputManager.Check(InputManager.KEY_DOWN_U_ARROW)) MapRect.ChangeBaseZ(1);
             if (currentMode == 6 && InputManager.Check(InputManager.KEY_DOWN_D_ARROW)) MapRect.ChangeBaseZ(-1);
         }
@@ -864,6 +863,11 @@ namespace LanreBex {
             } else if (mo == null) {
                 selectedMapChipIndex = mci;
                 return;
+            } else if ((mo.isChara() || mo.isEnter() || mo.isSanpo()) && isExist(x, y, z)
+                || (mo.isShrine() || mo.isSuijinkyo()) && !MapManager.isPuttable(mo, x, y, z, mo.isShrine() ? PutBuildingManager.PB_SHRINE_INDEX : -1)) {
+                // A character, the gate, the walk marker, the shrine or a mirror only where it fits.
+                MapRect.SetRedRect(mo, x, y, z);
+                return;
             } else if (mo.isChara()) {
                 CharacterManager.Set(x, y, z, mo.number, mo.direction, this);
                 CharacterManager.Start(CharacterManager.GetChara(mo.number));
@@ -876,8 +880,10 @@ namespace LanreBex {
             } else if (mo.isSuijinkyo()) {
                 SuijinkyoManager.Set(x, y, z, mo.number, mo.direction, this);
             } else if (selectedStorageInfo != null) {
-                // From storage: a count left, the grade's limit (as RollBtnListener checks it), and room.
-                if (selectedStorageInfo.count <= 0 || PutCount.counts[mo.mog.grade] >= PutCount.maxNum[mo.mog.grade]) return;
+                // From storage: room, and for buildings and trees a count left and the grade's limit (as
+                // OnClickChipPlate and RollBtnListener check them); the rest are put free, spending one where held.
+                bool isLimited = mo.isBuildingTree();
+                if (isLimited && (selectedStorageInfo.count <= 0 || PutCount.counts[mo.mog.grade] >= PutCount.maxNum[mo.mog.grade])) return;
                 if (!MapManager.isPuttable(mo, x, y, z, -1)) {
                     MapRect.SetRedRect(mo, x, y, z);
                     return;
@@ -898,7 +904,7 @@ namespace LanreBex {
                     }
                 }
                 selectedStorageInfo.Add(-1);
-                PutCount.AddGradeCount(mo.mog.grade, 1);
+                if (isLimited) PutCount.AddGradeCount(mo.mog.grade, 1);
                 PutMapObject(mo, x, y, z, 0, pbi);
                 isTutorialPutDone = true;
             } else if (selectedMapChipIndex >= 0 && mapChips[selectedMapChipIndex] != null) {
@@ -941,8 +947,6 @@ namespace LanreBex {
             }
             await PutBuildingManager.LoadFromLocal(map);
             await MapManager.LoadMapFromLocal(mapChips, map);
-            mainCamera.transform.position = new Vector3(MapManager.cameraX, MapManager.cameraY, mainCamera.transform.position.z);
-            UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, MapManager.power);
         }
 
         /// <summary>Centres the camera on the map.</summary>

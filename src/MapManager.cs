@@ -361,7 +361,8 @@ namespace LanreBex {
         /// <summary>
         /// Puts the map of mapNumber in place from map_N.bytes, or map_N_.bytes when that fails;
         /// with neither (a new game, or map 2 not yet made) the first map is made and saved. Then
-        /// sets the routes, the buildings' tree flags and workers, the totals and the grade counts.
+        /// places the camera at the map's own, and sets the routes, the buildings' tree flags and
+        /// workers, the totals and the grade counts.
         /// Throws "MAX_NUM" when a grade is over its limit (Terminate.ExceptionQuitApplication
         /// then puts the excess away), after everything is in place.
         /// </summary>
@@ -374,6 +375,7 @@ namespace LanreBex {
                 await SetFirstMap(mapChips, mapNumber);
             }
             main.selectedMapChipIndex = -1;
+            main.mainCamera.transform.position = new Vector3(cameraX, cameraY, main.mainCamera.transform.position.z);
             // CharacterManager.Set leaves a character paused: the map's staff act once it is loaded.
             foreach (var c in CharacterManager.GetStaffs()) CharacterManager.Start(c);
 
@@ -583,20 +585,15 @@ namespace LanreBex {
             }
         }
 
-        /// <summary>The map's totals, as WorkerManager recomputes them after a level-up.</summary>
+        /// <summary>The map's totals, as WorkerManager recomputes them after a level-up; the HUD shows the power.</summary>
         public static void SetTotals() {
             power = PutBuildingManager.GetTotalPower();
             basePower = PutBuildingManager.GetTotalBasePower();
             addCoin = PutBuildingManager.GetTotalAddCoin();
             addPrayer = PutBuildingManager.GetTotalAddPrayer();
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, power);
         }
 
-        /// <summary>
-        /// The map reset (ConfigWindow, text 269): every building and tree but the shrine and the
-        /// mirrors goes back to storage as Terminate.ExceptionQuitApplication does it (a building
-        /// with a PutBuilding keeps its level on the storage stack, and its worker is released);
-        /// the rest of the map stays. Then everything is saved.
-        /// </summary>
         /// <summary>
         /// Takes the object whose origin is mci off the map into storage, as Terminate.cs does: a
         /// building's level goes onto the storage stack and its worker is released (returns true
@@ -606,8 +603,12 @@ namespace LanreBex {
             var mc = mapChips[mci];
             var mo = mc.mo;
             bool needRelease = false;
-            //倉庫に格納する
-            StorageInfoManager.Get(mo.type, mo.number).Add(1, false);
+            //倉庫に格納する (建物と樹木はプレートの数も)
+            if (mo.isBuildingTree()) {
+                StorageManager.AddObject(mo.type, mo.number, 1);
+            } else {
+                StorageInfoManager.Get(mo.type, mo.number).Add(1, false);
+            }
             if (mc.pbi != 0) {
                 var pb = PutBuildingManager.putBuildings[mc.pbi];
                 await StorageStackManager.Push(mo.type, mo.number, new StorageStackInfo(pb.level, pb.maxLevel));
@@ -619,27 +620,48 @@ namespace LanreBex {
                 PutBuildingManager.Clear(PutBuildingManager.putBuildings, mapNumber, mc.pbi);
             }
             main.RemoveMapObject(mci);
-            PutCount.AddGradeCount(mo.mog.grade, -1);
+            if (mo.isBuildingTree()) {
+                PutCount.AddGradeCount(mo.mog.grade, -1);
+            }
             return needRelease;
         }
 
+        /// <summary>
+        /// The map reset (ConfigWindow, text 269): every building and tree but the shrine and the
+        /// mirrors goes back to storage as Terminate.ExceptionQuitApplication does it (a building
+        /// with a PutBuilding keeps its level on the storage stack, and its worker is released);
+        /// the terrain (types 1 and 2) returns to a new map's ground layer at z 0 (SetFirstMap),
+        /// other pieces going to storage and holes taking a held ground piece where there is one.
+        /// The rest of the map stays. Then everything is saved.
+        /// </summary>
         public static async UniTask RemoveAllBuildingTree(MapChip[] mapChips, int mapNumber) {
             bool needRelease = false;
+            var ground = MapObjects.mapObjects["1_1_0"];
             for (int mci = 0; mci < CHIP_NUM; mci++) {
                 var mc = mapChips[mci];
                 if (mc == null || mc.mo == null || mc.cx != 0 || mc.cy != 0 || mc.cz != 0) {
                     continue;
                 }
                 var mo = mc.mo;
-                if (!mo.isBuildingTree() || mo.isShrine() || mo.isSuijinkyo()) {
+                bool isTerrain = (mo.type == 1 || mo.type == 2) && !(mo == ground && mci < X_SIZE * Y_SIZE);
+                if (!isTerrain && (!mo.isBuildingTree() || mo.isShrine() || mo.isSuijinkyo())) {
                     continue;
                 }
                 needRelease |= await RemoveToStorage(mapChips, mci, mapNumber);
+            }
+            //地面
+            for (int mci = 0; mci < X_SIZE * Y_SIZE; mci++) {
+                if (mapChips[mci] == null) {
+                    main.PutMapObject(ground, mci % X_SIZE, mci / X_SIZE, 0, 0, 0);
+                    StorageInfoManager.Get(1, 1).Add(-1);
+                }
             }
             PutBuildingManager.SetTreeFlg(mapChips);
             SetTotals();
 
             //倉庫
+            await StorageInfoManager.SaveToLocal(1);
+            await StorageInfoManager.SaveToLocal(2);
             await StorageInfoManager.SaveToLocal(3);
             await StorageInfoManager.SaveToLocal(4);
             await StorageStackManager.SaveFromReserve();

@@ -344,7 +344,7 @@ public class StaffBuildingTests
         Assert.Equal(7, main.currentMode);
         building.count = 1;
         Click(p, "platePrefab(Clone)");
-        Assert.Equal(6, main.currentMode);
+        Play.Until(p, () => main.currentMode == 6, 2);
         Assert.Same(MapObjects.mapObjects["3_24_0"], main.selectedMapObject);
         Assert.Same(building, main.selectedStorageInfo);
         Assert.False(main.storageParts.activeSelf);

@@ -33,7 +33,7 @@ public class Player
 
     /// <summary>
     /// A new player is a new process: the game's static fields of plain values (numbers, enums,
-    /// dates, strings, arrays of them), its empty collections and its null fields get back the values they had
+    /// dates, strings, arrays of them or of the game's own records), its empty collections and its null fields get back the values they had
     /// before the first game, so a second game in one test run starts as a fresh one. Their
     /// initial values are read once, before the first game (Grade.Init first, as Main.Start does,
     /// since reading them builds the object catalogues, which are kept).
@@ -53,7 +53,7 @@ public class Player
                     var v = f.GetValue(null);
                     var type = f.FieldType;
                     if (type.IsValueType || type == typeof(string)) initial[f] = v;
-                    else if (v is Array a && type.GetElementType().IsValueType) initial[f] = a.Clone();
+                    else if (v is Array a && (type.GetElementType().IsValueType || type.GetElementType().Assembly == game)) initial[f] = Copy(a);
                     else if (v is System.Collections.ICollection c && c.Count == 0 && type.GetConstructor(Type.EmptyTypes) != null) initial[f] = type;
                     else if (v == null) initial[f] = DBNull.Value;
                 }
@@ -62,13 +62,23 @@ public class Player
         }
         foreach (var (f, v) in initial)
         {
-            if (v is Array a) f.SetValue(null, a.Clone());
+            if (v is Array a) f.SetValue(null, Copy(a));
             else if (v is Type type) f.SetValue(null, Activator.CreateInstance(type));
             else if (v is DBNull) f.SetValue(null, null);
             else f.SetValue(null, v);
         }
     }
 
+    /// <summary>A copy of the array whose elements of the game's own classes are copies too (their fields as they were).</summary>
+    static Array Copy(Array a)
+    {
+        var c = (Array)a.Clone();
+        for (int i = 0; i < c.Length; i++)
+            if (c.GetValue(i) is object e && e.GetType().Assembly == game) c.SetValue(memberwiseClone.Invoke(e, null), i);
+        return c;
+    }
+
+    static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
     static Dictionary<FieldInfo, object> initial;
     static readonly Type[] catalogues = { typeof(LanreBex.Grade), typeof(LanreBex.MapObjectGroups), typeof(LanreBex.MapObjects) };
 

@@ -120,9 +120,11 @@ namespace UniRx.Async {
         // Frames ended so far.
         public static int Frame { get; private set; }
 
-        // Makes the calling thread the game thread: work posted to it waits for Pump.
+        // Makes the calling thread the game thread: work posted to it waits for Pump. A new game
+        // thread is a new process: what the old one left running never resumes.
         public static void Install() {
             context = new Context();
+            running = 0;
             SynchronizationContext.SetSynchronizationContext(context);
         }
 

@@ -210,7 +210,11 @@ namespace UnityEngine
         public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
 
-    public sealed class Camera : Behaviour { }
+    public sealed class Camera : Behaviour
+    {
+        /// <summary>Half the view's height in world units, as Unity's (default 5).</summary>
+        public float orthographicSize { get; set; } = 5f;
+    }
 
     public sealed class WaitForSeconds
     {
