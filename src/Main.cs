@@ -935,6 +935,8 @@ namespace LanreBex {
             if (WaterManager.isOn) ChangeWaterState();
             await MapManager.Save(mapChips, BaseInfoManager.mapNumber, mainCamera.transform.position.x, mainCamera.transform.position.y);
             BaseInfoManager.mapNumber = (short)map;
+            // The shrine (pbi 1) stands on every map: its builder keeps working across the switch.
+            PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX].mapNumber = map;
             await BaseInfoManager.CheckAndSave();
             tapObjectInfo = null;
             foreach (var c in CharacterManager.GetStaffs()) {

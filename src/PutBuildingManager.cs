@@ -116,6 +116,7 @@ namespace LanreBex {
         if (seek < fileDataLen) {
           // The stored shrine record is skipped, but seek still advances past it below.
           if (i == PB_SHRINE_INDEX) {
+            pb.mapNumber = mapNumber;
             pb.level = BaseInfoManager.shrineLv;
             pb.maxLevel = BaseInfoManager.shrineMaxLv;
             pb.workerIndex = WorkerManager.GetShrineWorkerIndex();

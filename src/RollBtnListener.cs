@@ -112,8 +112,6 @@ namespace LanreBex
             }
 
             //ここから実行開始
-            worldZ = main.mapChips[main.selectedMapChipIndex].pbi;
-
             if (newMo.isChara())    //キャラの場合
             {
                 StaffMaster sm = StaffManager.GetStaffMaster(mog.number);
@@ -165,6 +163,7 @@ namespace LanreBex
                     int x = main.selectedMapChipIndex % MapManager.SIZE;
                     int y = main.selectedMapChipIndex / MapManager.SIZE % MapManager.SIZE;
                     int z = main.selectedMapChipIndex / (MapManager.SIZE * MapManager.SIZE);
+                    worldZ = main.mapChips[main.selectedMapChipIndex].pbi;
                     // A rotated footprint that collides is only marked in red; the object is not
                     // moved.
                     if (!MapManager.isPuttable(main.selectedMapObject, x, y, z, worldZ))

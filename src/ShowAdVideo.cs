@@ -55,7 +55,7 @@ public class ShowAdVideo : MonoBehaviour
 
     public void onBtnClick()
     {
-        GetReward();
+        GameAdManager.Instance.ShowVideo(mp, null);
     }
 
 
@@ -86,7 +86,7 @@ public class ShowAdVideo : MonoBehaviour
 
     private async void GetReward()
     {
-        LanreBex.BaseInfoManager.AddDiamond(99);
+        LanreBex.BaseInfoManager.AddDiamond(1);
         await LanreBex.BaseInfoManager.CheckAndSave();
     }
 

@@ -362,6 +362,7 @@ namespace LanreBex
             for (int i = 0; i < storageViews.Length; i++)
             {
                 InitStorageView(i);
+                storageTabs[i].GetComponent<StorageTabListener>().tabIndex = i;
             }
             // selectedTabIndex starts at -1, so this first call never matches the early return and
             // never marks a tab as looked.

@@ -139,4 +139,45 @@ public class EditTests
         Assert.Equal((0, put + 1), (torii.count, PutCount.counts[grade]));
         Assert.Empty(p.Errors);
     }
+
+    [Fact]
+    public void ShrineLevelUpInProgressSurvivesARestartAndAMapSwitch()
+    {
+        var p = Play.AfterTutorial(out string dir, 75);    // map 2 unlocked
+        var main = EnterManager.main;
+        BaseInfoManager.SetPrayer(1e6);
+        Play.Tap(p, main, 15, 9, 1, 10);
+        p.Click("LevelUpBtnListener");
+        Play.Until(p, () => PutBuildingManager.putBuildings[1].workerIndex != 0, 2);
+        int builder = PutBuildingManager.putBuildings[1].workerIndex;
+        p.Quit();
+
+        p = Play.Restart(dir);
+        foreach (int map in new[] { 2, 1 })
+        {
+            Assert.True(p.Click("ConfigBtnListener"));
+            p.Frames(30);
+            Assert.True(p.Click("configMapBtn" + map));
+            Play.Until(p, () => BaseInfoManager.mapNumber == map && !ConfigWindow.isBtnPushed, 10);
+            p.Frames(10);
+            Assert.Equal((1, builder), (WorkerManager.workers[builder].pbi, PutBuildingManager.putBuildings[1].workerIndex));
+        }
+        WorkerManager.workers[builder].completeDateTime = DateTime.UtcNow;
+        Play.Until(p, () => BaseInfoManager.shrineLv == 2, 2);
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void RotatedStaffMemberTurnsWhereHeStands()
+    {
+        var main = Start(Play.NewDir(), out var p);
+        var priest = CharacterManager.GetChara(1);
+        Play.Tap(p, main, 12, 14, 1, 10);
+        p.Click("MoveBtnListener");
+        p.Click("RollBtnListener");
+        p.Frames(10);
+        Assert.Equal((3, 3), (priest.direction, MapManager.objDirections[priest.oi]));
+        Assert.Equal(new UnityEngine.Vector3(12, 14, 1), priest.gamePos);
+        Assert.Empty(p.Errors);
+    }
 }

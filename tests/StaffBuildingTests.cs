@@ -293,12 +293,10 @@ public class StaffBuildingTests
         Click(p, "StorageBtnListener");
         Assert.Equal(7, main.currentMode);
         Assert.Equal(Vector3.one, main.storageParts.transform.localScale);
-        p.Call("StorageManager.SelectTab", "3");
-        p.Frames(2);
+        Click(p, "storageTab3", 2);
         Assert.True(main.storageView3.activeSelf);
         Assert.Contains("Main/storageTab3: sprite mainicon35", p.Show("storageTab3"));
-        p.Call("StorageManager.SelectTab", "4");
-        p.Frames(2);
+        Click(p, "storageTab4", 2);
         Assert.False(main.storageView3.activeSelf);
         Assert.True(main.storageView4.activeSelf);
         Assert.Contains("Main/storageTab3: sprite mainicon36", p.Show("storageTab3"));

@@ -405,7 +405,7 @@ public class WindowTests
     [Fact]
     public void AdPanelShowsPaysCountsDownAndCloses()
     {
-        var p = Play.AfterTutorial(out _);
+        var p = Play.AfterTutorial(out string dir);
         var ad = UnityEngine.GameObject.roots.First(g => g.name == "ShowAdVideo").GetComponent<ShowAdVideo>();
         Assert.True(Active(p, "Watchprint"));    // no wait pending
 
@@ -416,12 +416,6 @@ public class WindowTests
         Assert.Equal("（15分钟一次）", Text(p, "TimeInfo"));
         Assert.Equal("观看广告可以获得1个【钻石】", Text(p, "UiInfo"));
         Assert.True(ad.btn.enabled);
-
-        int diamond = BaseInfoManager.diamond;
-        p.Call("ShowAdVideo.onBtnClick");    // as written: 99, at once, no wait started
-        p.Frames(10);
-        Assert.Equal(diamond + 99, BaseInfoManager.diamond);
-        Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("fishTime"));
 
         // A wait that ends in 2 s counts down each second, then frees the button.
         UnityEngine.PlayerPrefs.SetInt("fishTime", ad.GetTimeStamp() + 2);
@@ -439,10 +433,26 @@ public class WindowTests
         Assert.True(Active(p, "Watchprint"));
         Assert.Equal(0, UnityEngine.PlayerPrefs.GetInt("fishTime"));
 
+        // The button shows a video: a failed one pays nothing; a watched one pays a diamond, saved,
+        // and starts the 15-minute wait.
+        int diamond = BaseInfoManager.diamond;
+        GameAdManager.Fail = true;
+        p.Call("ShowAdVideo.onBtnClick");
+        GameAdManager.Fail = false;
+        p.Frames(10);
+        Assert.Equal((diamond, 0), (BaseInfoManager.diamond, UnityEngine.PlayerPrefs.GetInt("fishTime")));
+        p.Call("ShowAdVideo.onBtnClick");
+        p.Frames(65);
+        Assert.Equal(diamond + 1, BaseInfoManager.diamond);
+        Assert.Equal("剩余时间：14:59", Text(p, "TimeInfo"));
+        Assert.False(ad.btn.enabled);
+
         p.Call("ShowAdVideo.onCloseUi");
         Assert.False(Active(p, "NewUi"));
         Assert.True(ad.mainBtn.enabled);
         Assert.Empty(p.Errors);
+        Play.Restart(dir);
+        Assert.Equal(diamond + 1, BaseInfoManager.diamond);
     }
 
     [Fact]
