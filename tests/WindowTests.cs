@@ -319,7 +319,7 @@ public class WindowTests
             Click(p, "PresentBoxBtnListener");
             PaysNothing(p, "hoohBtn3");
             BaseInfoManager.SetLastTime(DateTime.UtcNow.AddHours(-1));
-            p.Call("Main.OnApplicationPause", "False");    // back in the app
+            p.Pause(false);    // back in the app
             p.Frames(30);
             Assert.Equal(AbsenceWindow.STATE_STOP, AbsenceWindow.state);
             PaysNothing(p, "absenceBtn2");
@@ -476,7 +476,7 @@ public class WindowTests
         foreach (var (button, times) in new[] { ("absenceBtn2", 2), ("absenceBtn3", 1) })
         {
             BaseInfoManager.SetLastTime(DateTime.UtcNow.AddHours(-1));
-            p.Call("Main.OnApplicationPause", "False");
+            p.Pause(false);
             p.Frames(30);
             Pays(p, button, times * AbsenceWindow.addCoinPre, times * AbsenceWindow.addPrayerPre);
             Assert.False(Active(p, "absencePlate"));

@@ -1,6 +1,7 @@
 // Stands in for the Unity player: creates the scene's root objects, calls their Awake/OnEnable/
 // Start, runs frames (game-thread continuations, Update, coroutines, Time), and sends clicks,
-// taps and inspector-wired calls. Program (below) reads the same commands from standard input.
+// taps, inspector-wired calls and the pause and quit messages. Program (below) reads the same
+// commands from standard input.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -101,11 +102,12 @@ public class Player
         for (int i = 0; i < n; i++) Frame(true);
     }
 
-    /// <summary>Clicks the active object NAME (down, up, click, each going to the nearest object up the
-    /// tree that handles it), or else the object carrying the listener class NAME. False if neither exists.</summary>
-    public bool Click(string name)
+    /// <summary>Clicks the n-th active object NAME in tree order (down, up, click, each going to the nearest
+    /// object up the tree that handles it), or else the object carrying the listener class NAME. False if
+    /// neither exists.</summary>
+    public bool Click(string name, int n = 1)
     {
-        var go = All(true).FirstOrDefault(g => g.name == name) ?? Carrier(name);
+        var go = All(true).Where(g => g.name == name).Skip(n - 1).FirstOrDefault() ?? (n == 1 ? Carrier(name) : null);
         if (go == null || !go.activeInHierarchy) return false;
         EventSystem.SetLastPointer(true);
         var data = new PointerEventData(EventSystem.current);
@@ -128,13 +130,16 @@ public class Player
         Frame(true);
     }
 
-    /// <summary>Calls TYPE.METHOD (a game class; an instance method goes to the live object carrying it,
-    /// made if none), with ARG converted to the parameter's type. Returns what it returned, if anything.</summary>
+    /// <summary>Calls the public TYPE.METHOD (a game class; an instance method goes to the live object carrying
+    /// it, made if none), as a button wired in the inspector would: the overload taking as many arguments as
+    /// given, with ARG converted to the parameter's type. Returns what it returned, if anything.</summary>
     public string Call(string typeAndMethod, string arg = null)
     {
         int dot = typeAndMethod.LastIndexOf('.');
-        var type = GameType(typeAndMethod.Substring(0, dot));
-        var m = type?.GetMethod(typeAndMethod.Substring(dot + 1), BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance);
+        var type = dot < 0 ? null : GameType(typeAndMethod.Substring(0, dot));
+        int given = arg == null ? 0 : 1;
+        var m = type?.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance).FirstOrDefault(x => x.Name == typeAndMethod.Substring(dot + 1)
+            && x.GetParameters().Count(q => !q.IsOptional) <= given && given <= x.GetParameters().Length);
         if (m == null) return "no method " + typeAndMethod;
         object target = m.IsStatic ? null : Carrier(type.Name).GetComponents<Component>().First(c => type.IsInstanceOfType(c));
         var args = m.GetParameters().Select(p => arg == null ? p.DefaultValue : Convert.ChangeType(arg, p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
@@ -159,6 +164,14 @@ public class Player
     public void Quit()
     {
         foreach (var b in Behaviours()) Invoke(b, "OnApplicationQuit");
+        Pump();
+    }
+
+    /// <summary>OnApplicationPause(pause) on every active MonoBehaviour, as the player does when the app
+    /// goes to the background (true) and comes back (false).</summary>
+    public void Pause(bool pause)
+    {
+        foreach (var b in Behaviours()) Invoke(b, "OnApplicationPause", pause);
         Pump();
     }
 
@@ -244,16 +257,16 @@ public class Player
         }
     }
 
-    object Invoke(object target, string method)
+    object Invoke(object target, string method, params object[] args)
     {
         var key = (target.GetType(), method);
         if (!lifecycle.TryGetValue(key, out var m))
         {
             for (var t = target.GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, Type.EmptyTypes);
+                m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, args.Select(a => a.GetType()).ToArray());
             lifecycle[key] = m;
         }
-        return m == null ? null : Invoke(target, m, null);
+        return m == null ? null : Invoke(target, m, args);
     }
 
     /// <summary>Invokes m, reporting what it throws; an awaitable result's awaiter joins the pending list.</summary>
@@ -287,19 +300,27 @@ public static class Program
         {
             var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) continue;
-            switch (w[0])
+            try
             {
-                case "wait": player.Frames(int.Parse(w[1])); break;
-                case "click": if (!player.Click(w[1])) Console.WriteLine("click: no active " + w[1]); break;
-                case "tap": player.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); break;
-                case "call":
-                    var r = player.Call(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null);
-                    if (r != null) Console.WriteLine(r);
-                    break;
-                case "texts": player.Texts().ForEach(Console.WriteLine); break;
-                case "show": player.Show(w[1]).ForEach(Console.WriteLine); break;
-                case "quit": player.Quit(); return;
-                default: Console.WriteLine("unknown command: " + line); break;
+                switch (w[0])
+                {
+                    case "wait": player.Frames(int.Parse(w[1])); break;
+                    case "click": if (!player.Click(w[1], w.Length > 2 ? int.Parse(w[2]) : 1)) Console.WriteLine("click: no active " + string.Join(" ", w.Skip(1))); break;
+                    case "tap": player.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture)); break;
+                    case "call":
+                        var r = player.Call(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : null);
+                        if (r != null) Console.WriteLine(r);
+                        break;
+                    case "texts": player.Texts().ForEach(Console.WriteLine); break;
+                    case "show": player.Show(w[1]).ForEach(Console.WriteLine); break;
+                    case "quit": player.Quit(); return;
+                    default: Console.WriteLine("unknown command: " + line); break;
+                }
+            }
+            catch (Exception e)
+            {
+                // A command that cannot run (a wrong argument) is one line, and the player goes on.
+                Console.WriteLine("exception: " + e.Message);
             }
         }
         player.Quit();
