@@ -603,9 +603,10 @@ namespace LanreBex {
             var mc = mapChips[mci];
             var mo = mc.mo;
             bool needRelease = false;
-            //倉庫に格納する (建物と樹木はプレートの数も)
+            //倉庫に格納する (建物と樹木はプレートの数と等級の数も)
             if (mo.isBuildingTree()) {
                 StorageManager.AddObject(mo.type, mo.number, 1);
+                PutCount.AddGradeCount(mo.mog.grade, -1);
             } else {
                 StorageInfoManager.Get(mo.type, mo.number).Add(1, false);
             }
@@ -620,9 +621,6 @@ namespace LanreBex {
                 PutBuildingManager.Clear(PutBuildingManager.putBuildings, mapNumber, mc.pbi);
             }
             main.RemoveMapObject(mci);
-            if (mo.isBuildingTree()) {
-                PutCount.AddGradeCount(mo.mog.grade, -1);
-            }
             return needRelease;
         }
 

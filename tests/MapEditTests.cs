@@ -4,6 +4,7 @@ using System.Linq;
 using LanreBex;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// Edit mode and the map on a save past the tutorial (issue 13): what may be put where, what the
@@ -21,12 +22,6 @@ public class MapEditTests
     static string[] Sprites(Player p, string name) => p.Show(name).Where(l => l.Contains(": sprite ")).Select(l => l[(l.LastIndexOf(' ') + 1)..]).ToArray();
 
     static MapChip At(Main main, int x, int y, int z) => main.mapChips[main.GetMci(x, y, z)];
-
-    static void Click(Player p, string name, int frames = 15)
-    {
-        Assert.True(p.Click(name), name);
-        p.Frames(frames);
-    }
 
     static void EditMode(Player p, Main main)
     {

@@ -78,5 +78,12 @@ internal static class Play
         p.Frames(frames);
     }
 
+    /// <summary>A click on the active object NAME (it must exist), then the frames given.</summary>
+    internal static void Click(Player p, string name, int frames = 15)
+    {
+        Assert.True(p.Click(name), name);
+        p.Frames(frames);
+    }
+
     internal static void Put(Main main, string key, int x, int y, int z, int pbi = 0) => main.PutMapObject(MapObjects.mapObjects[key], x, y, z, 0, pbi);
 }

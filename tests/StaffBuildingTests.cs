@@ -5,6 +5,7 @@ using LanreBex;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
+using static Play;
 
 /// <summary>
 /// The staff list and window, building level-ups, storage and a staff member's walk, played through
@@ -38,12 +39,6 @@ public class StaffBuildingTests
     {
         p.Click("messageBtn1");
         p.Frames(15);
-    }
-
-    static void Click(Player p, string name, int frames = 15)
-    {
-        Assert.True(p.Click(name), name);
-        p.Frames(frames);
     }
 
     // ---- Staff
