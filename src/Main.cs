@@ -864,7 +864,7 @@ namespace LanreBex {
                 selectedMapChipIndex = mci;
                 return;
             } else if ((mo.isChara() || mo.isEnter() || mo.isSanpo()) && isExist(x, y, z)
-                || (mo.isShrine() || mo.isSuijinkyo()) && !MapManager.isPuttable(mo, x, y, z, mo.isShrine() ? PutBuildingManager.PB_SHRINE_INDEX : -1)) {
+                || (mo.isShrine() || mo.isSuijinkyo()) && !MapManager.isPuttable(mo, x, y, z, mo.isShrine() ? PutBuildingManager.PB_SHRINE_INDEX : 0, selectedMapChipIndex)) {
                 // A character, the gate, the walk marker, the shrine or a mirror only where it fits.
                 MapRect.SetRedRect(mo, x, y, z);
                 return;
@@ -910,7 +910,7 @@ namespace LanreBex {
             } else if (selectedMapChipIndex >= 0 && mapChips[selectedMapChipIndex] != null) {
                 // Moving what MoveBtnListener picked up: its pbi goes with it.
                 int pbi = mapChips[selectedMapChipIndex].pbi;
-                if (!MapManager.isPuttable(mo, x, y, z, pbi)) {
+                if (!MapManager.isPuttable(mo, x, y, z, pbi, selectedMapChipIndex)) {
                     MapRect.SetRedRect(mo, x, y, z);
                     return;
                 }

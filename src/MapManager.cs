@@ -165,9 +165,11 @@ namespace LanreBex {
         /// <summary>
         /// Whether the object fits with its corner at x, y, z: inside the map and every cell empty
         /// but for cells of the object being moved, that is of the same pbi (buildings), or for
-        /// pbi 0 the same cell of an object with the same corner. A new object passes -1.
+        /// pbi 0 of the object whose origin is mci `origin` (by default the corner itself, as a
+        /// turn in place has it). A new object passes -1.
         /// </summary>
-        public static bool isPuttable(MapObject mo, int x, int y, int z, int pbi) {
+        public static bool isPuttable(MapObject mo, int x, int y, int z, int pbi, int? origin = null) {
+            int own = origin ?? x + y * X_SIZE + z * X_SIZE * Y_SIZE;
             if (x < 0 || X_SIZE < x + mo.wx || y < 0 || Y_SIZE < y + mo.wy || z < 0 || Z_SIZE < z + mo.wz) {
                 return false;
             }
@@ -178,7 +180,7 @@ namespace LanreBex {
                         if (mc == null || mc.mo == null) {
                             continue;
                         }
-                        if (mc.pbi == pbi && (pbi != 0 || (mc.cx == ix && mc.cy == iy && mc.cz == iz))) {
+                        if (mc.pbi == pbi && (pbi != 0 || (x + ix - mc.cx) + (y + iy - mc.cy) * X_SIZE + (z + iz - mc.cz) * X_SIZE * Y_SIZE == own)) {
                             continue;
                         }
                         return false;
@@ -656,6 +658,7 @@ namespace LanreBex {
             }
             PutBuildingManager.SetTreeFlg(mapChips);
             SetTotals();
+            SetRoutes();
 
             //倉庫
             await StorageInfoManager.SaveToLocal(1);

@@ -7,7 +7,7 @@ using Xunit;
 using static Play;
 
 /// <summary>
-/// Edit mode and the map on a save past the tutorial (issue 13): what may be put where, what the
+/// Edit mode and the map on a save past the tutorial (issues 13 and 18): what may be put or moved where, what the
 /// HUD and storage show, the map reset's terrain, the zoom, the repair's camera.
 /// </summary>
 public class MapEditTests
@@ -86,6 +86,7 @@ public class MapEditTests
         Assert.Null(At(main, 10, 20, 1));
         Assert.NotNull(At(main, 15, 9, 1));    // the shrine stays
         Assert.Equal((grounds, steps), (ground.count, step.count));
+        Assert.NotEqual(RouteManager.NONE, RouteManager.GetDirection(RouteManager.TYPE_SHRINE, 10, 20, 1));    // where the step stood
         Assert.Equal(new[] { "numS2", "numS5" }, Sprites(p, "powerPanel"));    // the torii went to storage
         Assert.Empty(p.Errors);
         p.Quit();
@@ -141,6 +142,36 @@ public class MapEditTests
         Play.Tap(p, main, 16, 20, 1, 10);
         Assert.Equal(MapManager.OBJ_TYPE_NONE, MapManager.objTypes[MapManager.INDEX_MIRROR_START]);
         Assert.Equal(13, At(main, 16, 20, 1).mo.number);
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
+    public void MovedObjectMayOverlapOnlyItsOwnCells()
+    {
+        var main = AfterTutorial(out var p, out _, 285);
+        void Move(int x, int z, string layer, int toX, int toZ)    // on row y 24
+        {
+            Click(p, "EditCloseBtnListener", 0);
+            Play.Until(p, () => main.currentMode == 0, 5);
+            Play.Tap(p, main, x, 24, z, 10);
+            Click(p, "MoveBtnListener");
+            if (layer != null) Click(p, layer);
+            Play.Tap(p, main, toX, 24, toZ, 10);
+        }
+        EditMode(p, main);
+        foreach (int x in new[] { 8, 7 })    // two water sources
+        {
+            Play.Run(p, StorageManager.OnClickChipPlate(6, 2, 0, 0));
+            Play.Tap(p, main, x, 24, 1, 10);
+        }
+        Play.Run(p, StorageManager.OnClickChipPlate(6, 7, 0, 0));    // a mirror (1x1x4)
+        Play.Tap(p, main, 10, 24, 1, 10);
+
+        Move(8, 1, null, 7, 1);    // onto the other source
+        Assert.Equal("rectRed", MapRect.rects[7 + 24 * 32].GetComponent<SpriteRenderer>().sprite.name);
+        Assert.Same(MapObjects.mapObjects["6_2_0"], At(main, 8, 24, 1).mo);
+        Move(10, 1, "UpBtnListener", 10, 2);    // one layer up, over its own cells
+        Assert.Equal((10f, 2f), (MapManager.xs[MapManager.INDEX_MIRROR_START], MapManager.zs[MapManager.INDEX_MIRROR_START]));
         Assert.Empty(p.Errors);
     }
 
