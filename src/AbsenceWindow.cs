@@ -192,7 +192,9 @@ namespace LanreBex
 				Debug.Log(addPrayerPre * 2);
 			}, () =>
 			{
-				//広告視聴失敗のイベント
+				//広告視聴失敗のイベント: the window closes all the same, so the normal reward
+				BaseInfoManager.AddCoin(addCoinPre);
+				BaseInfoManager.AddPrayer(addPrayerPre);
 			});
 
 			await BaseInfoManager.CheckAndSave();

@@ -23,7 +23,7 @@ namespace LanreBex
             BuildingBlockPlateListener.main = main;
 
             // 初期OFF
-            main.staffBlockPlate.SetActive(false);
+            main.buildingBlockPlate.SetActive(false);
         }
 
         //------------------------------------

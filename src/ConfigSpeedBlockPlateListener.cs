@@ -17,8 +17,7 @@ namespace LanreBex
 		public static void Init(Main main)
 		{
 			ConfigSpeedBlockPlateListener.main = main;
-			// This hides configEtcBlockPlate, the backdrop shared with the other-settings panel.
-			main.configEtcBlockPlate.SetActive(false);
+			main.configSpeedBlockPlate.SetActive(false);
 		}
 
 		/// <summary>

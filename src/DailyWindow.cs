@@ -341,7 +341,7 @@ namespace LanreBex
 
             // 広告の視聴
             GameAdManager.Instance.ShowVideo(
-                () => {
+                async () => {
                     // The cast happens before doubling. For example, 2.9 becomes 2 and pays 4, not
                     // 5.
                     BaseInfoManager.AddOrb((int)addOrb * 2);
@@ -349,6 +349,8 @@ namespace LanreBex
                     // Only the success callback records the collection time. If the ad fails,
                     // today stays uncollected.
                     BaseInfoManager.SetLastDailyTime(DateTime.UtcNow);
+                    // The video ends after the save below, so the reward is saved here.
+                    await BaseInfoManager.CheckAndSave();
                 },
                 () => {
                 }

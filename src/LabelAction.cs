@@ -131,8 +131,9 @@ namespace LanreBex {
 		// l.ai は循環する
 		public static void Reserve(int ai, Label l, int type, float wait = float.MaxValue, Vector3 pos = default) {
 			// A negative index writes at the ring cursor l.ai, which then advances modulo
-			// ACTION_LIST_LEN.
-			if (ai < 0) ai = l.ai;
+			// ACTION_LIST_LEN; an explicit index leaves the cursor where it is.
+			bool atCursor = ai < 0;
+			if (atCursor) ai = l.ai;
 			LabelActionFunc func = Stop;
 			if (type == ACTION_DELETED) {
 				func = Deleted;
@@ -144,7 +145,7 @@ namespace LanreBex {
 				func = Popup;
 			}
 			l.actions[ai] = new LabelAction { type = type, func = func, wait = wait, pos = pos };
-			if (ai >= 0) {
+			if (atCursor) {
 				l.ai = (l.ai + 1) % ACTION_LIST_LEN;
 			}
 		}

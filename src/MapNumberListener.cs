@@ -33,11 +33,12 @@ public sealed class MapNumberListener:MonoBehaviour, IPointerClickHandler{
 
         SEManager.Instance.Play(Main.seKeys[1]);
         SavePlate.Disp(TextManager.Get(38));
-        // If func throws, isWorking stays true and every later tap is ignored.
-        await func(number);
-        SavePlate.SetState(3);
-
-        isWorking = false;
+        try {
+            await func(number);
+        } finally {
+            SavePlate.SetState(3);
+            isWorking = false;
+        }
 
         Debug.Log("MapNumberListener.OnPointerClick() --");
 

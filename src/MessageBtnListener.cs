@@ -25,10 +25,9 @@ namespace LanreBex
 		/// 押下イベント処理のデリゲート
 		/// </summary>
 		/// <param name="eventData"></param>
-		public void OnPointerClick(PointerEventData eventData)
+		public async void OnPointerClick(PointerEventData eventData)
 		{
-			// This guard only covers reentry during the synchronous part of func. The returned
-			// UniTask is not awaited, so isWorking is cleared before any async work finishes.
+			// Taps are ignored until the awaited func finishes.
 			if (isWorking) return;
 
 			Debug.Log("メッセージボタン 押下");
@@ -36,7 +35,7 @@ namespace LanreBex
 			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 			// func must be set before a click; a null func throws here and leaves isWorking stuck
 			// at true.
-			func(num, worker, pb, si);
+			await func(num, worker, pb, si);
 			isWorking = false;
 			Debug.Log("メッセージボタン --");
 		}

@@ -64,6 +64,7 @@ namespace LanreBex
         {
             Debug.Log("Share() 0 -------");
 
+            if (isWorking) { return; } // 撮影中は何もしない
             string imgPath = Path.Combine(Application.persistentDataPath, IMG_FILENAME);
             await MakeScreenshot(imgPath);
             Debug.Log("Share() 1 -------");

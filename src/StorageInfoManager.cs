@@ -106,11 +106,14 @@ namespace LanreBex
                         num = fs.Length;
                     }
                 }
+                // A record failing its checksum throws here, and the backup is read below.
+                Deserialize(tmpData, num, type);
+                return;
             }
             catch (Exception ex)
             {
                 Debug.Log(ex);
-                // The main file failed to open or read, so the backup is tried next.
+                // The main file failed to open, read or check, so the backup is tried next.
                 try
                 {
                     text = fname + "_.bytes";

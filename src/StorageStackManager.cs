@@ -192,10 +192,12 @@ namespace LanreBex {
         public static async UniTask SaveToLocal(int type, int number) {
 
             // Writes the temp file first, then copies it over the main file, so a failed write
-            // leaves the previous main file readable.
-            if (storageStacksList[type] == null) return;
+            // leaves the previous main file readable. A stack never loaded is as its file holds it.
+            if (storageStacksList[type] == null || storageStacksList[type][number] == null) return;
 
             int length = Serialize(type, number);
+            // This save's own copy: a load may refill the shared buffer while the write is pending.
+            var tmpData = (byte[])StorageStackManager.tmpData.Clone();
 
             //----------
             string fname = Path.Combine(Application.persistentDataPath, "stk_" + type + "_" + number);
@@ -217,8 +219,8 @@ namespace LanreBex {
         /// <summary>シリアライズする</summary>
         public static int Serialize(int type, int number) {
 
-            // Returns 0 when nothing is loaded, and SaveToLocal then writes an empty file;
-            // LoadFromLocal treats a zero-length main file as broken and reads the backup.
+            // Returns 0 when nothing is loaded (SaveToLocal then writes nothing) or the stack is
+            // empty; LoadFromLocal treats a zero-length main file as broken and reads the backup.
             var number_listArray = storageStacksList[type];
             if (number_listArray == null) return 0;
             if (number_listArray[number] == null) return 0;
@@ -244,6 +246,8 @@ namespace LanreBex {
         public static async UniTask LoadFromLocal(int type, int number) {
 
             if (storageStacksList[type] == null) return;
+            // This load's own buffer: a save may refill the shared one while the reads are pending.
+            var tmpData = new byte[TMP_DATA_LEN];
             
             //other
             string fname = Path.Combine(Application.persistentDataPath, "stk_" + type + "_" + number);
@@ -275,6 +279,9 @@ namespace LanreBex {
                         datasize = fs.Length;
                     }
                 }
+                // A record failing its checksum throws here, and the backup is read below.
+                Deserialize(tmpData, datasize, type, number);
+                return;
 
             } catch (System.Exception e) {
                 Debug.Log(e);
@@ -303,7 +310,7 @@ namespace LanreBex {
         public static void Deserialize(byte[] data, long dataSize, int type, int number) {
             
             if (data == null) throw new System.Exception("stk data is null.");
-            // Expects the shared 34000-byte buffer, not a buffer trimmed to the file size.
+            // Expects a 34000-byte buffer like tmpData, not a buffer trimmed to the file size.
             if (data.Length != TMP_DATA_LEN) throw new System.Exception("stk data.Length is invalid.");
             
             //アイテムスタックリストが空でない場合は空にする

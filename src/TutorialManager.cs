@@ -121,6 +121,7 @@ namespace LanreBex {
                     tutorialStep = STEP_2_6;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();
+                    main.tutorialArrow3.SetActive(false);
                 }
             }
             else if (tutorialStep == STEP_2_4) {
@@ -137,6 +138,7 @@ namespace LanreBex {
                     tutorialStep = STEP_2_6;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();
+                    main.tutorialArrow3.SetActive(false);
                 }
             }
             else if (tutorialStep == STEP_2_5) {

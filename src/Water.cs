@@ -10,6 +10,8 @@ public sealed class Water {
     public GameObject[] gos;
     public sbyte[] states;
     public sbyte direction;
+    // The main thread's context, made current there by Unity.
+    readonly System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
 
     public Water () {
         this.gos = new GameObject[POS_NUM];
@@ -22,11 +24,11 @@ public sealed class Water {
     }
 
     /// <summary>
-    /// The finalizer runs on the GC thread, where Unity's Destroy is not allowed, so call Clear
-    /// explicitly on the main thread.
+    /// The finalizer runs on the GC thread, where Unity's Destroy is not allowed, so it hands
+    /// Clear to the main thread.
     /// </summary>
     ~Water() {
-        Clear();
+        context?.Post(_ => Clear(), null);
     }
 
 

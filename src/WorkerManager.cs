@@ -315,7 +315,7 @@ namespace LanreBex
                             {
                                 //依代：level == 0
                                 //その他：mci == -1
-                                if (w.pbi != 1 || pb.level != 0 && pb.mci != -1)
+                                if ((w.pbi != 1 || pb.level != 0) && pb.mci != -1)
                                 {
                                     if (w.timePlate == null)//残り時間看板がないなら
                                     {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using LanreBex;
 using Xunit;
 
@@ -71,6 +72,46 @@ public class CoreTests
 
         var e = Assert.ThrowsAny<Exception>(() => Play.Run(p, FlagManager.LoadFromLocal()));
         Assert.Equal("f is invalid.", e.Message);
+    }
+
+    [Fact]
+    public void StorageAndStackLoadsReadTheBackupWhenAMainFileRecordFailsItsChecksum()
+    {
+        Play.Start(out var p);
+        var tree = StorageInfoManager.Get(4, 1);
+        tree.Add(3, true);
+        Play.Run(p, StorageInfoManager.SaveToLocal(4));
+        int count = tree.count;
+        StorageStackManager.storageStacksList[3][1] = new System.Collections.Generic.List<StorageStackInfo> { new StorageStackInfo(7, 20) };
+        Play.Run(p, StorageStackManager.SaveToLocal(3, 1));
+
+        // One byte of record 1's count (stg: 33-byte records; version, checksum, type, number,
+        // count) and of the stack record's level (17 bytes: version, checksum, level).
+        foreach (var (file, at) in new[] { ("stg_4.bytes", 33 + 17), ("stk_3_1.bytes", 9) })
+        {
+            var data = File.ReadAllBytes(DataFile(file));
+            data[at] ^= 1;
+            File.WriteAllBytes(DataFile(file), data);
+        }
+        tree.count = 0;
+        StorageStackManager.Init();
+        Play.Run(p, StorageInfoManager.LoadFromLocal(4));
+        Assert.Equal(count, tree.count);
+        Assert.Equal(7, Play.Run(p, StorageStackManager.Peek(3, 1)).level);
+    }
+
+    [Fact]
+    public void LabelActionBackOverwritesTheSlotBehindAndLeavesTheCursor()
+    {
+        var l = new Label(0) { actions = new LabelAction[LabelAction.ACTION_LIST_LEN] };
+        LabelAction.Set(l, LabelAction.ACTION_POPUP, 1f);          // slot 0; the cursor at 1
+        LabelAction.Reserve(-1, l, LabelAction.ACTION_DELETED);   // slot 1; the cursor at 2
+        LabelAction.Back(l, LabelAction.ACTION_STOP, 0.5f);        // slot 3, behind slot 0, runs now
+        Assert.Equal((3, LabelAction.ACTION_STOP, 2), (l.actionStep, l.actionType, l.ai));
+        LabelAction.Reserve(-1, l, LabelAction.ACTION_STOP);
+        Assert.Equal(new[] { LabelAction.ACTION_POPUP, LabelAction.ACTION_DELETED, LabelAction.ACTION_STOP, LabelAction.ACTION_STOP },
+            l.actions.Select(a => a.type));
+        Assert.Equal(0.5f, l.actions[3].wait);
     }
 
     [Fact]

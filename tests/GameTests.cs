@@ -22,6 +22,7 @@ public class GameTests
         Assert.Equal(new[] { "numS37" }, Digits(p, "orbPanel"));
         Assert.Equal(new[] { "numS50", "numS48" }, Digits(p, "diamondPanel"));
         Assert.Equal(0, main.currentMode);
+        Assert.False(main.buildingBlockPlate.activeSelf || main.configSpeedBlockPlate.activeSelf);    // the windows' backdrops
 
         int coming = WorshiperManager.comingCount;
         Play.Until(p, () => WorshiperManager.comingCount > coming, 60);

@@ -127,6 +127,16 @@ public class MapManagerTests
         var ssi = Play.Run(p, StorageStackManager.Peek(3, 1));
         Assert.Equal(7, ssi.level);
         Assert.Equal(20, ssi.maxLevel);
+
+        // As after a restart: a save of the stack not yet loaded keeps its file; a load whose read
+        // is done keeps what it read when another stack is saved before it resumes.
+        StorageStackManager.Init();
+        Play.Run(p, StorageStackManager.SaveToLocal(3, 1));
+        var load = StorageStackManager.Peek(3, 1);
+        System.Threading.Thread.Sleep(200);
+        StorageStackManager.storageStacksList[3][2] = new System.Collections.Generic.List<StorageStackInfo> { new StorageStackInfo(3, 30) };
+        Play.Run(p, StorageStackManager.SaveToLocal(3, 2));
+        Assert.Equal(7, Play.Run(p, load).level);
     }
 
     [Fact]

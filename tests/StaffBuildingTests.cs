@@ -223,6 +223,25 @@ public class StaffBuildingTests
     }
 
     [Fact]
+    public void ABuilderWhoseBuildingASavedFileLostWaitsWithoutErrors()
+    {
+        var main = AfterTutorial(out var p);
+        BaseInfoManager.AddCoin(100);
+        Play.Tap(p, main, 16, 20, 1, 15);    // the torii
+        Click(p, "LevelUpBtnListener");
+        Play.Until(p, () => PutBuildingManager.putBuildings[2].workerIndex == 1);
+        p.Quit();
+
+        // The buildings' file holds only its first two records (slot 2, the torii, is reset).
+        string path = Path.Combine(Application.persistentDataPath, "pb_1.bytes");
+        File.WriteAllBytes(path, File.ReadAllBytes(path).Take(2 * PutBuilding.TMP_DATA_LEN).ToArray());
+        Play.Start(Application.persistentDataPath, out p);
+        p.Frames(30);
+        Assert.Equal((-1, 2), (PutBuildingManager.putBuildings[2].mci, WorkerManager.workers[1].pbi));
+        Assert.Empty(p.Errors);
+    }
+
+    [Fact]
     public void BuildingLevelUpIsRefusedWhenShortWithoutFreeBuilderAndAtMaxWithoutOrb()
     {
         var main = AfterTutorial(out var p);
@@ -264,6 +283,7 @@ public class StaffBuildingTests
 
         Click(p, "LevelUpBtnListener");
         Assert.Equal(TextManager.Get(22), Message(main));
+        p.Click("messageBtn2");    // a second tap while the first one saves is ignored
         Click(p, "messageBtn2");
         var shrine = PutBuildingManager.putBuildings[1];
         Play.Until(p, () => MessageWindow.state == MessageWindow.STATE_DELETED);

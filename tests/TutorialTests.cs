@@ -70,4 +70,20 @@ public class TutorialTests
         Assert.Equal("", main.messageText.text);
         Assert.Empty(p.Errors);
     }
+
+    [Fact]
+    public void BackInTheGardenAtStep2_3SkipsOnAndHidesArrow3()
+    {
+        string dir = Play.NewDir();
+        Play.Start(dir, out var p);
+        FlagManager.SetTutorialStep(TutorialManager.STEP_2_3);
+        FlagManager.CheckAndSaveSync();
+        p.Quit();
+        var main = Play.Start(dir, out p);    // started again in the garden at step 2_3
+        Assert.True(main.tutorialArrow3.activeSelf);
+        p.Frames(2);
+        Assert.True(TutorialManager.tutorialStep >= TutorialManager.STEP_2_6);    // 2_6, then the end
+        Assert.False(main.tutorialArrow3.activeSelf);
+        Assert.Empty(p.Errors);
+    }
 }

@@ -304,10 +304,29 @@ public class WindowTests
         Assert.Equal((orb + 3, diamond + 6), (BaseInfoManager.orb, BaseInfoManager.diamond));
         Assert.Equal(DateTime.UtcNow.Date, BaseInfoManager.lastDailyTime.Date);
         Assert.Empty(p.Errors);
+
+        // A video that ends after the window has saved and closed: its reward is saved too.
+        BaseInfoManager.SetLastDailyTime(DateTime.UtcNow.Date.AddSeconds(-1));
+        GameAdManager.Later = true;
+        try
+        {
+            Click(p, "DailyBonusBtnListener");
+            Click(p, "newBtn");
+            Assert.False(Active(p, "dailyPlate"));
+            GameAdManager.Pending();
+            p.Frames(30);
+        }
+        finally
+        {
+            GameAdManager.Later = false;
+        }
+        p = Play.Restart(dir);
+        Assert.Equal((orb + 5, diamond + 10), (BaseInfoManager.orb, BaseInfoManager.diamond));
+        Assert.Equal(DateTime.UtcNow.Date, BaseInfoManager.lastDailyTime.Date);
     }
 
     [Fact]
-    public void FailedAdsPayNothingInDailyPhoenixAndAbsence()
+    public void FailedAdsPayNothingInDailyAndPhoenixAndTheNormalRewardInAbsence()
     {
         var p = Play.AfterTutorial(out _);
         int orb = BaseInfoManager.orb, diamond = BaseInfoManager.diamond;
@@ -322,7 +341,7 @@ public class WindowTests
             p.Pause(false);    // back in the app
             p.Frames(30);
             Assert.Equal(AbsenceWindow.STATE_STOP, AbsenceWindow.state);
-            PaysNothing(p, "absenceBtn2");
+            Pays(p, "absenceBtn2", AbsenceWindow.addCoinPre, AbsenceWindow.addPrayerPre);
         }
         finally
         {

@@ -1,6 +1,7 @@
 // Stands in for the ad SDK (com.norriria.gameworks) and its GameAdManager: no video is shown;
 // ShowVideo prints a line and reports the video watched (onSuccess), or failed (onFail) when a
-// test sets GameAdManager.Fail.
+// test sets GameAdManager.Fail; when a test sets Later, the report waits in Pending for the test
+// to call, as a video still playing would.
 using System;
 using UnityEngine;
 
@@ -24,15 +25,12 @@ namespace com.norriria.gameworks.SceneWindows {
 
 // Global, as AbsenceWindow.cs and DailyWindow.cs use it without importing the SDK namespace.
 public class GameAdManager : com.norriria.gameworks.SingletonMono<GameAdManager> {
-    public static bool Fail;
+    public static bool Fail, Later;
+    public static Action Pending;
 
     public void ShowVideo(Action onSuccess, Action onFail) {
-        if (Fail) {
-            Console.WriteLine("[Ad] video failed");
-            onFail?.Invoke();
-        } else {
-            Console.WriteLine("[Ad] video watched");
-            onSuccess?.Invoke();
-        }
+        Console.WriteLine(Fail ? "[Ad] video failed" : "[Ad] video watched");
+        Pending = Fail ? onFail : onSuccess;
+        if (!Later) Pending?.Invoke();
     }
 }
