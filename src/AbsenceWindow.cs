@@ -183,18 +183,21 @@ namespace LanreBex
 			if (isBtnPushed) return;
 			isBtnPushed = true;
 
-			com.norriria.gameworks.SingletonMono<GameAdManager>.Instance.ShowVideo(() =>
+			// The video ends after the save below, so each result saves its own reward.
+			com.norriria.gameworks.SingletonMono<GameAdManager>.Instance.ShowVideo(async () =>
 			{
 				//広告視聴成功のイベント
 				BaseInfoManager.AddCoin(addCoinPre * 2);
 				Debug.Log(addCoinPre * 2);
 				BaseInfoManager.AddPrayer(addPrayerPre * 2);
 				Debug.Log(addPrayerPre * 2);
-			}, () =>
+				await BaseInfoManager.CheckAndSave();
+			}, async () =>
 			{
 				//広告視聴失敗のイベント: the window closes all the same, so the normal reward
 				BaseInfoManager.AddCoin(addCoinPre);
 				BaseInfoManager.AddPrayer(addPrayerPre);
+				await BaseInfoManager.CheckAndSave();
 			});
 
 			await BaseInfoManager.CheckAndSave();
@@ -206,7 +209,6 @@ namespace LanreBex
 			Main.adMovieState = Main.AD_STATE_NONE;
 
 			SetState(STATE_END);
-			isBtnPushed = false;
 		}
 
 		public static async UniTask OnClickBtn1(double num)

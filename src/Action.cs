@@ -214,10 +214,10 @@ namespace LanreBex
 							var staff = a.staff;
 							staff.preSsTime = main.ssTime;
 							// (direction + 2) & 3 makes the staff face the visitor for 1.5 s, then
-							// 0.4 s facing its old way; pushed with Back, so the face-visitor step
-							// runs first.
-							Action.Back(staff, ACTION_STOP, direction: (c.direction + 2) & 0x3, wait: 1.5f);
+							// 0.4 s facing its old way; the last Back runs first, so the face-visitor
+							// step is pushed last.
 							Action.Back(staff, ACTION_STOP, direction: staff.direction, wait: 0.4f);
+							Action.Back(staff, ACTION_STOP, direction: (c.direction + 2) & 0x3, wait: 1.5f);
 							Action.ChangeAnim(staff);
 						}
 						ete = a.emotion0;

@@ -76,6 +76,7 @@ namespace LanreBex
 
             Object.Destroy(l.plate);    // 吹き出し画像ゲームオブジェクトの削除
             l.plate = null;
+            Object.Destroy(l.go);       // ラベル本体の削除
 
             // Clearing actions means a later SetLabelAction would allocate a fresh array of four
             // slots.
@@ -102,6 +103,7 @@ namespace LanreBex
 
                 Object.Destroy(l.plate);    // 吹き出し画像ゲームオブジェクトの削除
                 l.plate = null;
+                Object.Destroy(l.go);       // ラベル本体の削除
 
                 l.actions = null;
             }
@@ -235,9 +237,9 @@ namespace LanreBex
 
             float numWidthSum = 0f;
             List<int> numList = new List<int>();        // 数字リスト（1の位から順に数値を入れる）
-            // Zero needs its own branch because the digit loop runs only while the value is at
-            // least 1 and would otherwise produce no digits.
-            if (number == 0)
+            // Zero and fractions below 1 need their own branch because the digit loop runs only
+            // while the value is at least 1 and would otherwise produce no digits.
+            if (number < 1)
             {
                 numList.Add(0);
                 numWidthSum = 1.25f;            // 0の画像幅は1.25

@@ -113,7 +113,7 @@ namespace LanreBex {
       int seek = 0;
       for (int i = 0; i < PUT_BUILDINGS_LEN; i++) {
         var pb = putBuildings[i];
-        if (seek < fileDataLen) {
+        if (seek + PutBuilding.TMP_DATA_LEN <= fileDataLen) {
           // The stored shrine record is skipped, but seek still advances past it below.
           if (i == PB_SHRINE_INDEX) {
             pb.mapNumber = mapNumber;

@@ -83,8 +83,8 @@ namespace LanreBex
             {
                 GameObject go = main.savePlate;
                 RectTransform rt = go.GetComponent<RectTransform>();
-                // Starts at full size, so the grow branch only clamps and stops at once.
-                rt.localScale = Vector3.one;
+                // Starts at zero, so the grow branch scales it in.
+                rt.localScale = Vector3.zero;
                 go.SetActive(true);
                 main.blockPlate.SetActive(true);
             }

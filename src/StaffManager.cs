@@ -1059,13 +1059,12 @@ namespace LanreBex
                     }
                 }
                 // Minutes and seconds are always padded to at least two digits, so 5 shows as "05"
-                // and 0 shows as "00". Each padded zero resets totalWidth to 0.7 instead of adding
-                // to it.
+                // and 0 shows as "00". Each padded zero adds its 0.7 to totalWidth.
                 if (numList.Count < 2)
                 {
                     for (int i = numList.Count; i < 2; i++) {
                         numList.Add(0);
-                        totalWidth = 0.7f;
+                        totalWidth += 0.7f;
                     }
                 }
                 if (minus)

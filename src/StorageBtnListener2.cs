@@ -45,15 +45,21 @@ namespace LanreBex
 
             SavePlate.Disp(TextManager.Get(37));
 
-            // The map is saved with the current camera position, so the view can be restored
-            // later.
-            await MapManager.Save(main.mapChips, BaseInfoManager.mapNumber, main.mainCamera.transform.position.x, main.mainCamera.transform.position.y);
+            try
+            {
+                // The map is saved with the current camera position, so the view can be restored
+                // later.
+                await MapManager.Save(main.mapChips, BaseInfoManager.mapNumber, main.mainCamera.transform.position.x, main.mainCamera.transform.position.y);
 
-            main.StartStorageMode();
-            // Hides the saving plate once storage mode has started.
-            SavePlate.SetState(3);
+                main.StartStorageMode();
+            }
+            finally
+            {
+                // Hides the saving plate once storage mode has started, or the save has failed.
+                SavePlate.SetState(3);
 
-            isWorking = false;
+                isWorking = false;
+            }
             Debug.Log("StorageBtnListener2 --");
         }
     }

@@ -49,7 +49,7 @@ namespace LanreBex {
             if (data.Length != TMP_DATA_LEN) throw new System.Exception("stg stack data.Length is invalid.");
 
             //--------------------------------------------------
-            byte version = data[0];
+            ssi.version = data[0];
             // Fields are stored little-endian; each read reverses on big-endian hosts so files
             // move between platforms.
             byte[] tmp4 = new byte[4];
