@@ -357,7 +357,7 @@ public class StaffBuildingTests
         Assert.Equal(7, main.currentMode);
         building.count = 1;
         Click(p, "platePrefab(Clone)");
-        Play.Until(p, () => main.currentMode == 6, 2);
+        Play.Until(p, () => main.currentMode == 6 && !main.storageParts.activeSelf, 2);
         Assert.Same(MapObjects.mapObjects["3_24_0"], main.selectedMapObject);
         Assert.Same(building, main.selectedStorageInfo);
         Assert.False(main.storageParts.activeSelf);
