@@ -67,7 +67,7 @@ namespace LanreBex
 
 					addCoin = addCoinPre * 2;
 					addPrayer = addPrayerPre * 2;
-					main.absenceText2.text = TextManager.Get(155) + addCoin.ToString("N0") + TextManager.Get(156) + addPrayer.ToString("N0") + TextManager.Get(157);
+					main.absenceText2.text = TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_1) + addCoin.ToString("N0") + TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_2) + addPrayer.ToString("N0") + TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_3);
 
 					return;
 				}
@@ -147,12 +147,12 @@ namespace LanreBex
 
 			main.absencePlate.SetActive(true);
 
-			main.absenceText1.text = TextManager.Get(154);
-			main.absenceText2.text = TextManager.Get(155) + addCoinPre.ToString("N0") + TextManager.Get(156) + addPrayerPre.ToString("N0") + TextManager.Get(157);
+			main.absenceText1.text = TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_1);
+			main.absenceText2.text = TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_1) + addCoinPre.ToString("N0") + TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_2) + addPrayerPre.ToString("N0") + TextManager.Get(TextManager.INDEX_ABSENCE_CENTER_2_3);
 
-			main.absenceBtn1Text.text = TextManager.Get(158);
-			main.absenceBtn2Text.text = TextManager.Get(159);
-			main.absenceBtn3Text.text = TextManager.Get(160);
+			main.absenceBtn1Text.text = TextManager.Get(TextManager.INDEX_ABSENCE_BTN_1);
+			main.absenceBtn2Text.text = TextManager.Get(TextManager.INDEX_ABSENCE_BTN_2);
+			main.absenceBtn3Text.text = TextManager.Get(TextManager.INDEX_ABSENCE_BTN_3);
 
 			isBtnPushed = false;
 			mode = ABSENCE_MODE_PRE;

@@ -16,7 +16,7 @@ namespace LanreBex {
             if (isWorking) return;
 
             if (TutorialManager.tutorialStep < 11) {
-                MessageWindow.Disp(TextManager.Get(252), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_2), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 return;
             }
 
@@ -35,7 +35,7 @@ namespace LanreBex {
                 BGMManager.Instance.Play(Main.bgmKeys[Main.bgmIndex], 1f, 0f, 1f, true, false);
 
             } else {
-                MessageWindow.Disp(TextManager.Get(152), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CANT_START_BATTLE), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
             }
 
             isWorking = false;

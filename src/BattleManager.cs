@@ -406,8 +406,8 @@ namespace LanreBex
 
                 // The enemy reached its goal with life left: shows one of three defeat texts in
                 // turn, by defeat count.
-                MessageWindow.Disp(TextManager.Get(131 + (defeatCount % 3)),
-                                   TextManager.Get(5/*OK*/),
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_DEFEAT_1 + (defeatCount % 3)),
+                                   TextManager.Get(TextManager.INDEX_OK),
                                    MessageWindow.OnClickOkBtn);
                 defeatCount++;
 

@@ -241,10 +241,10 @@ namespace LanreBex {
 				rt.localPosition = new Vector3(9, 135, -1);
 			}
 			// name
-			string plateWord = TextManager.Get(46) + TextManager.Get(mog.nameIndex) + " "
-					+ (isTouchTree ? TextManager.Get(334) : "")
-					+ ((mog.addCoin > 0 && level >= 16 && FlagManager.isCoinUp()) ? TextManager.Get(335) : "")
-					+ ((mog.addPrayer > 0 && level >= 16 && FlagManager.isPrayerUp()) ? TextManager.Get(336) : "");
+			string plateWord = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(mog.nameIndex) + " "
+					+ (isTouchTree ? TextManager.Get(TextManager.INDEX_BONUS_MARK) : "")
+					+ ((mog.addCoin > 0 && level >= 16 && FlagManager.isCoinUp()) ? TextManager.Get(TextManager.INDEX_COIN_BONUS_MARK) : "")
+					+ ((mog.addPrayer > 0 && level >= 16 && FlagManager.isPrayerUp()) ? TextManager.Get(TextManager.INDEX_PRAYER_BONUS_MARK) : "");
 			if (plate2 == null){
 				width = PLATE2_WIDTH;
 				height = PLATE2_HEIGHT;
@@ -270,7 +270,7 @@ namespace LanreBex {
 				nameText.text = plateWord;
 			}
 			// max level
-			string maxLevelWord = TextManager.Get(47) + maxLevel;
+			string maxLevelWord = TextManager.Get(TextManager.INDEX_TITLE_MAX_LEVEL) + maxLevel;
 			if (plate3 == null) {
 				width = PLATE3_WIDTH;
 				height = PLATE3_HEIGHT;
@@ -296,7 +296,7 @@ namespace LanreBex {
 				maxLevelText.text = maxLevelWord;
 			}
 			// level
-			string levelWord = TextManager.Get(48) + level;
+			string levelWord = TextManager.Get(TextManager.INDEX_TITLE_LEVEL) + level;
 			if (plate4 == null) {
 				width = PLATE4_WIDTH;
 				height = PLATE4_HEIGHT;
@@ -324,7 +324,7 @@ namespace LanreBex {
 			// power
 			double power = MaterialManager.GetPower(mog, level, isTouchTree);
 			// When power is zero or negative, the text at index 87 is shown instead of a number.
-			string powerWord = TextManager.Get(85) + (power > 0 ? power.ToString("N0") : TextManager.Get(87));
+			string powerWord = TextManager.Get(TextManager.INDEX_TITLE_POWER) + (power > 0 ? power.ToString("N0") : TextManager.Get(TextManager.INDEX_NUMBER_NONE));
 			if (plate5 == null) {
 				width = PLATE5_WIDTH;
 				height = PLATE5_HEIGHT;
@@ -351,7 +351,7 @@ namespace LanreBex {
 			}
 			// coin
 			double coin = Math.Floor(MaterialManager.GetCoin(mog, level, 3600, isTouchTree));
-			string coinWord = TextManager.Get(86) + (coin > 0 ? coin.ToString("N0") : TextManager.Get(87));
+			string coinWord = TextManager.Get(TextManager.INDEX_TITLE_ADD_COIN) + (coin > 0 ? coin.ToString("N0") : TextManager.Get(TextManager.INDEX_NUMBER_NONE));
 			if (plate6 == null) {
 				width = PLATE6_WIDTH;
 				height = PLATE6_HEIGHT;
@@ -382,7 +382,7 @@ namespace LanreBex {
 			else plate6.SetActive(true);
 			// prayer
 			double prayer = Math.Floor(MaterialManager.GetPrayer(mog, level, 3600, isTouchTree));
-			string prayerWord = TextManager.Get(49) + (prayer > 0 ? prayer.ToString("N0") : TextManager.Get(87));
+			string prayerWord = TextManager.Get(TextManager.INDEX_TITLE_ADD_PRAYER) + (prayer > 0 ? prayer.ToString("N0") : TextManager.Get(TextManager.INDEX_NUMBER_NONE));
 			if (plate7 == null) {
 				width = PLATE7_WIDTH;
 				height = PLATE7_HEIGHT;
@@ -435,7 +435,7 @@ namespace LanreBex {
 			// Sharing is allowed only once the tutorial step is 100. Before that, a message is
 			// shown and the flag is released at once.
 			if (TutorialManager.tutorialStep != 100) {
-				MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 				isWorking = false;
 				return;
 			}

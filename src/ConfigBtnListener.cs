@@ -28,7 +28,7 @@ namespace LanreBex
 			// instead.
 			if(TutorialManager.tutorialStep != 100)
 			{
-				MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 			}
 			else
 			{

@@ -44,12 +44,12 @@ namespace LanreBex
             state = STATE_DELETED;
             isBtnPushed = false;
 
-            main.configEtcSubBtn1Text.text = TextManager.Get(270);
-            main.configEtcSubBtn2Text.text = TextManager.Get(271);
-            main.configEtcSubBtn3Text.text = TextManager.Get(272);
-            main.configEtcSubBtn4Text.text = TextManager.Get(273);
-            main.configEtcSubBtn5Text.text = TextManager.Get(274);
-            main.configEtcSubBtn6Text.text = TextManager.Get(275);
+            main.configEtcSubBtn1Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_1);
+            main.configEtcSubBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_2);
+            main.configEtcSubBtn3Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_3);
+            main.configEtcSubBtn4Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_4);
+            main.configEtcSubBtn5Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_5);
+            main.configEtcSubBtn6Text.text = TextManager.Get(TextManager.INDEX_CONFIG_ETC_SUB_BTN_6);
 
             ConfigEtcBlockPlateListener.Init(main);
         }
@@ -188,7 +188,7 @@ namespace LanreBex
             if(BaseInfoManager.acceptStep >= PRESENT_STEP)
             {
                 // 規定供物を受け取っている場合
-                MessageWindow.Disp(TextManager.Get(277), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_PRESENT_0), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
             } 
             else 
             {
@@ -200,7 +200,7 @@ namespace LanreBex
                 BaseInfoManager.acceptStep = PRESENT_STEP;
                 // Saved immediately so the gift cannot be claimed again after a restart.
                 BaseInfoManager.CheckAndSaveSync();
-                MessageWindow.Disp(TextManager.Get(297), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_PRESENT_2), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
             }
 
             isBtnPushed = false;
@@ -219,7 +219,7 @@ namespace LanreBex
             // isBtnPushed stays set across this await, so other buttons in this panel are ignored
             // until the repair finishes.
             await WorkerManager.FixAll();
-            MessageWindow.Disp(TextManager.Get(276), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+            MessageWindow.Disp(TextManager.Get(TextManager.INDEX_FIX_WORKERS), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
             isBtnPushed = false;
         }
@@ -235,7 +235,7 @@ namespace LanreBex
             SEManager.Instance.Play(Main.seKeys[1]);
 
             Main.FixStorage();
-            MessageWindow.Disp(TextManager.Get(279), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+            MessageWindow.Disp(TextManager.Get(TextManager.INDEX_FIX_STORAGE), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
             isBtnPushed = false;
         }
@@ -270,7 +270,7 @@ namespace LanreBex
             // presumably so the text loads again on next launch.
             FlagManager.SetLang((int)num);
             FlagManager.CheckAndSaveSync();
-            MessageWindow.Disp(TextManager.Get(293), TextManager.Get(5), OnClickLangOkBtn);
+            MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CHANGE_LANG), TextManager.Get(TextManager.INDEX_OK), OnClickLangOkBtn);
 
             isBtnPushed = false;
         }

@@ -39,8 +39,8 @@ namespace LanreBex
             state = STATE_DELETED;
             isBtnPushed = false;
 
-            main.configBgmText.text = TextManager.Get(280);
-            main.configSeText.text = TextManager.Get(281);
+            main.configBgmText.text = TextManager.Get(TextManager.INDEX_CONFIG_SOUND_BGM);
+            main.configSeText.text = TextManager.Get(TextManager.INDEX_CONFIG_SOUND_SE);
 
             ConfigSoundBlockListener.Init(main);
         }

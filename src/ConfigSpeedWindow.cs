@@ -76,9 +76,9 @@ namespace LanreBex
 
             // Button labels are set once here and not again in Disp. Text changes loaded after
             // Init will not show on these buttons.
-            main.configSpeedSubBtn1Text.text = TextManager.Get(294);
-            main.configSpeedSubBtn2Text.text = TextManager.Get(295);
-            main.configSpeedSubBtn3Text.text = TextManager.Get(296);
+            main.configSpeedSubBtn1Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SPEED_SUB_BTN_1);
+            main.configSpeedSubBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SPEED_SUB_BTN_2);
+            main.configSpeedSubBtn3Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SPEED_SUB_BTN_3);
             ConfigSpeedBlockPlateListener.Init(main);
         }
 
@@ -286,7 +286,7 @@ namespace LanreBex
             {
                 // The locked speed leaves the window open and the speed unchanged. The guard is
                 // released so another speed can still be picked.
-                MessageWindow.Disp(TextManager.Get(320), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_UNLOCK_SPEED_10), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 isBtnPushed = false;
                 return;
             }

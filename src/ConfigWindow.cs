@@ -81,7 +81,7 @@ namespace LanreBex
             isBtnPushed = false;
 
             // The version label is built once from the format text and Application.version.
-            main.configTitleVersionText.text = string.Format(TextManager.Get(267), Application.version);
+            main.configTitleVersionText.text = string.Format(TextManager.Get(TextManager.INDEX_TITLE_VERSION), Application.version);
 
             ConfigBlockPlateListener.Init(main);
         }
@@ -203,46 +203,46 @@ namespace LanreBex
             main.configPlate.SetActive(true);
             // The stats are read fresh on each Disp, so the values shown are current when the
             // window opens, not live.
-            main.configPowerText.text = TextManager.Get(175) + MapManager.power.ToString("N0");
-            main.configCoinText.text = TextManager.Get(176) + MaterialManager.GetMapCoin(3600).ToString("N0");
-            main.configPrayerText.text = TextManager.Get(177) + MaterialManager.GetMapPrayer(3600).ToString("N0");
-            main.configMapBtn1Title.text = TextManager.Get(184);
+            main.configPowerText.text = TextManager.Get(TextManager.INDEX_CONFIG_POWER) + MapManager.power.ToString("N0");
+            main.configCoinText.text = TextManager.Get(TextManager.INDEX_CONFIG_COIN) + MaterialManager.GetMapCoin(3600).ToString("N0");
+            main.configPrayerText.text = TextManager.Get(TextManager.INDEX_CONFIG_PRAYER) + MaterialManager.GetMapPrayer(3600).ToString("N0");
+            main.configMapBtn1Title.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_1_TITLE);
             // The text for map 1 tells the current map apart from a selectable one. Map 1 has no
             // level requirement.
             if (BaseInfoManager.mapNumber == 1)
             {
-                main.configMapBtn1Text.text = TextManager.Get(180);
+                main.configMapBtn1Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_SELECTED);
             }
             else
             {
-                main.configMapBtn1Text.text = TextManager.Get(181);
+                main.configMapBtn1Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_UNSELECTED);
             }
-            main.configMapBtn2Title.text = TextManager.Get(185);
+            main.configMapBtn2Title.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_2_TITLE);
             // For map 2 there are three cases: current map, locked below level 75 with the
             // threshold built into the text, or selectable.
             if (BaseInfoManager.mapNumber == 2)
             {
-                main.configMapBtn2Text.text = TextManager.Get(180);
+                main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_SELECTED);
             }
             else if (BaseInfoManager.jinjaLv < 75)
             {
                 // The number 75 here must match the level checks in the button wiring below, or
                 // the label and the button behaviour will disagree.
-                main.configMapBtn2Text.text = TextManager.Get(182) + 75 + TextManager.Get(183);
+                main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_1) + 75 + TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_2);
             }
             else
             {
-                main.configMapBtn2Text.text = TextManager.Get(181);
+                main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_UNSELECTED);
             }
-            main.configSubBtn1Text.text = TextManager.Get(186);
-            main.configSubBtn2Text.text = TextManager.Get(187);
-            main.configSubBtn3Text.text = TextManager.Get(188);
-            main.configSubBtn4Text.text = TextManager.Get(189);
-            main.configSubBtn5Text.text = TextManager.Get(282);
-            main.configShopBtnText.text = TextManager.Get(178);
-            main.configPolicyBtnText.text = TextManager.Get(179);
-            main.configInitMapBtn1Text.text = TextManager.Get(268);
-            main.configInitMapBtn2Text.text = TextManager.Get(268);
+            main.configSubBtn1Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SUB_BTN_1);
+            main.configSubBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SUB_BTN_2);
+            main.configSubBtn3Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SUB_BTN_3);
+            main.configSubBtn4Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SUB_BTN_4);
+            main.configSubBtn5Text.text = TextManager.Get(TextManager.INDEX_CONFIG_SUB_BTN_5);
+            main.configShopBtnText.text = TextManager.Get(TextManager.INDEX_CONFIG_SHOP_BTN);
+            main.configPolicyBtnText.text = TextManager.Get(TextManager.INDEX_CONFIG_POLICY_BTN);
+            main.configInitMapBtn1Text.text = TextManager.Get(TextManager.INDEX_INIT_MAP_BTN);
+            main.configInitMapBtn2Text.text = TextManager.Get(TextManager.INDEX_INIT_MAP_BTN);
 
 
             // Clears a guard that may have been left set, so the buttons respond on each open.
@@ -390,7 +390,7 @@ namespace LanreBex
             //--------------
             // セーブプレートを表示
             //--------------
-            SavePlate.Disp(TextManager.Get(38));
+            SavePlate.Disp(TextManager.Get(TextManager.INDEX_LOADING));
 
 
             //--------------
@@ -624,9 +624,9 @@ namespace LanreBex
             // おしらせ処理
             //--------------
             MessageWindow.Disp(
-                string.Format(TextManager.Get(269), mapNumber),
-                TextManager.Get(6), MessageWindow.OnClickCancelBtn,
-                TextManager.Get(5), OnClickInitOkBtn,
+                string.Format(TextManager.Get(TextManager.INDEX_INIT_MAP), mapNumber),
+                TextManager.Get(TextManager.INDEX_CANCEL), MessageWindow.OnClickCancelBtn,
+                TextManager.Get(TextManager.INDEX_OK), OnClickInitOkBtn,
                 0,
                 null,
                 null,
@@ -666,7 +666,7 @@ namespace LanreBex
             MessageWindow.SetState(MessageWindow.STATE_END);
 
             // 現在のマップをセーブする
-            SavePlate.Disp(TextManager.Get(38));
+            SavePlate.Disp(TextManager.Get(TextManager.INDEX_LOADING));
             // The reset first switches to the chosen map and only then removes its buildings. This
             // order means the removal acts on the loaded map.
             await main.OnClickMapNumber(mapNumber);

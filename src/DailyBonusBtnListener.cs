@@ -25,7 +25,7 @@ namespace LanreBex
             {
                 // While tutorialStep is not 100 the bonus window does not open and only a notice
                 // is shown.
-                MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 return;
             }
 

@@ -205,16 +205,16 @@ namespace LanreBex
             addDiamond = diamond;
 
             main.dailyPlate.SetActive(true);
-            main.dailyText1.text = TextManager.Get(161);
+            main.dailyText1.text = TextManager.Get(TextManager.INDEX_DAILY_1);
             // Shown with thousands separators. This uses the same stored values that will be paid.
-            main.dailyText2.text = TextManager.Get(162) + addOrb.ToString("N0") + TextManager.Get(163) + addDiamond.ToString("N0") + TextManager.Get(164);
+            main.dailyText2.text = TextManager.Get(TextManager.INDEX_DAILY_2_1) + addOrb.ToString("N0") + TextManager.Get(TextManager.INDEX_DAILY_2_2) + addDiamond.ToString("N0") + TextManager.Get(TextManager.INDEX_DAILY_2_3);
 
             // 日付が同じかどうかを判定して処理を変える
             if (BaseInfoManager.lastDailyTime.Date != DateTime.UtcNow.Date)
             {
                 // 報酬受け取り前
                 mode = DAILY_MODE_PRE;
-                main.dailyBtnText.text = TextManager.Get(165);
+                main.dailyBtnText.text = TextManager.Get(TextManager.INDEX_DAILY_BTN_1);
                 main.dailyBtn.SetActive(true);
                 main.newBtn.SetActive(true);
                 // Before collection, the main button pays the normal amount and the second button
@@ -234,7 +234,7 @@ namespace LanreBex
             {
                 // 報酬受け取り後
                 mode = DAILY_MODE_RESULT;
-                main.dailyBtnText.text = TextManager.Get(166);
+                main.dailyBtnText.text = TextManager.Get(TextManager.INDEX_DAILY_BTN_2);
                 main.dailyBtn.SetActive(true);
                 main.newBtn.SetActive(true);
                 // After collection, both buttons are swapped for handlers that only close the

@@ -27,7 +27,7 @@ namespace LanreBex
       // message and sets neither flag.
       if (TutorialManager.tutorialStep != 100)
       {
-        MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         return;
       }
 

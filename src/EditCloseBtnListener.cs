@@ -48,7 +48,7 @@ namespace LanreBex
       Debug.Log("EditCloseBtnListener 押下");
 
       isWorking = true;
-      SavePlate.Disp(TextManager.Get(37)); //メッセージを表示
+      SavePlate.Disp(TextManager.Get(TextManager.INDEX_SAVING)); //メッセージを表示
 
       // The save is awaited so normal mode starts only after the map and camera position are
       // written.

@@ -247,7 +247,7 @@ namespace LanreBex
 
           // Name and note strings come in pairs, one per direction, so the direction shifts the
           // index by 2 for each step.
-          text.text = TextManager.Get(46) + TextManager.Get(mog.nameIndex + (direction * 2));
+          text.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(mog.nameIndex + (direction * 2));
           text.fontSize = 15;
 
           //子要素に設定
@@ -263,7 +263,7 @@ namespace LanreBex
         else
         {
           //文字を更新
-          nameText.text = TextManager.Get(46) + TextManager.Get(mog.nameIndex + (direction * 2));
+          nameText.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(mog.nameIndex + (direction * 2));
         }
       }
 

@@ -17,7 +17,7 @@ namespace LanreBex
 
       if (BaseInfoManager.jinjaLv < 80)
       {
-        MessageWindow.Disp(TextManager.Get(307), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_4), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         return;
       }
 

@@ -69,7 +69,7 @@ namespace LanreBex
           
           mode = MODE_RESULT;
 
-          main.eventSelectBtn1Text.text = TextManager.Get(310);
+          main.eventSelectBtn1Text.text = TextManager.Get(TextManager.INDEX_MOVIE_TODAY_BTN);
 
           // Setting the movie count to 1 blocks more ads; Disp appears to treat a count above 0 as
           // already watched today.
@@ -82,7 +82,7 @@ namespace LanreBex
           
           // The total is the sum of the F and M ticket counts.
           int num = FlagManager.GetEventTicketF() + FlagManager.GetEventTicketM();
-          main.eventSelectText2.text = string.Format(TextManager.Get(311), num);
+          main.eventSelectText2.text = string.Format(TextManager.Get(TextManager.INDEX_EVENT_TICKET_NUM), num);
           return;
         }
         else if (Main.adMovieState == 2)
@@ -174,23 +174,23 @@ namespace LanreBex
         string s = "";
         if (eventLv > 100)
         {
-          s = TextManager.Get(316) + TextManager.Get(315);
+          s = TextManager.Get(TextManager.INDEX_EVENT_TITLE_1) + TextManager.Get(TextManager.INDEX_EVENT_TITLE_C);
           
         }
         else
         {
-          s = TextManager.Get(316) + string.Format(TextManager.Get(314), eventLv);
+          s = TextManager.Get(TextManager.INDEX_EVENT_TITLE_1) + string.Format(TextManager.Get(TextManager.INDEX_EVENT_TITLE_L), eventLv);
         }
         main.eventSelectText1.text = s;
-        main.eventSelectText2.text = string.Format(TextManager.Get(311), tickets);
-        main.eventSelectBtn2Text.text = TextManager.Get(308);
+        main.eventSelectText2.text = string.Format(TextManager.Get(TextManager.INDEX_EVENT_TICKET_NUM), tickets);
+        main.eventSelectBtn2Text.text = TextManager.Get(TextManager.INDEX_TRY_BTN);
         if (movieCount < 1)
         {
-          main.eventSelectBtn1Text.text = TextManager.Get(309);
+          main.eventSelectBtn1Text.text = TextManager.Get(TextManager.INDEX_MOVIE_PLUS_BTN);
         }
         else
         {
-          main.eventSelectBtn1Text.text = TextManager.Get(310);
+          main.eventSelectBtn1Text.text = TextManager.Get(TextManager.INDEX_MOVIE_TODAY_BTN);
         }
 
         // Reset on every open so a flag left set by an earlier tap cannot lock the buttons.
@@ -285,7 +285,7 @@ namespace LanreBex
         // Without tickets, the countdown to the next UTC midnight is shown; TimeSpan "hh" wraps
         // after 24 hours.
         TimeSpan time = TimeSpan.FromSeconds(GetEventSelectWait());
-        MessageWindow.Disp(TextManager.Get(312) + time.ToString(@"hh\:mm\:ss"), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SHORT_EVENT_TICKET) + time.ToString(@"hh\:mm\:ss"), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         isBtnPushed = false;
         return;
       }
@@ -296,7 +296,7 @@ namespace LanreBex
       if (eventLevel > 100)
       {
         // No buttons are disabled at the level cap; the check happens here.
-        MessageWindow.Disp(TextManager.Get(313), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_EVENT_COMPLETED), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         isBtnPushed = false;
         return;
       }

@@ -30,7 +30,7 @@ namespace LanreBex
         public static string GetHelp1Str(int  enemyLevel, int eventNumber)
         {
             if(eventNumber > 0) {
-                return string.Format(TextManager.Get(319), 15);
+                return string.Format(TextManager.Get(TextManager.INDEX_GET_STONE), 15);
             } else {
                 // Levels left until the next multiple of 100 (SSR) and the next level ending in 50
                 // (SR). For level 130 these are 70 and 20, so the SR message with 20 is shown.
@@ -38,14 +38,14 @@ namespace LanreBex
                 var for_sr = (100 - ((enemyLevel + 50) % 100)) % 100;
                 string help1;
                 if (for_ssr == 0) {
-                    help1 = TextManager.Get(148) + "SSR" + TextManager.Get(149);
+                    help1 = TextManager.Get(TextManager.INDEX_GENE_HELP_1_4) + "SSR" + TextManager.Get(TextManager.INDEX_GENE_HELP_1_5);
                 } else if (for_sr == 0) {
-                    help1 = TextManager.Get(148) + "SR" + TextManager.Get(149);
+                    help1 = TextManager.Get(TextManager.INDEX_GENE_HELP_1_4) + "SR" + TextManager.Get(TextManager.INDEX_GENE_HELP_1_5);
                 } else {
                     if (for_ssr <= for_sr)
-                        help1 = TextManager.Get(145) + for_ssr + TextManager.Get(146) + "SSR" + TextManager.Get(147) + TextManager.Get(150);
+                        help1 = TextManager.Get(TextManager.INDEX_GENE_HELP_1_1) + for_ssr + TextManager.Get(TextManager.INDEX_GENE_HELP_1_2) + "SSR" + TextManager.Get(TextManager.INDEX_GENE_HELP_1_3) + TextManager.Get(TextManager.INDEX_GENE_HELP_1_6);
                     else
-                        help1 = TextManager.Get(145) + for_sr + TextManager.Get(146) + "SR" + TextManager.Get(147) + TextManager.Get(150);
+                        help1 = TextManager.Get(TextManager.INDEX_GENE_HELP_1_1) + for_sr + TextManager.Get(TextManager.INDEX_GENE_HELP_1_2) + "SR" + TextManager.Get(TextManager.INDEX_GENE_HELP_1_3) + TextManager.Get(TextManager.INDEX_GENE_HELP_1_6);
                 }
                 return help1;
             }
@@ -64,7 +64,7 @@ namespace LanreBex
                 return "SSR:" + ratiosList[geneUp][dropKind][3] + "% "
                      + "SR:" + ratiosList[geneUp][dropKind][2] + "% "
                      + "R:" + ratiosList[geneUp][dropKind][1] + "% "
-                     + "N:" + TextManager.Get(151);
+                     + "N:" + TextManager.Get(TextManager.INDEX_GENE_HELP_2);
             }
         }
 

@@ -97,13 +97,13 @@ namespace LanreBex
 					main.geneBottomResultParts.SetActive(true);
 
 					main.geneBtn3.SetActive(true);
-					main.geneBtn3Text.text = TextManager.Get(143);
+					main.geneBtn3Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_3);
 					// The put button gets the drawn group bound now, so it places this draw's
 					// result even if resultMog changes later.
 					SetBtnEvent2(main.geneBtn3, OnClickPutBtn, resultMog );
 
 					main.geneBtn4.SetActive(true);
-					main.geneBtn4Text.text = TextManager.Get(144);
+					main.geneBtn4Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_4);
 					SetBtnEvent(main.geneBtn4, OnClickOkBtn );
 
 					SetBtnEvent(main.geneResult, OnClickChipImg );
@@ -308,10 +308,10 @@ namespace LanreBex
 			
 			main.geneHelp1Text.text = help1Str;
 			main.geneHelp2Text.text = help2Str;
-			main.geneCenterText.text = TextManager.Get(139);
+			main.geneCenterText.text = TextManager.Get(TextManager.INDEX_GENE_CENTER);
 
-			main.geneBtn3Text.text = TextManager.Get(143);
-			main.geneBtn4Text.text = TextManager.Get(144);
+			main.geneBtn3Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_3);
+			main.geneBtn4Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_4);
 
 			isBtnPushed = false;
 			mode = GENE_MODE_PRE;
@@ -327,16 +327,16 @@ namespace LanreBex
 			main.geneBtn1.SetActive(true);
 			if( FlagManager.isGeneUp() )
 			{
-				main.geneBtn1Text.text = TextManager.Get(141);
+				main.geneBtn1Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_1_2);
 			}
 			else
 			{
-				main.geneBtn1Text.text = TextManager.Get(140);
+				main.geneBtn1Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_1_1);
 			}
 			SetBtnEvent(main.geneBtn1, OnClickGeneUpBtn );
 
 			main.geneBtn2.SetActive(true);
-			main.geneBtn2Text.text = TextManager.Get(142);
+			main.geneBtn2Text.text = TextManager.Get(TextManager.INDEX_GENE_BTN_2);
 			SetBtnEvent(main.geneBtn2, OnClickDoBtn );
 
 			SetState(STATE_START);
@@ -409,7 +409,7 @@ namespace LanreBex
 			GameAdManager.Instance.ShowVideo(
 				()=>
 				{
-					MessageWindow.Disp( TextManager.Get(243), TextManager.Get(5), MessageWindow.OnClickOkBtn );
+					MessageWindow.Disp( TextManager.Get(TextManager.INDEX_ALREADY_GENE_UP), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn );
 				},
 				()=>
 				{

@@ -149,12 +149,12 @@ namespace LanreBex
 
 			main.hoohPlate.SetActive(true);
 			
-			main.hoohText1.text = TextManager.Get(167);
-			main.hoohText2.text = TextManager.Get(168) + addCoin.ToString("N0") + TextManager.Get(169) + addPrayer.ToString("N0") + TextManager.Get(170);
+			main.hoohText1.text = TextManager.Get(TextManager.INDEX_HOOH_CENTER_1);
+			main.hoohText2.text = TextManager.Get(TextManager.INDEX_HOOH_CENTER_2_1) + addCoin.ToString("N0") + TextManager.Get(TextManager.INDEX_HOOH_CENTER_2_2) + addPrayer.ToString("N0") + TextManager.Get(TextManager.INDEX_HOOH_CENTER_2_3);
 
-			main.hoohBtn1Text.text = TextManager.Get(171);
-			main.hoohBtn2Text.text = TextManager.Get(172);
-			main.hoohBtn3Text.text = TextManager.Get(173);
+			main.hoohBtn1Text.text = TextManager.Get(TextManager.INDEX_HOOH_BTN_1);
+			main.hoohBtn2Text.text = TextManager.Get(TextManager.INDEX_HOOH_BTN_2);
+			main.hoohBtn3Text.text = TextManager.Get(TextManager.INDEX_HOOH_BTN_3);
 			
 			isBtnPushed = false;
 			mode = HOOH_MODE_PRE;

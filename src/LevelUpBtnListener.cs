@@ -30,7 +30,7 @@ namespace LanreBex
             if (TutorialManager.tutorialStep != 100)
             {
                 // チュートリアルが終了するまでは進化できない
-                MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 return;
             }
 
@@ -59,7 +59,7 @@ namespace LanreBex
                             int haveStone = FlagManager.GetStone();
                             if (needStone > haveStone)
                             {
-                                MessageWindow.Disp(string.Format(TextManager.Get(304), needStone, haveStone), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                                MessageWindow.Disp(string.Format(TextManager.Get(TextManager.INDEX_SHORT_STONE), needStone, haveStone), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                                 return;
                             }
                             // 石を消費
@@ -71,8 +71,8 @@ namespace LanreBex
                     {
                         completeSec = StaffManager.GetCompleteSec(s.staffNumber);
 
-                        MessageWindow.Disp(TextManager.Get(17), TextManager.Get(8), MessageWindow.OnClickCancelBtn,
-                            TextManager.Get(7), MessageWindow.OnClickDiamondBtn, MaterialManager.GetDiamondForComplete(completeSec), null, null, s);
+                        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_WORKING_TIME), TextManager.Get(TextManager.INDEX_NO), MessageWindow.OnClickCancelBtn,
+                            TextManager.Get(TextManager.INDEX_YES), MessageWindow.OnClickDiamondBtn, MaterialManager.GetDiamondForComplete(completeSec), null, null, s);
                         return;
                     }
                     // LevelUpアイコン
@@ -92,7 +92,7 @@ namespace LanreBex
                 }
                 else
                 {
-                    MessageWindow.Disp(TextManager.Get(45), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                    MessageWindow.Disp(TextManager.Get(TextManager.INDEX_STAFF_MAX_LEVEL), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                     return;
                 }
             }
@@ -163,7 +163,7 @@ namespace LanreBex
                             // お祈りで足りない場合終了
                             if (materialNum > BaseInfoManager.prayer)
                             {
-                                MessageWindow.Disp(MakePrayerAlertText(materialNum, BaseInfoManager.prayer), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                                MessageWindow.Disp(MakePrayerAlertText(materialNum, BaseInfoManager.prayer), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                                 return;
                             }
                         }
@@ -174,7 +174,7 @@ namespace LanreBex
                             // コインで足りない場合終了
                             if (materialNum > BaseInfoManager.coin)
                             {
-                                MessageWindow.Disp(MakeCoinAlertText(materialNum, BaseInfoManager.coin), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                                MessageWindow.Disp(MakeCoinAlertText(materialNum, BaseInfoManager.coin), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                                 return;
                             }
                         }
@@ -187,8 +187,8 @@ namespace LanreBex
 
                     if (materialType == 2)
                     {
-                        MessageWindow.Disp(TextManager.Get(17), TextManager.Get(8), MessageWindow.OnClickCancelBtn,
-                            TextManager.Get(7), MessageWindow.OnClickDiamondBtn, MaterialManager.GetDiamondForComplete(completeSec), WorkerManager.workers[pb.workerIndex]);
+                        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_WORKING_TIME), TextManager.Get(TextManager.INDEX_NO), MessageWindow.OnClickCancelBtn,
+                            TextManager.Get(TextManager.INDEX_YES), MessageWindow.OnClickDiamondBtn, MaterialManager.GetDiamondForComplete(completeSec), WorkerManager.workers[pb.workerIndex]);
                         return;
                     }
                     else
@@ -202,12 +202,12 @@ namespace LanreBex
                             Worker worker = WorkerManager.GetWorkerForComplete();
                             if(worker == null)
                             {
-                                MessageWindow.Disp(TextManager.Get(266), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_WORKER_MAX_2), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                             }
                             else
                             {
-                                MessageWindow.Disp(TextManager.Get(4), TextManager.Get(8), MessageWindow.OnClickCancelBtn,
-                                    TextManager.Get(7), MessageWindow.OnClickDiamondBtn, WorkerManager.GetDiamondForComplete(), worker);
+                                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_WORKER_MAX), TextManager.Get(TextManager.INDEX_NO), MessageWindow.OnClickCancelBtn,
+                                    TextManager.Get(TextManager.INDEX_YES), MessageWindow.OnClickDiamondBtn, WorkerManager.GetDiamondForComplete(), worker);
                             }
                             return;
                         }
@@ -254,13 +254,13 @@ namespace LanreBex
 
                     if (materialNum > BaseInfoManager.orb)
                     {
-                        MessageWindow.Disp(MakeOrbAlertText(materialNum, BaseInfoManager.orb), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                        MessageWindow.Disp(MakeOrbAlertText(materialNum, BaseInfoManager.orb), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                         return;
                     }
                     else
                     {
-                        MessageWindow.Disp(TextManager.Get(22), TextManager.Get(8), MessageWindow.OnClickCancelBtn,
-                            TextManager.Get(7), MessageWindow.OnClickUseOrbBtn, materialNum, null, pb);
+                        MessageWindow.Disp(TextManager.Get(TextManager.INDEX_USE_ORB), TextManager.Get(TextManager.INDEX_NO), MessageWindow.OnClickCancelBtn,
+                            TextManager.Get(TextManager.INDEX_YES), MessageWindow.OnClickUseOrbBtn, materialNum, null, pb);
                         return;
                     }
                 }
@@ -272,15 +272,15 @@ namespace LanreBex
         /// </summary>
         public static string MakeCoinAlertText(double need, double have)
         {
-            return TextManager.Get(11) + need.ToString("N0") + TextManager.Get(12) + have.ToString("N0") + TextManager.Get(13);
+            return TextManager.Get(TextManager.INDEX_SHORT_COIN_0) + need.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_COIN_1) + have.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_COIN_2);
         }
         public static string MakePrayerAlertText(double need, double have)
         {
-            return TextManager.Get(14) + need.ToString("N0") + TextManager.Get(15) + have.ToString("N0") + TextManager.Get(16);
+            return TextManager.Get(TextManager.INDEX_SHORT_PRAYER_0) + need.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_PRAYER_1) + have.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_PRAYER_2);
         }
         public static string MakeOrbAlertText(double need, double have)
         {
-            return TextManager.Get(19) + need.ToString("N0") + TextManager.Get(20) + have.ToString("N0") + TextManager.Get(21);
+            return TextManager.Get(TextManager.INDEX_SHORT_ORB_0) + need.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_ORB_1) + have.ToString("N0") + TextManager.Get(TextManager.INDEX_SHORT_ORB_2);
         }
     }
 }

@@ -32,7 +32,7 @@ public sealed class MapNumberListener:MonoBehaviour, IPointerClickHandler{
         isWorking = true;
 
         SEManager.Instance.Play(Main.seKeys[1]);
-        SavePlate.Disp(TextManager.Get(38));
+        SavePlate.Disp(TextManager.Get(TextManager.INDEX_LOADING));
         try {
             await func(number);
         } finally {

@@ -60,7 +60,7 @@ namespace LanreBex {
 
         // 購入失敗・キャンセル: 何も変えずにメッセージだけ出す
         static void OnFailed() {
-            MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CANCEL), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+            MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CANCEL), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         }
 
         // 購入完了 (復元も): 商品を付与して保存する

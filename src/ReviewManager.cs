@@ -43,9 +43,9 @@ namespace LanreBex
 
             //メッセージ表示
             MessageWindow.Disp(
-                TextManager.Get(257),
-                TextManager.Get(256), MessageWindow.OnClickCancelBtn,
-                TextManager.Get(255), OnClickYesFunBtn);
+                TextManager.Get(TextManager.INDEX_ASK_FUN),
+                TextManager.Get(TextManager.INDEX_NO_FUN_BTN), MessageWindow.OnClickCancelBtn,
+                TextManager.Get(TextManager.INDEX_YES_FUN_BTN), OnClickYesFunBtn);
         }
 
         /// <summary>
@@ -62,9 +62,9 @@ namespace LanreBex
             Debug.Log("OnClickYesFunBtn()");
             //メッセージ表示
             MessageWindow.Disp(
-                TextManager.Get(260),
-                TextManager.Get(259), MessageWindow.OnClickCancelBtn,
-                TextManager.Get(258), OnClickReviewBtn
+                TextManager.Get(TextManager.INDEX_ASK_REVIEW),
+                TextManager.Get(TextManager.INDEX_NO_REVIEW_BTN), MessageWindow.OnClickCancelBtn,
+                TextManager.Get(TextManager.INDEX_YES_REVIEW_BTN), OnClickReviewBtn
                 );
         }
 
@@ -92,7 +92,7 @@ namespace LanreBex
             Debug.Log("Review()");
             // Always formats with the Android package name, whatever the platform and isInApp say;
             // text 191 must hold a {0} placeholder.
-            Application.OpenURL(string.Format(TextManager.Get(191), APP_ID_ANDROID));
+            Application.OpenURL(string.Format(TextManager.Get(TextManager.INDEX_URL_REVIEW_ANDROID), APP_ID_ANDROID));
             Debug.Log("444444");
         }
     }

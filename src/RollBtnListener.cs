@@ -45,7 +45,7 @@ namespace LanreBex
             if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 // Rotation is blocked during the tutorial, with a notice instead.
-                MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 return;
             }
 

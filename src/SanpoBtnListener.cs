@@ -48,7 +48,7 @@ namespace LanreBex
             float z = MapManager.zs[chara.oi];
             if (chara.gamePos.x != x || chara.gamePos.y != y || chara.gamePos.z != z)
             {
-                MessageWindow.Disp(TextManager.Get(306), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_RETURN_FROM_SANPO), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 Action._SetPos(chara, x, y, z);
                 Action.Set(
                     chara, Action.ACTION_UNIQUE_LOOP,
@@ -78,8 +78,8 @@ namespace LanreBex
             if (routeDirection == RouteManager.NONE)
             {
                 MessageWindow.Disp(
-                    TextManager.Get(305),
-                    TextManager.Get(5), MessageWindow.OnClickOkBtn
+                    TextManager.Get(TextManager.INDEX_CANT_START_SANPO),
+                    TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn
                     );
                 return;
             }

@@ -68,7 +68,7 @@ namespace LanreBex
             string imgPath = Path.Combine(Application.persistentDataPath, IMG_FILENAME);
             await MakeScreenshot(imgPath);
             Debug.Log("Share() 1 -------");
-            SocialConnector.SocialConnector.Share(TextManager.Get(261), "", imgPath);
+            SocialConnector.SocialConnector.Share(TextManager.Get(TextManager.INDEX_SNS_SHARE), "", imgPath);
             Debug.Log("Share() 2 -------");
         }
     }

@@ -189,7 +189,7 @@ namespace LanreBex
 					main.restoreBtn.SetActive(false);
 				} else {
 					main.restoreBtn.SetActive(true);
-					main.restoreBtnText.GetComponent<Text>().text = TextManager.Get(242);
+					main.restoreBtnText.GetComponent<Text>().text = TextManager.Get(TextManager.INDEX_RESTORE_BTN);
 					SetRestoreBtnEvent(main.restoreBtn, OnClickRestoreBtn, 0);
 				}
             } else {
@@ -199,7 +199,7 @@ namespace LanreBex
 		public static void InitOddsBtn()
 		{
 			main.oddsBtn.SetActive(true);
-			main.oddsBtnText.GetComponent<Text>().text = TextManager.Get(264);
+			main.oddsBtnText.GetComponent<Text>().text = TextManager.Get(TextManager.INDEX_ODDS_BTN);
 			SetRestoreBtnEvent(main.oddsBtn, OnClickOddsBtn, 0);
 		}
 		public static void InitShopView()
@@ -429,7 +429,7 @@ namespace LanreBex
 
 			GameObject btnTGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
 			Text btnText = btnTGo.GetComponent<Text>();
-			btnText.text = TextManager.Get(241);    // 購入する
+			btnText.text = TextManager.Get(TextManager.INDEX_SHOP_BTN);    // 購入する
 			btnText.fontSize = 15;
 			rt = btnTGo.GetComponent<RectTransform>();
 			rt.SetParent(btnGo.transform);
@@ -460,30 +460,30 @@ namespace LanreBex
 			// go through to Purchase.
 			if (itemNumber == ITEM_NUMBER_3PACK) {
 				if (FlagManager.is3Pack()) {
-					MessageWindow.Disp(TextManager.Get(244), TextManager.Get(5), MessageWindow.OnClickOkBtn);		// SoldOutしています
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_ALREADY_BUY), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);		// SoldOutしています
 					return;
 				} else if (FlagManager.GetWorker4() + FlagManager.GetGeneUp() + FlagManager.GetHoohUp() >= 2) {
-					MessageWindow.Disp(TextManager.Get(247), TextManager.Get(5), MessageWindow.OnClickOkBtn);		// スタッフ雇用がMAXです
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CANNOT_BUY_3PACK), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);		// スタッフ雇用がMAXです
 					return;
                 }
             } else if (itemNumber == ITEM_NUMBER_WORKER) {
 				if (FlagManager.isWorker4()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);		// 1回のみ購入可能です
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);		// 1回のみ購入可能です
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_GENEUP) {
 				if (FlagManager.isGeneUp()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_HOOHUP) {
 				if (FlagManager.isHoohUp()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_ORB_5) {
 				if (FlagManager.isOrb()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_DIAMOND_10) {
@@ -492,45 +492,45 @@ namespace LanreBex
 			} else if (itemNumber == ITEM_NUMBER_DIAMOND_250) {
 			} else if (itemNumber == ITEM_NUMBER_BUILDINGPACK) {
 				if (FlagManager.isBuildingPack()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_GOSHINBOKU) {
 				if (FlagManager.isGoshinboku()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_OMIKUJIYA) {
 				if (FlagManager.isOmikujiya()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_3PACK_2) {
 				if (FlagManager.is3Pack2()) {
-					MessageWindow.Disp(TextManager.Get(244), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_ALREADY_BUY), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				} else if (FlagManager.GetSpeed10() + FlagManager.GetCoinUp() + FlagManager.GetPrayerUp() >= 2) {
-					MessageWindow.Disp(TextManager.Get(333), TextManager.Get(5), MessageWindow.OnClickOkBtn);	// 効率MAXです
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_CANNOT_BUY_3PACK_2), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);	// 効率MAXです
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_SPEED_10) {
 				if (FlagManager.isSpeed10()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_COINUP) {
 				if (FlagManager.isCoinUp()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_PRAYERUP) {
 				if (FlagManager.isPrayerUp()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			} else if (itemNumber == ITEM_NUMBER_TICKET_12) {
 				if(FlagManager.isTicket12()) {
-					MessageWindow.Disp(TextManager.Get(245), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+					MessageWindow.Disp(TextManager.Get(TextManager.INDEX_SOLD_OUT), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 					return;
 				}
 			}
@@ -545,7 +545,7 @@ namespace LanreBex
 			isBtnPushed = true;
 
 			PurchaseManager.Restore();
-			MessageWindow.Disp(TextManager.Get(248), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+			MessageWindow.Disp(TextManager.Get(TextManager.INDEX_RESTORE_FINISH), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
 			isBtnPushed = false;
 		}
@@ -555,7 +555,7 @@ namespace LanreBex
 			if (isBtnPushed) return;
 			isBtnPushed = true;
 
-			Application.OpenURL(TextManager.Get(265));
+			Application.OpenURL(TextManager.Get(TextManager.INDEX_URL_ODDS));
 			Debug.Log("5555");
 
 			isBtnPushed = false;

@@ -24,7 +24,7 @@ public sealed class StaffBtnListener : MonoBehaviour, IPointerClickHandler
 
     if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED) {
       // Returns before StartStaffMode so staff mode stays closed during the tutorial.
-      MessageWindow.Disp(TextManager.Get(251), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+      MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
       return;
     }
 

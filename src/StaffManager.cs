@@ -398,7 +398,7 @@ namespace LanreBex
                 var gameObj = UnityEngine.Object.Instantiate(main.plateTextPrefab);
                 Text text = gameObj.GetComponent<Text>();
 
-                text.text = TextManager.Get(40);
+                text.text = TextManager.Get(TextManager.INDEX_BTN_PUT);
                 text.fontSize = 16;
 
                 rectTrans = gameObj.GetComponent<RectTransform>();
@@ -433,7 +433,7 @@ namespace LanreBex
                 int textFontSize = 16;
                 if (si.state != StaffInfo.STATE_NONE)
                 {
-                    btnText = TextManager.Get(41);
+                    btnText = TextManager.Get(TextManager.INDEX_BTN_LEVELUP);
                     textFontSize = 15;
                 }
                 else
@@ -442,12 +442,12 @@ namespace LanreBex
                     // of text showing the required level.
                     if (staffMaster.unlockLevel <= 0)
                     {
-                        btnText = TextManager.Get(44);
+                        btnText = TextManager.Get(TextManager.INDEX_BTN_LOCK_EVENT);
                         textFontSize = 14;
                     }
                     else
                     {
-                        btnText = TextManager.Get(42) + staffMaster.unlockLevel + TextManager.Get(43);
+                        btnText = TextManager.Get(TextManager.INDEX_BTN_LOCK_LV_1) + staffMaster.unlockLevel + TextManager.Get(TextManager.INDEX_BTN_LOCK_LV_2);
                         textFontSize = 15;
                     }
                 }
@@ -908,7 +908,7 @@ namespace LanreBex
                         {
                             // レベルアップ
                             KanKikuchi.AudioManager.SingletonMonoBehaviour<KanKikuchi.AudioManager.SEManager>.Instance.Play(Main.seKeys[5], 1f, 0, 1, false);
-                            stfInf.levelUpText.text = TextManager.Get(41);
+                            stfInf.levelUpText.text = TextManager.Get(TextManager.INDEX_BTN_LEVELUP);
 
                             // 境内社のレベル更新表示
                             if (chara != null)
@@ -1259,7 +1259,7 @@ namespace LanreBex
             // 解放されていない場合
             if (staffInfo.state == StaffInfo.STATE_NONE)
             {
-                MessageWindow.Disp(TextManager.Get(39), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_STAFF_LOCK), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
                 return;
             }
@@ -1267,7 +1267,7 @@ namespace LanreBex
             // 最大レベルに達している場合
             if (staffInfo.level == staffInfo.maxLevel)
             {
-                MessageWindow.Disp(TextManager.Get(45), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_STAFF_MAX_LEVEL), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
                 return;
             }
@@ -1276,10 +1276,10 @@ namespace LanreBex
             if (staffInfo.isLevelUp != 0)
             {
                 int sec = GetCompleteSec(staffInfo.staffNumber);
-                var btn1Str = TextManager.Get(8);
-                var btn2Str = TextManager.Get(7);
+                var btn1Str = TextManager.Get(TextManager.INDEX_NO);
+                var btn2Str = TextManager.Get(TextManager.INDEX_YES);
                 var diamond = MaterialManager.GetDiamondForComplete(sec);
-                MessageWindow.Disp(TextManager.Get(17), btn1Str, MessageWindow.OnClickCancelBtn, btn2Str, MessageWindow.OnClickDiamondBtn, diamond, null, null, staffInfo);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_WORKING_TIME), btn1Str, MessageWindow.OnClickCancelBtn, btn2Str, MessageWindow.OnClickDiamondBtn, diamond, null, null, staffInfo);
             }
             else
             {
@@ -1297,7 +1297,7 @@ namespace LanreBex
                     // The stone flag is saved right away, before the staff data is saved.
                     if (needStoneNum > haveStoneType)
                     {
-                        MessageWindow.Disp(String.Format(TextManager.Get(304), needStoneNum, haveStoneType), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                        MessageWindow.Disp(String.Format(TextManager.Get(TextManager.INDEX_SHORT_STONE), needStoneNum, haveStoneType), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
                         return;
                     }
@@ -1335,7 +1335,7 @@ namespace LanreBex
             // 解放されていない場合
             if (staffInfo.state == StaffInfo.STATE_NONE)
             {
-                MessageWindow.Disp(TextManager.Get(39), TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                MessageWindow.Disp(TextManager.Get(TextManager.INDEX_STAFF_LOCK), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 
                 return;
             }
@@ -1437,7 +1437,7 @@ namespace LanreBex
                         StaffManager.SetLevelLabel(staffMaster.plate, stfInf.level, staffMaster, 8, 89);
 
                         // ボタンテキストの更新
-                        stfInf.levelUpText.text = TextManager.Get(41);
+                        stfInf.levelUpText.text = TextManager.Get(TextManager.INDEX_BTN_LEVELUP);
 
                         // 素材表示
                         if (staffMaster.staffType == STAFF_TYPE_2)

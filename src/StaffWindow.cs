@@ -297,7 +297,7 @@ namespace LanreBex
                 StaffWindow.plate2 = plate2;
                 GameObject tmpObj = GameObject.Instantiate(main.plateTextLPrefab);
                 Text tmpText = tmpObj.GetComponent<Text>();
-                tmpText.text = TextManager.Get(46) + TextManager.Get(sm.mog.nameIndex);
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(sm.mog.nameIndex);
                 tmpText.fontSize = 15;
                 rt = tmpObj.GetComponent<RectTransform>();
                 rt.SetParent(plate2.transform);
@@ -309,7 +309,7 @@ namespace LanreBex
             else
             {
                 Text tmpText = nameText;
-                tmpText.text = TextManager.Get(46) + TextManager.Get(sm.mog.nameIndex);
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(sm.mog.nameIndex);
             }
 
             if (plate3 == null)
@@ -327,7 +327,7 @@ namespace LanreBex
                 StaffWindow.plate3 = plate3;
                 GameObject tmpObj = GameObject.Instantiate(main.plateTextLPrefab);
                 Text tmpText = tmpObj.GetComponent<Text>();
-                tmpText.text = TextManager.Get(47) + si.maxLevel;
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_MAX_LEVEL) + si.maxLevel;
                 tmpText.fontSize = 17;
                 rt = tmpObj.GetComponent<RectTransform>();
                 rt.SetParent(plate3.transform);
@@ -339,7 +339,7 @@ namespace LanreBex
             else
             {
                 Text tmpText = maxLevelText;
-                tmpText.text = TextManager.Get(47) + si.maxLevel;
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_MAX_LEVEL) + si.maxLevel;
             }
 
             if (plate4 == null)
@@ -357,7 +357,7 @@ namespace LanreBex
                 StaffWindow.plate4 = plate4;
                 GameObject tmpObj = GameObject.Instantiate(main.plateTextLPrefab);
                 Text tmpText = tmpObj.GetComponent<Text>();
-                tmpText.text = TextManager.Get(48) + si.level;
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_LEVEL) + si.level;
                 tmpText.fontSize = 17;
                 rt = tmpObj.GetComponent<RectTransform>();
                 rt.SetParent(plate4.transform);
@@ -369,7 +369,7 @@ namespace LanreBex
             else
             {
                 Text tmpText = levelText;
-                tmpText.text = TextManager.Get(48) + si.level;
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_LEVEL) + si.level;
             }
 
             if (plate5 == null)
@@ -390,7 +390,7 @@ namespace LanreBex
                 Text tmpText = tmpObj.GetComponent<Text>();
                 // Passing 3600 seconds gives the yield for one hour. N0 formats it with group
                 // separators and no decimals.
-                tmpText.text = TextManager.Get(49) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_ADD_PRAYER) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
                 tmpText.fontSize = 15;
                 rt = tmpObj.GetComponent<RectTransform>();
                 rt.SetParent(plate5.transform);
@@ -402,7 +402,7 @@ namespace LanreBex
             else
             {
                 Text tmpText = addPrayerText;
-                tmpText.text = TextManager.Get(49) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
+                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_ADD_PRAYER) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
             }
 
 
@@ -475,7 +475,7 @@ namespace LanreBex
             StaffMaster sm = StaffManager.staffMasters[si.staffNumber];
             if (sm.skillNumbers[skillIndex] == 0)
             {
-                return TextManager.Get(66);
+                return TextManager.Get(TextManager.INDEX_SKILL_NAME_NONE);
             }
 
             SkillMaster skillMaster = StaffManager.skillMasters[sm.skillNumbers[skillIndex]];
@@ -483,7 +483,7 @@ namespace LanreBex
             int tmpLevel = sm.skillUnlockLevels[skillIndex];
             if (tmpLevel == -1)
             {
-                return TextManager.Get(66);
+                return TextManager.Get(TextManager.INDEX_SKILL_NAME_NONE);
             }
             else
             {
@@ -491,11 +491,11 @@ namespace LanreBex
                 {
                     // Unlocked skills show their slot number counted from 1. Locked skills show
                     // the level needed to unlock them.
-                    return TextManager.Get(52) + (skillIndex + 1) + TextManager.Get(53) + TextManager.Get(skillMaster.nameTextIndex);
+                    return TextManager.Get(TextManager.INDEX_TITLE_SKILL_1) + (skillIndex + 1) + TextManager.Get(TextManager.INDEX_TITLE_SKILL_2) + TextManager.Get(skillMaster.nameTextIndex);
                 }
                 else
                 {
-                    return TextManager.Get(50) + tmpLevel + TextManager.Get(51) + TextManager.Get(skillMaster.nameTextIndex);
+                    return TextManager.Get(TextManager.INDEX_TITLE_SKILL_UNLOCK_1) + tmpLevel + TextManager.Get(TextManager.INDEX_TITLE_SKILL_UNLOCK_2) + TextManager.Get(skillMaster.nameTextIndex);
                 }
             }
         }

@@ -25,8 +25,8 @@ namespace LanreBex
             if (TutorialManager.tutorialStep != 100)
             {
                 MessageWindow.Disp(
-							TextManager.Get(251),
-                            TextManager.Get(5),
+							TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
+                            TextManager.Get(TextManager.INDEX_OK),
                             MessageWindow.OnClickOkBtn
                             );
                 return;

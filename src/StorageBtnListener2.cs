@@ -31,8 +31,8 @@ namespace LanreBex
             if (TutorialManager.tutorialStep != 100)
             {
                 MessageWindow.Disp(
-							TextManager.Get(251),
-                            TextManager.Get(5),
+							TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
+                            TextManager.Get(TextManager.INDEX_OK),
                             MessageWindow.OnClickOkBtn
                             );
                 return;
@@ -43,7 +43,7 @@ namespace LanreBex
 
             isWorking = true;
 
-            SavePlate.Disp(TextManager.Get(37));
+            SavePlate.Disp(TextManager.Get(TextManager.INDEX_SAVING));
 
             try
             {

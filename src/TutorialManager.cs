@@ -56,8 +56,8 @@ namespace LanreBex {
             if (tutorialStep == STEP_1_0) {
                 // 通常モードの右パーツ表示完了で次へ
                 if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
-                    MessageWindow.Disp(TextManager.Get(249),
-                        TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                    MessageWindow.Disp(TextManager.Get(TextManager.INDEX_TUTORIAL_STEP_1_0),
+                        TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                     // Only SetTutorialStep is called here, with no CheckAndSaveSync, unlike most
                     // later transitions.
                     tutorialStep = STEP_1_1;
@@ -78,8 +78,8 @@ namespace LanreBex {
             else if (tutorialStep == STEP_2_0) {
                 // 通常モードの右パーツ表示完了で次へ
                 if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
-                    MessageWindow.Disp(TextManager.Get(250),
-                        TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                    MessageWindow.Disp(TextManager.Get(TextManager.INDEX_TUTORIAL_STEP_2_0),
+                        TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                     // Like step 1_1, this stores the step without calling CheckAndSaveSync.
                     tutorialStep = STEP_2_1;
                     FlagManager.SetTutorialStep(tutorialStep);
@@ -154,8 +154,8 @@ namespace LanreBex {
             else if (tutorialStep == STEP_2_6) {
                 // 通常モードの右パーツ表示完了でチュートリアル終了
                 if (UiManager.partsStateList[UiManager.TYPE_RIGHT_PARTS] == UiManager.UI_STATE_STOP) {
-                    MessageWindow.Disp(TextManager.Get(254),
-                        TextManager.Get(5), MessageWindow.OnClickOkBtn);
+                    MessageWindow.Disp(TextManager.Get(TextManager.INDEX_TUTORIAL_STEP_2_6_0),
+                        TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                     tutorialStep = STEP_ALL_FINISHED;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();
