@@ -208,7 +208,7 @@ namespace LanreBex
 			if (a.wait <= START_EMOTION_TIME) {
 				// 喜怒哀楽
 				if (a.emotion0 != -1 || a.emotion1 != -1 || a.emotion2 != -1 || a.emotion3 != -1) {
-					sbyte ete;
+					sbyte emotion;
 					if (a.emotion0 != -1) {
 						if (a.staff != null) {
 							var staff = a.staff;
@@ -220,28 +220,28 @@ namespace LanreBex
 							Action.Back(staff, ACTION_STOP, direction: (c.direction + 2) & 0x3, wait: 1.5f);
 							Action.ChangeAnim(staff);
 						}
-						ete = a.emotion0;
+						emotion = a.emotion0;
 						a.emotion0 = -1;
 						if (a.emotion1 != -1) {
 							a.wait += NEXT_EMOTION_TIME;
 						}
 					} else if(a.emotion1 != -1) {
-						ete = a.emotion1;
+						emotion = a.emotion1;
 						a.emotion1 = -1;
 						if (a.emotion2 != -1) {
 							a.wait += NEXT_EMOTION_TIME;
 						}
 					} else if(a.emotion2 != -1) {
-						ete = a.emotion2;
+						emotion = a.emotion2;
 						a.emotion2 = -1;
 						if (a.emotion3 != -1) {
 							a.wait += NEXT_EMOTION_TIME;
 						}
 					} else {
-						ete = a.emotion3;
+						emotion = a.emotion3;
 						a.emotion3 = -1;
 					}
-					LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), 3, ete);
+					LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), LabelManager.TYPE_EMOTION, emotion);
 				}
 			}
 
@@ -740,11 +740,11 @@ namespace LanreBex
 						var checkY = (int)xyPos.y + dy;
 						var checkZ = (int)xyPos.z;
 						// 今いるマスが段があり、その向きが正しいか、前に物があるか、出来上がっている建物では他の段を上がれないので、段分の高さを無効にしてチェック
-						var nXYPos = MapManager.GetMapChip((int)xyPos.x, (int)xyPos.y, (int)xyPos.z - 1);
+						var stepChip = MapManager.GetMapChip((int)xyPos.x, (int)xyPos.y, (int)xyPos.z - 1);
 						// Standing on a step that faces the way of travel, the check drops one
 						// level, so walking down off the step is judged at the lower height.
-						if (nXYPos != null && nXYPos.isStep() && nXYPos.mo.direction == c.direction) { // 段がありその通り道か
-							if (!main.isExist(checkX, checkY, (int)xyPos.z - 1, false) || MapManager.isCollision(nXYPos)) { // 今いるマスの段より先に意思のある物があるか、調べるマスに壁があるか
+						if (stepChip != null && stepChip.isStep() && stepChip.mo.direction == c.direction) { // 段がありその通り道か
+							if (!main.isExist(checkX, checkY, (int)xyPos.z - 1, false) || MapManager.isCollision(stepChip)) { // 今いるマスの段より先に意思のある物があるか、調べるマスに壁があるか
 								--checkZ;
 							}
 						}
@@ -1732,11 +1732,11 @@ namespace LanreBex
 			}
 
 			var nXYPos = Main.GameToMap(c.gamePos.x + fx, c.gamePos.y + fy, c.gamePos.z + fz - 1);
-			var nMapChips = MapManager.GetMapChip((int)nXYPos.x, (int)nXYPos.y, (int)nXYPos.z);
+			var nMapChip = MapManager.GetMapChip((int)nXYPos.x, (int)nXYPos.y, (int)nXYPos.z);
 
 			// A fractional z also counts as airborne here, so the character keeps falling until it
 			// is aligned to a tile.
-			if (c.gamePos.z >= SPEED_CHARA_FALL && (nMapChips == null || nMapChips.mo == null || c.gamePos.z % 1.0f != 0 || (nMapChips.mo.collisions != null && !nMapChips.mo.collisions[nMapChips.cx + nMapChips.cy * nMapChips.mo.wx + nMapChips.cz * nMapChips.mo.wx * nMapChips.mo.wy]))) { // 底が地面ではない
+			if (c.gamePos.z >= SPEED_CHARA_FALL && (nMapChip == null || nMapChip.mo == null || c.gamePos.z % 1.0f != 0 || (nMapChip.mo.collisions != null && !nMapChip.mo.collisions[nMapChip.cx + nMapChip.cy * nMapChip.mo.wx + nMapChip.cz * nMapChip.mo.wx * nMapChip.mo.wy]))) { // 底が地面ではない
 				fz = -SPEED_CHARA_FALL;
 			}
 
@@ -1905,46 +1905,46 @@ namespace LanreBex
 			// Any type without a branch below, such as ACTION_TOGETHER before its branch, falls
 			// back to Stop; a new ACTION_ constant needs its own branch here or it will only stand
 			// still.
-			ActionFunc field = new ActionFunc(Action.Stop);
+			ActionFunc func = new ActionFunc(Action.Stop);
 
 			if (type == ACTION_DELETED) {
-				field = new ActionFunc(Action.Deleted);
+				func = new ActionFunc(Action.Deleted);
 			}
 			else if (type == ACTION_STOP) {
-				field = new ActionFunc(Action.Stop);
+				func = new ActionFunc(Action.Stop);
 			} else if (type == ACTION_WALK) {
-				field = new ActionFunc(Action.Walk);
+				func = new ActionFunc(Action.Walk);
 			} else if (type == ACTION_BUILDING) {
-				field = new ActionFunc(Action.Building);
+				func = new ActionFunc(Action.Building);
 			} else if (type == ACTION_RUN) {
-				field = new ActionFunc(Action.Walk);
+				func = new ActionFunc(Action.Walk);
 			} else if (type == ACTION_CREEP) {
-				field = new ActionFunc(Action.Creep);
+				func = new ActionFunc(Action.Creep);
 			} else if (type == ACTION_DAMAGE) {
-				field = new ActionFunc(Action.Damege);
+				func = new ActionFunc(Action.Damege);
 			} else if (type == ACTION_UNIQUE_LOOP) {
-				field = new ActionFunc(Action.UniqueLoop);
+				func = new ActionFunc(Action.UniqueLoop);
 			} else if (type == ACTION_FLY) {
-				field = new ActionFunc(Action.Fly);
+				func = new ActionFunc(Action.Fly);
 			} else if (type == ACTION_COUNTDOWN) {
-				field = new ActionFunc(Action.Countdown);
+				func = new ActionFunc(Action.Countdown);
 			} else if (type == ACTION_DAMAGE_FLY) {
-				field = new ActionFunc(Action.DamegeFly);
+				func = new ActionFunc(Action.DamegeFly);
 			} else if (type == ACTION_OVERLAP_FLY) {
-				field = new ActionFunc(Action.OverlapFly);
+				func = new ActionFunc(Action.OverlapFly);
 			} else if (type == ACTION_JUMP) {
-				field = new ActionFunc(Action.Jump);
+				func = new ActionFunc(Action.Jump);
 			} else if (type == ACTION_UNIQUE) {
-				field = new ActionFunc(Action.Unique);
+				func = new ActionFunc(Action.Unique);
 			} else if (type == ACTION_TOGETHER) {
-				field = new ActionFunc(Action.Together);
+				func = new ActionFunc(Action.Together);
 			} else if (type == ACTION_SANPO_WAIT) {
-				field = new ActionFunc(Action.SanpoWait);
+				func = new ActionFunc(Action.SanpoWait);
 			}
 
 			// Emotion arrays must hold at least four entries, since indices 0 to 3 are read
 			// whenever emotions is non-null.
-			c.actions[ai] = new Action(type, direction, pos, wait, speed, routeType, field, emotions==null ? (sbyte)-1 : emotions[0], emotions==null ? (sbyte)-1 : emotions[1], emotions==null ? (sbyte)-1 : emotions[2], emotions==null ? (sbyte)-1 : emotions[3], staff, coin, prayer, skill, speedZ);
+			c.actions[ai] = new Action(type, direction, pos, wait, speed, routeType, func, emotions==null ? (sbyte)-1 : emotions[0], emotions==null ? (sbyte)-1 : emotions[1], emotions==null ? (sbyte)-1 : emotions[2], emotions==null ? (sbyte)-1 : emotions[3], staff, coin, prayer, skill, speedZ);
 			// c.ai always points at the next free slot after the one just written, so two Reserve
 			// calls in a row queue two actions back to back.
 			c.ai = (ai + 1) % ACTION_LIST_LEN;

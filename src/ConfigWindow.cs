@@ -417,7 +417,7 @@ namespace LanreBex
         /// <summary>
         /// 商店ボタンを押下時の処理
         /// </summary>
-        public static async UniTask OnClickShopBtn(double mapNumber)
+        public static async UniTask OnClickShopBtn(double num)
         {
             //--------------
             // ログ出力
@@ -576,7 +576,7 @@ namespace LanreBex
         /// <summary>
         /// レビューボタン押下時の処理
         /// </summary>
-        public static async UniTask OnClickReviewBtn(double textIndex)
+        public static async UniTask OnClickReviewBtn(double num)
         {
             //--------------
             // ログ出力

@@ -280,7 +280,7 @@ namespace LanreBex
         /// <summary>
         /// 閉じるボタンを押下時の処理
         /// </summary>
-        public static async UniTask OnClickCloseBtn(double mapNumber)
+        public static async UniTask OnClickCloseBtn(double num)
         {
             //--------------
             // ログ出力

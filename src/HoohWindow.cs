@@ -294,20 +294,20 @@ namespace LanreBex
 			}
 
 			var stockTime = TimeManager.GetLastHooh().AddSeconds(HoohWindow.hoohWaitSecs[count] );
-			var nan = ( stockTime - DateTime.UtcNow ).TotalSeconds;
-			if( nan <= 0 )
+			var waitSec = ( stockTime - DateTime.UtcNow ).TotalSeconds;
+			if( waitSec <= 0 )
 			{
 				return 0;
 			}
 
-			var tex = DateTime.UtcNow.Date;
-			var next = tex.AddDays(1.0);
-			var tim = ( next - DateTime.UtcNow ).TotalSeconds;
-			if( nan > tim )
+			var today = DateTime.UtcNow.Date;
+			var next = today.AddDays(1.0);
+			var secToMidnight = ( next - DateTime.UtcNow ).TotalSeconds;
+			if( waitSec > secToMidnight )
 			{
-				nan = tim;
+				waitSec = secToMidnight;
 			}
-			return nan;
+			return waitSec;
 		}
 	}
 }

@@ -224,8 +224,8 @@ namespace LanreBex
                         w.pbi = main.tapObjectInfo.mc.pbi;
 
                         // 完了まで時刻
-                        System.DateTime tix = (System.DateTime.UtcNow >= BaseInfoManager.lastTime) ? System.DateTime.UtcNow : BaseInfoManager.lastTime;
-                        w.completeDateTime = Util.TruncateMSec(tix + System.TimeSpan.FromSeconds(WorkerManager.GetLevelUpSec(nextLv)));
+                        System.DateTime startTime = (System.DateTime.UtcNow >= BaseInfoManager.lastTime) ? System.DateTime.UtcNow : BaseInfoManager.lastTime;
+                        w.completeDateTime = Util.TruncateMSec(startTime + System.TimeSpan.FromSeconds(WorkerManager.GetLevelUpSec(nextLv)));
                         // LevelUp中アニメーションの管理情報（次回表示時刻）
                         w.nextDispTime = Util.TruncateMSec(System.DateTime.UtcNow);
 

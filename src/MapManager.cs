@@ -25,7 +25,7 @@ namespace LanreBex {
         /// The staff number that starts LOOKED with its own max level: the priest (KANNUSHI), the
         /// one staff unlocked from the start (unlock level 0) whose skills run to level 320.
         /// </summary>
-        public const int OBJ_NUMBER_SHRINE_MAID = StaffManager.STAFF_NUMBER_KANNUSHI;
+        public const int OBJ_NUMBER_KANNUSHI = StaffManager.STAFF_NUMBER_KANNUSHI;
 
         //----オブジェクト枠
         /// <summary>
@@ -551,7 +551,7 @@ namespace LanreBex {
             await StorageInfoManager.SaveToLocal(3);
             SanpoManager.Remove();
             //斎主
-            CharacterManager.Set(12, 14, 1, StaffManager.staffMasters[OBJ_NUMBER_SHRINE_MAID].charaNumber, 2, main);
+            CharacterManager.Set(12, 14, 1, StaffManager.staffMasters[OBJ_NUMBER_KANNUSHI].charaNumber, 2, main);
 
             //カメラ: マップの中央
             var center = Main.MapToWorld(X_SIZE / 2, Y_SIZE / 2, 0, 0);

@@ -312,17 +312,16 @@ namespace LanreBex
 				// 職員レベルに応じて力量を加算
 				if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_DOG, (int)SearchStaffSkill.ShogunSkillId.POWER5))
 				{
-					// The staff bonus is flat, not a percentage: staff level * 15 with POWER10
-					// (EVENT_STONE_NUM is 15), otherwise staff level * 10. A level 4 staff adds 60
-					// or 40.
-					var magi = StaffManager.staffs[StaffManager.STAFF_NUMBER_DOG];
+					// The staff bonus is flat, not a percentage: staff level * 15 with POWER10,
+					// otherwise staff level * 10. A level 4 staff adds 60 or 40.
+					var dog = StaffManager.staffs[StaffManager.STAFF_NUMBER_DOG];
 					if (StaffManager.isSkillUnlocked(StaffManager.STAFF_NUMBER_DOG, (int)SearchStaffSkill.ShogunSkillId.POWER10))
 					{
-						resultNum += magi.level * MaterialManager.EVENT_STONE_NUM;
+						resultNum += dog.level * 15;
 					}
 					else
 					{
-						resultNum += magi.level * 10;
+						resultNum += dog.level * 10;
 					}
 				}
 			}

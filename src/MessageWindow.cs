@@ -173,7 +173,7 @@ namespace LanreBex
 					main.messageRscIcon.SetActive(true);
 
 					int type = 0;
-					int phase = -1;
+					int keyOffset = -1;
 					// The cost icon shows diamonds for staff or training actions and orbs
 					// otherwise.
 					if (worker != null || si != null)
@@ -184,7 +184,7 @@ namespace LanreBex
 					{
 						type = MaterialManager.TYPE_ORB;
 					}
-					UiManager.SetMessageMaterialNumber(num, type, phase);
+					UiManager.SetMessageMaterialNumber(num, type, keyOffset);
 				}
 				else
 				{
@@ -337,29 +337,29 @@ namespace LanreBex
 			main.levelUpMaxIcon.SetActive(false);
 			main.levelUpTypeIcon.SetActive(true);
 
-			// The cost preview is refreshed for the next level. Phase 60 flags that the current
-			// stock is short.
-			var orbNum = MaterialManager.GetLevelUpMaterialNum(pb.level + 1, mog.grade);
-			int phase = -1;
+			// The cost preview is refreshed for the next level. Red digits (NUMBER_OFFSET_RED) flag
+			// that the current stock is short.
+			var need = MaterialManager.GetLevelUpMaterialNum(pb.level + 1, mog.grade);
+			int keyOffset = -1;
 			int type;
 			// Material type 0 is paid in prayer and every other value in coin.
 			if (mog.GetMaterialType() == 0)
 			{
 				type = MaterialManager.TYPE_PRAYER;
-				if (orbNum > BaseInfoManager.prayer)
+				if (need > BaseInfoManager.prayer)
 				{
-					phase = 60;
+					keyOffset = UiManager.NUMBER_OFFSET_RED;
 				}
 			}
 			else
 			{
 				type = MaterialManager.TYPE_COIN;
-				if (orbNum > BaseInfoManager.coin)
+				if (need > BaseInfoManager.coin)
 				{
-					phase = 60;
+					keyOffset = UiManager.NUMBER_OFFSET_RED;
 				}
 			}
-			UiManager.SetLevelUpMaterialNumber(orbNum, type, phase);
+			UiManager.SetLevelUpMaterialNumber(need, type, keyOffset);
 
 			if (mo.isShrine())
 			{

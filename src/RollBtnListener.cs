@@ -95,7 +95,7 @@ namespace LanreBex
                 return;
             }
 
-            int worldZ;
+            int pbi;
             if (main.selectedStorageInfo != null)   //gridView_storageから選択された場合
             {
                 // An item picked from storage is refused when its grade is already at the
@@ -163,10 +163,10 @@ namespace LanreBex
                     int x = main.selectedMapChipIndex % MapManager.SIZE;
                     int y = main.selectedMapChipIndex / MapManager.SIZE % MapManager.SIZE;
                     int z = main.selectedMapChipIndex / (MapManager.SIZE * MapManager.SIZE);
-                    worldZ = main.mapChips[main.selectedMapChipIndex].pbi;
+                    pbi = main.mapChips[main.selectedMapChipIndex].pbi;
                     // A rotated footprint that collides is only marked in red; the object is not
                     // moved.
-                    if (!MapManager.isPuttable(main.selectedMapObject, x, y, z, worldZ))
+                    if (!MapManager.isPuttable(main.selectedMapObject, x, y, z, pbi))
                     {
                         MapRect.SetRedRect(main.selectedMapObject, x, y, z);
                     }

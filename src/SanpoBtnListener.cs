@@ -85,11 +85,11 @@ namespace LanreBex
             }
 
             int direction = chara.direction;
-            int anim;
-            float vigilance;
+            int actionType;
+            float speed;
 
             // Only the head priest with the skill unlocked can take a companion.
-            if (occupation == StaffManager.STAFF_NUMBER_KANNUSHI && StaffManager.isSkillUnlocked(occupation, StaffManager.SKILL_SENPU))
+            if (occupation == StaffManager.STAFF_NUMBER_KANNUSHI && StaffManager.isSkillUnlocked(occupation, SkillMaster.NUMBER_SANPO_TOGETHER))
             { //神主の場合
                 Character togetherChara = SanpoManager.GetTogetherChara();
                 if (togetherChara != null) //その横にいる人もいたら
@@ -99,16 +99,16 @@ namespace LanreBex
                     SanpoManager.SetRouteTogether(togetherChara);
                     chara.togetherType = 1;
                     chara.moveTo = SanpoManager.GetMoveTo();
-                    anim = 2;
-                    vigilance = 0.05f;
+                    actionType = Action.ACTION_RUN;
+                    speed = Action.SPEED_CHARA_RUN;
                     // Order: walk to the companion, act toward them, chat, stroll the route, chat
                     // again, then wander in a random direction.
-                    Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_FREE);
+                    Action.Set(chara, actionType, routeDirection, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), speed, RouteManager.TYPE_FREE);
                     Action.Reserve(-1, chara, Action.ACTION_TOGETHER, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f, Main.GameToMap(togetherChara.gamePos));
                     Action.Reserve(-1, chara, Action.ACTION_UNIQUE, RouteManager.goals[RouteManager.TYPE_FREE].direction, 1.5f);
-                    Action.Reserve(-1, chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
+                    Action.Reserve(-1, chara, actionType, routeDirection, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), speed, RouteManager.TYPE_SANPO);
                     Action.Reserve(-1, chara, Action.ACTION_UNIQUE, -1, Action.DEFAULT_SPEED);
-                    Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
+                    Action.Reserve(-1, chara, actionType, UnityEngine.Random.Range(0, 4), 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), speed);
                     Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
                     if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_STOP)
                     {
@@ -121,17 +121,17 @@ namespace LanreBex
             //神主以外、もしくは神主でもその横にいる人がいない場合は単独で歩く
 
             chara.togetherType = 0;
-            anim = Action.ACTION_WALK;
-            vigilance = 0.025f;
+            actionType = Action.ACTION_WALK;
+            speed = Action.SPEED_CHARA_WALK;
             if (occupation == StaffManager.STAFF_NUMBER_KANNUSHI)
             {
-                // The priest uses animation 2 and a higher vigilance even when strolling alone.
-                anim = 2;
-                vigilance = 0.05f;
+                // The priest runs (ACTION_RUN at the run speed) even when strolling alone.
+                actionType = Action.ACTION_RUN;
+                speed = Action.SPEED_CHARA_RUN;
             }
-            Action.Set(chara, anim, routeDirection, 0, new Vector3(-10000, -10000, -1), vigilance, RouteManager.TYPE_SANPO);
+            Action.Set(chara, actionType, routeDirection, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), speed, RouteManager.TYPE_SANPO);
             Action.Reserve(-1, chara, Action.ACTION_UNIQUE, direction, Action.DEFAULT_SPEED);
-            Action.Reserve(-1, chara, anim, UnityEngine.Random.Range(0, 4), 0, new Vector3(-10000, -10000, -1), vigilance);
+            Action.Reserve(-1, chara, actionType, UnityEngine.Random.Range(0, 4), 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), speed);
             Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
             if (UiManager.GetState(UiManager.TYPE_CENTER_PARTS) != UiManager.UI_STATE_STOP)
             {

@@ -55,7 +55,7 @@ public class ShowAdVideo : MonoBehaviour
 
     public void onBtnClick()
     {
-        GameAdManager.Instance.ShowVideo(mp, null);
+        GameAdManager.Instance.ShowVideo(OnVideoWatched, null);
     }
 
 
@@ -74,7 +74,7 @@ public class ShowAdVideo : MonoBehaviour
         }
     }
 
-    void mp()
+    void OnVideoWatched()
     {
         int getTime = GetTimeStamp();
         PlayerPrefs.SetInt("getTime", getTime);

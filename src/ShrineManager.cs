@@ -122,17 +122,17 @@ public sealed class ShrineManager
 
     // Tier is 0 below 15, then one more every 5 levels, capped at the last entry; for example
     // level 24 gives (24-15)/5+1 = 2, which is model 8.
-    int n1 = (level - 15) / 5 + 1;
+    int tier = (level - 15) / 5 + 1;
 
     if (level < 15) {
-      n1 = 0;
+      tier = 0;
     }
 
-    if (shrineNumbers.Length <= n1) {
-      n1 = shrineNumbers.Length - 1;
+    if (shrineNumbers.Length <= tier) {
+      tier = shrineNumbers.Length - 1;
     }
 
-    int number = shrineNumbers[n1];
+    int number = shrineNumbers[tier];
 
     string key = MapManager.OBJ_TYPE_SHRINE + "_" + number + "_" + direction;
 
@@ -180,17 +180,17 @@ public sealed class ShrineManager
 
     var direction = MapManager.objDirections[MapManager.shrineIndex];
 
-    int n1 = (level - 15) / 5 + 1;
+    int tier = (level - 15) / 5 + 1;
 
     if (level < 15) {
-      n1 = 0;
+      tier = 0;
     }
 
-    if (shrineNumbers.Length <= n1) {
-      n1 = shrineNumbers.Length - 1;
+    if (shrineNumbers.Length <= tier) {
+      tier = shrineNumbers.Length - 1;
     }
 
-    int number = shrineNumbers[n1];
+    int number = shrineNumbers[tier];
 
 
     string key = MapManager.OBJ_TYPE_SHRINE + "_" + number + "_" + direction;
@@ -243,9 +243,9 @@ public sealed class ShrineManager
   /// </summary>
   public static void SetRouteGoal(Main main) {
     //小神殿配置有無チェック
-    var getNumber = MapManager.objTypes[MapManager.shrineIndex];
+    var objType = MapManager.objTypes[MapManager.shrineIndex];
 
-    if (getNumber == MapManager.OBJ_TYPE_NONE) {
+    if (objType == MapManager.OBJ_TYPE_NONE) {
       return;
     }
 
@@ -346,9 +346,9 @@ public sealed class ShrineManager
   /// </summary>
   public static void Move(int x, int y, int z, Main main) {
     //小神殿配置有無チェック
-    var getNumber = MapManager.objTypes[MapManager.shrineIndex];
+    var objType = MapManager.objTypes[MapManager.shrineIndex];
 
-    if (getNumber != MapManager.OBJ_TYPE_NONE) {
+    if (objType != MapManager.OBJ_TYPE_NONE) {
       MapManager.xs[MapManager.shrineIndex] += x;
       MapManager.ys[MapManager.shrineIndex] += y;
       MapManager.zs[MapManager.shrineIndex] += z;

@@ -81,7 +81,7 @@ public sealed class StaffInfo
 
 
   public static int GetDefaultMaxLevel(int staffNumber) {
-    if (staffNumber == MapManager.OBJ_NUMBER_SHRINE_MAID) {
+    if (staffNumber == MapManager.OBJ_NUMBER_KANNUSHI) {
       return StaffManager.STAFF_MAX_LEVEL_KANNUSHI;
     }
 
@@ -229,14 +229,14 @@ public sealed class StaffInfo
 
 
   /// <summary>
-  /// Resets progress to the defaults; the shrine maid starts as LOOKED, so it is never shown as
+  /// Resets progress to the defaults; the priest starts as LOOKED, so it is never shown as
   /// new.
   /// </summary>
   public void Clear() {
     level = 1;
     maxLevel = GetDefaultMaxLevel(staffNumber);
 
-    if (staffNumber == MapManager.OBJ_NUMBER_SHRINE_MAID) {
+    if (staffNumber == MapManager.OBJ_NUMBER_KANNUSHI) {
       state = STATE_LOOKED;
     }
     else {

@@ -42,9 +42,6 @@ namespace LanreBex
         public const int STAFF_NUMBER_DOG = 2;
         public const int STAFF_NUMBER_INAHO = 3;
 
-        // スキル番号：散歩同行 (skillMasters[11])
-        public const int SKILL_SENPU = 11;
-
         // 境内社情報
         public static StaffInfo[] staffs = new StaffInfo[STAFF_NUM];
 
@@ -611,18 +608,15 @@ namespace LanreBex
                 sm.materialNumbers = new List<GameObject>();
             }
 
-            double materialNum = 0;
-            materialNum = MaterialManager.GetLevelUpStoneNum();
-
-            SetMateriallNumbers(sm.materialLabel, materialNum, sm.materialNumbers);
+            SetMateriallNumbers(sm.materialLabel, MaterialManager.GetLevelUpStoneNum(), sm.materialNumbers);
 
             sm.materialLabel.SetActive(true);
         }
 
         // 素材数字を表示
-        public static void SetMateriallNumbers(GameObject parent, double number, List<GameObject> levelNumbers)
+        public static void SetMateriallNumbers(GameObject parent, double number, List<GameObject> materialNumbers)
         {
-            SetNumbers(parent, number, levelNumbers, 12, 0);
+            SetNumbers(parent, number, materialNumbers, 12, 0);
         }
 
         // タイムプレートのＺ位置を変えないようにする

@@ -82,32 +82,32 @@ namespace LanreBex
 
             // Each category has a main file stg_N.bytes and a backup stg_N_.bytes next to it.
             string fname = Path.Combine(Application.persistentDataPath, "stg_" + type);
-            string text = fname + ".bytes";
-            long num = 0L;
+            string filePath = fname + ".bytes";
+            long fileDataLen = 0L;
             try
             {
-                using (FileStream fs = new FileStream(text, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     // A zero-length main file counts as damaged, and the backup is read in its
                     // place.
                     if (fs.Length == 0)
                     {
-                        Debug.Log("ファイル破損 : " + text);
-                        text = fname + "_.bytes";
-                        using (FileStream fs2 = new FileStream(text, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        Debug.Log("ファイル破損 : " + filePath);
+                        filePath = fname + "_.bytes";
+                        using (FileStream fs2 = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                         {
-                            num = fs2.Length;
+                            fileDataLen = fs2.Length;
                             await fs2.ReadAsync(tmpData, 0, (int)fs2.Length);
                         }
                     }
                     else
                     {
                         await fs.ReadAsync(tmpData, 0, (int)fs.Length);
-                        num = fs.Length;
+                        fileDataLen = fs.Length;
                     }
                 }
                 // A record failing its checksum throws here, and the backup is read below.
-                Deserialize(tmpData, num, type);
+                Deserialize(tmpData, fileDataLen, type);
                 return;
             }
             catch (Exception ex)
@@ -116,10 +116,10 @@ namespace LanreBex
                 // The main file failed to open, read or check, so the backup is tried next.
                 try
                 {
-                    text = fname + "_.bytes";
-                    using (FileStream fs3 = new FileStream(text, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    filePath = fname + "_.bytes";
+                    using (FileStream fs3 = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
-                        num = fs3.Length;
+                        fileDataLen = fs3.Length;
                         await fs3.ReadAsync(tmpData, 0, (int)fs3.Length);
                     }
                 }
@@ -128,7 +128,7 @@ namespace LanreBex
                     // Both copies are unreadable. The in-memory defaults are written out as fresh
                     // files and nothing is deserialized.
                     Debug.Log(ex2);
-                    num = 33 * storageInfosList[type].Length;
+                    fileDataLen = StorageInfo.TMP_DATA_LEN * storageInfosList[type].Length;
                     await SaveToLocal(type);
                     return;
                 }
@@ -136,7 +136,7 @@ namespace LanreBex
 
             // All three read paths share tmpData, so the loads must run one at a time. Awaiting
             // each call in turn does this.
-            Deserialize(tmpData, num, type);
+            Deserialize(tmpData, fileDataLen, type);
         }
 
         public static async UniTask LoadFromLocal()
@@ -168,20 +168,20 @@ namespace LanreBex
             }
 
             StorageInfo[] array = storageInfosList[type];
-            byte[] array2 = new byte[33];
+            byte[] recordData = new byte[StorageInfo.TMP_DATA_LEN];
             for (int i = 0; i < array.Length; i++)
             {
-                int num = 33 * i;
+                int offset = StorageInfo.TMP_DATA_LEN * i;
                 // Stops at the end of the data read from disk. An older, shorter file therefore
                 // leaves the trailing records untouched.
-                if (num >= dataSize)
+                if (offset >= dataSize)
                 {
                     break;
                 }
 
                 StorageInfo info = array[i];
-                Buffer.BlockCopy(data, num, array2, 0, 33);
-                StorageInfo.Deserialize(array2, info);
+                Buffer.BlockCopy(data, offset, recordData, 0, StorageInfo.TMP_DATA_LEN);
+                StorageInfo.Deserialize(recordData, info);
             }
         }
 
@@ -220,16 +220,16 @@ namespace LanreBex
 
             int length = Serialize(type);
             string fname = Path.Combine(Application.persistentDataPath, "stg_" + type);
-            string path = fname + "_.bytes";
-            string text = fname + ".bytes";
-            using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
+            string filePath = fname + "_.bytes";
+            string dstPath = fname + ".bytes";
+            using (FileStream fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
                 //开始写入
                 fileStream.Write(tmpData, 0, length);
             }
 
-            Util.FileCopy(path, text);
-            Debug.Log("save path = " + text);
+            Util.FileCopy(filePath, dstPath);
+            Debug.Log("save path = " + dstPath);
         }
 
         public static int Serialize(int type)
@@ -243,12 +243,12 @@ namespace LanreBex
             // The length written to disk is the sum of what StorageInfo.Serialize reports for each
             // record. Each record still takes a fixed 33-byte slot in tmpData.
             int result = 0;
-            byte[] array2 = new byte[33];
+            byte[] recordData = new byte[StorageInfo.TMP_DATA_LEN];
             for (int i = 0; i < array.Length; i++)
             {
                 StorageInfo info = array[i];
-                result += StorageInfo.Serialize(info, array2);
-                Buffer.BlockCopy(array2, 0, tmpData, 33 * i, 33);
+                result += StorageInfo.Serialize(info, recordData);
+                Buffer.BlockCopy(recordData, 0, tmpData, StorageInfo.TMP_DATA_LEN * i, StorageInfo.TMP_DATA_LEN);
             }
 
             return result;

@@ -821,13 +821,12 @@ namespace LanreBex
                 }
             }
 
-            Worker w4 = WorkerManager.workers[3];
+            Worker mikoWorker = WorkerManager.workers[MIKO_WORKER_INDEX];
             // Slot 3 unlocks once staff 1 is active at level 5 or more. Slot 4 follows the flag
             // below.
-            if (w4.unlock == 0 && StaffManager.staffs[1].state != 0 && StaffManager.staffs[1].level >= 5)
+            if (mikoWorker.unlock == 0 && StaffManager.staffs[StaffManager.STAFF_NUMBER_MIKO].state != StaffInfo.STATE_NONE && StaffManager.staffs[StaffManager.STAFF_NUMBER_MIKO].level >= StaffManager.UNLOCK_MIKO_WORKER_LEVEL)
             {
-                var w = WorkerManager.workers[3];
-                w.unlock = 1;
+                mikoWorker.unlock = 1;
             }
 
             if (FlagManager.isWorker4())
