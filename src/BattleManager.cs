@@ -154,7 +154,7 @@ namespace LanreBex
         public static Character[] enemys = new Character[ENEMY_NUM];
         /// <summary>
         /// One Character object per kind, reused for every appearance; they are hidden with
-        /// ACTION_INVISIBLE instead of being destroyed.
+        /// ACTION_DELETED instead of being destroyed.
         /// </summary>
         public static Character[] beasts = new Character[BEAST_NUM];
 

@@ -144,7 +144,7 @@ namespace LanreBex
         {
             double csum = 0;
             for (var i = 0; i < FLAG_NUM; i++)
-                csum += ((flags[i] + 3) * (FLAG_INDEX_TUTORIAL_STEP + i));
+                csum += ((flags[i] + 3) * (13 + i));
             // 0.7f is a float literal, widened to double. Serialize and CheckSum both go through
             // this method, so saved and recomputed values use the same factor and still match.
             csum *= 0.7f;
@@ -501,7 +501,7 @@ namespace LanreBex
             Buffer.BlockCopy(bytes, 0, flags, FLAG_STONE_NUM_0, 2);
             // Passes the new stone count on to UiManager every time it is set, including through
             // AddStone.
-            UiManager.SetNumber(FLAG_INDEX_TUTORIAL_STEP, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_STONE, num, -1);
         }
 
         public static void AddStone(int num)

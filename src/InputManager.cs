@@ -91,10 +91,10 @@ namespace LanreBex {
 		public static void Init() {
 
 			int size = Screen.height <= Screen.width ? Screen.height : Screen.width;
-			if (size < KEY_DOWN_6) {
+			if (size < 600) {
 				pinchEnableDistance = 24.0f;
 			}
-			else if (size < KEY_DOWN_0) {
+			else if (size < 1000) {
 				pinchEnableDistance = 48.0f;
 			}
 			else {

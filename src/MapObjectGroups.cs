@@ -503,8 +503,7 @@ public sealed class MapObjectGroups{
             if(i == 1){    //鬼瓦
                 direction = 4;
                 nameIndex = 119;
-                // The area constant is reused as a text index, giving noteIndex 120.
-                noteIndex = MapObjectGroups.AREA_ELSE;
+                noteIndex = 120;
             } else if(i == 2){     //べんち
                 direction = 4;
                 nameIndex = 123;

@@ -133,7 +133,7 @@ namespace LanreBex
 
 			// Levels 2..15 come from levelUpNums15, which has 16 entries (index 0..15), so this
 			// bound keeps the lookup in range. Grade must be 0..4 to index gradeNums.
-			if (level <= EVENT_STONE_NUM)
+			if (level <= 15)
 			{
 				val = levelUpNums15[level] * gradeNums[grade];
 			}
@@ -141,7 +141,7 @@ namespace LanreBex
 			{
 				// Above level 15 the multiplier grows by one per 5 levels: level 16 gives (16-6)/5
 				// = 2, level 21 gives 3, and it stops at 5 from level 31.
-				int bonusPerLv = (level - LEVELUP_STONE_NUM - 1) / LEVELUP_STONE_NUM;
+				int bonusPerLv = (level - 5 - 1) / 5;
 				if (bonusPerLv > 5) bonusPerLv = 5;
 
 				// Example: level 16, grade 2 gives 43200 * 15 * 2 * 2 = 2,592,000 before the half

@@ -204,9 +204,9 @@ namespace LanreBex {
     }
 
     public static void SetWorkerIndex(int mapNumber) {
-      // Iterates up to maxNum.Length (5) over workers, not over buildings; wk.pbi must be below
+      // Iterates over the workers, not over buildings; wk.pbi must be below
       // 64.
-      for (int i = 1; i < PutCount.maxNum.Length; i++) {
+      for (int i = 1; i < WorkerManager.WORKERS_LEN; i++) {
         var wk = WorkerManager.workers[i];
         if (wk.unlock != 0 && wk.mapNumber == mapNumber) {
           putBuildings[wk.pbi].workerIndex = i;

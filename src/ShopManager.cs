@@ -326,8 +326,7 @@ namespace LanreBex
 			}
 			if (sim.itemNumber == 4) {
 				// Only these four items keep a reference to their text, so SetTrText can refresh
-				// the remaining count after a purchase or a daily reset. The numbers 4 and 9 are
-				// the same as ITEM_NUMBER_ORB_5 and ITEM_NUMBER_BUILDINGPACK.
+				// the remaining count after a purchase or a daily reset.
 				trOrb5Text = topRightText;
 			} else if (sim.itemNumber == 9) {
 				trBuildingPackText = topRightText;

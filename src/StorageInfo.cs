@@ -3,7 +3,7 @@ using System;
 namespace LanreBex
 {
     /// <summary>
-    /// Stored item record with a fixed 29-byte little-endian binary form: a version byte, an 8-byte
+    /// Stored item record with a fixed 33-byte little-endian binary form: a version byte, an 8-byte
     /// checksum, then six 4-byte ints.
     /// </summary>
     public sealed class StorageInfo
@@ -168,7 +168,7 @@ namespace LanreBex
 
         /// <summary>
         /// Writes into a caller buffer of at least TMP_DATA_LEN bytes and returns the bytes
-        /// written, always 29. It also refreshes si.checksum first.
+        /// written, always 33. It also refreshes si.checksum first.
         /// </summary>
         public static int Serialize(StorageInfo si, byte[] data)
         {

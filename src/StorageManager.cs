@@ -283,9 +283,9 @@ namespace LanreBex
             }
             if (minus)
             {
-                // The minus sign uses glyph index 10 (PLATE_MARGIN is 10). It is added last, so
+                // The minus sign uses glyph index 10. It is added last, so
                 // the reversed read draws it first.
-                ls.Add(PLATE_MARGIN); // マイナス.
+                ls.Add(10); // マイナス.
                 wSum += 7;
             }
             string numS = "numS";

@@ -23,7 +23,7 @@ namespace LanreBex {
         /// <summary>コンストラクタ</summary>
         public StorageStackInfo(int level = 2, int maxLevel = 15, byte version = VERSION) {
 
-            // The checksum is computed from level and maxLevel, so set both before line 34 or a
+            // The checksum is computed from level and maxLevel, so set both before CreateCheckSum or a
             // fresh record will fail CheckSum later.
             this.version = version;
             this.level = level;

@@ -672,9 +672,9 @@ public sealed class UiManager {
         }
 
         if(isNegaNumber) {
-            // For negatives, sprite index 10 (the same value as NUMBER_TYPE_LEVELUP_RESOURCE) is
-            // pushed last, so it is drawn first as the sign glyph.
-            intList.Add(NUMBER_TYPE_LEVELUP_RESOURCE);
+            // For negatives, sprite index 10 is pushed last, so it is drawn first as the sign
+            // glyph.
+            intList.Add(10);
             width = width+ 7;
         }
 

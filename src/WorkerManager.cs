@@ -454,7 +454,7 @@ namespace LanreBex
                                                             // Passing 60 as the key offset picks a different
                                                             // digit sprite set to flag that materials are short.
                                                             // -1 means the default set.
-                                                            tpOffset = WorkerManager.TIME_PLATE_OFFSET;
+                                                            tpOffset = UiManager.NUMBER_OFFSET_RED;
                                                         }
                                                     }
                                                     else
@@ -462,7 +462,7 @@ namespace LanreBex
                                                         tpi = 0;
                                                         if (need > BaseInfoManager.coin)
                                                         {
-                                                            tpOffset = WorkerManager.TIME_PLATE_OFFSET;
+                                                            tpOffset = UiManager.NUMBER_OFFSET_RED;
                                                         }
                                                     }
                                                     UiManager.SetLevelUpMaterialNumber(need, tpi, tpOffset);
