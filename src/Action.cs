@@ -526,7 +526,7 @@ namespace LanreBex
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
 
-							c.direction = (byte)nDir;
+							c.direction = nDir;
 							Action.ChangeAnim(c);
 
 							// 進行方向にくさいものがあるか調べ直し
@@ -555,8 +555,8 @@ namespace LanreBex
 								c.togetherType = 0;
 								var newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 								fx = fy = 0;
-								Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
-								Action.Set(c, ACTION_UNIQUE, direction: (byte)nDir, wait: UNIQUE_TIME);
+								Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
+								Action.Set(c, ACTION_UNIQUE, direction: nDir, wait: UNIQUE_TIME);
 								Action.Reserve(-1, c, ACTION_WALK, direction: UnityEngine.Random.Range(0, 4), wait: 0, pos: new Vector3(ANY_POS, ANY_POS, -1.0f), speed: SPEED_CHARA_WALK);
 								Action.ChangeAnim(c);
 							}
@@ -758,7 +758,7 @@ namespace LanreBex
 							// the same blocked one; the stop action then retries after
 							// BUILDING_ACTION_TIME.
 							var direction = (byte)UnityEngine.Random.Range(0, 4);
-							c.direction = (byte)((c.direction + direction) & 0x3);
+							c.direction = (c.direction + direction) & 0x3;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
 
@@ -928,7 +928,7 @@ namespace LanreBex
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
 
-							c.direction = (byte)nDir;
+							c.direction = nDir;
 							Action.ChangeAnim(c);
 
 							// 進行方向にくさいものがあるか調べ直し
@@ -1056,7 +1056,7 @@ namespace LanreBex
 						c.checkMode = CHECK_HALF;
 
 						var direction = (byte)UnityEngine.Random.Range(0, 4);
-						c.direction = (byte)((c.direction + direction) & 0x3);
+						c.direction = (c.direction + direction) & 0x3;
 						Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 						Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
 

@@ -601,7 +601,7 @@ namespace LanreBex {
         }
 
         public static bool isRestore() {
-            return restore != (byte)0;
+            return restore != 0;
         }
         public static void SetRestore(int flag) {
             restore = (byte)flag;

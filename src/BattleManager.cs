@@ -694,7 +694,7 @@ namespace LanreBex
                                 }
                                 // Holds the end time of this skill so the next skill's length can
                                 // be worked out from it.
-                                battleStartWait = (float)battleWait;
+                                battleStartWait = battleWait;
                             }
 
                             // 最終はVICTORYへ向かう

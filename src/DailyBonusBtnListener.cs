@@ -31,10 +31,7 @@ namespace LanreBex
 
             // The reward amounts are read when the button is tapped and given to the window to
             // display and pay out.
-            double pre1 = MaterialManager.GetDailyOrb();
-            double pre2 = MaterialManager.GetDailyDiamond();
-
-            DailyWindow.Disp(pre1, pre2);
+            DailyWindow.Disp(MaterialManager.GetDailyOrb(), MaterialManager.GetDailyDiamond());
         }
     }
 }

@@ -50,8 +50,7 @@ namespace LanreBex
 
     public static void ChangeDirection(int direction)
     {
-      int j = 0;
-      MapManager.objDirections[j] = (byte)direction;
+      MapManager.objDirections[0] = (byte)direction;
       ChangeSprite(go, direction);
       EnterManager.direction = direction;
     }
@@ -86,15 +85,14 @@ namespace LanreBex
     /// </summary>
     public static void Move(int x, int y, int z)
     {
-      int j = 0;
-      if (MapManager.objTypes[j] != 0)
+      if (MapManager.objTypes[0] != MapManager.OBJ_TYPE_NONE)
       {
         mapPos += new Vector3(x, y, z);
 
         Vector3 pos = Main.MapToGame((int)mapPos.x, (int)mapPos.y, (int)mapPos.z);
-        MapManager.xs[j] = pos.x;
-        MapManager.ys[j] = pos.y;
-        MapManager.zs[j] = pos.z;
+        MapManager.xs[0] = pos.x;
+        MapManager.ys[0] = pos.y;
+        MapManager.zs[0] = pos.z;
         go.transform.position = Main.GameToWorld(pos.x, pos.y, pos.z, 7, 0);
       }
 
@@ -102,10 +100,9 @@ namespace LanreBex
 
     public static void Remove()
     {
-      int j = 0;
-      MapManager.objTypes[j] = 0;
+      MapManager.objTypes[0] = MapManager.OBJ_TYPE_NONE;
       // Only x is reset to -1, and that alone marks the entrance as absent.
-      MapManager.xs[j] = mapPos.x = -1;
+      MapManager.xs[0] = mapPos.x = -1;
       go.SetActive(false);
     }
 

@@ -229,8 +229,7 @@ namespace LanreBex
             Buffer.BlockCopy(bytes, 0, data, idx, 8);
             idx += 8;
 
-            bytes = flags;
-            Buffer.BlockCopy(bytes, 0, data, idx, FLAG_NUM);
+            Buffer.BlockCopy(flags, 0, data, idx, FLAG_NUM);
             idx += FLAG_NUM;
             return idx;
         }

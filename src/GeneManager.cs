@@ -142,9 +142,7 @@ namespace LanreBex
                 // The N tier always draws from column 2, whatever column was picked above.
                 mogs = Grade.mogLists[2][1]; //行N
             }
-            var len = mogs.Count;
-            var index = UnityEngine.Random.Range(0, len);
-            return mogs[index];
+            return mogs[UnityEngine.Random.Range(0, mogs.Count)];
         }
     }
 

@@ -99,8 +99,7 @@ namespace LanreBex
 		
 		public static byte GetGrade(int type, int number)
 		{
-			var m_mog = MapObjectGroups.Get(type, number);
-			return m_mog.grade;
+			return MapObjectGroups.Get(type, number).grade;
 		}
 	}
 }

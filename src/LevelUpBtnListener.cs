@@ -101,7 +101,7 @@ namespace LanreBex
             {
                 Debug.Log("0 ---------------------------------------------------");
                 Debug.Log("toi.mc.pbi = " + toi.mc.pbi);
-                PutBuilding pb = PutBuildingManager.putBuildings[(int)toi.mc.pbi];
+                PutBuilding pb = PutBuildingManager.putBuildings[toi.mc.pbi];
                 // 施設レベル管理の変更
                 if (pb.mapNumber != BaseInfoManager.mapNumber)
                 {

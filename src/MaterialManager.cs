@@ -167,7 +167,7 @@ namespace LanreBex
 		{
 			// Base output before bonuses. Grade 1 has a multiplier of 0, so a grade 1 group always
 			// yields 0 here.
-			var resultNum = sec * mog.addCoin * level * gradeNums[(int)mog.grade];
+			var resultNum = sec * mog.addCoin * level * gradeNums[mog.grade];
 			var tmpNum = resultNum;
 
 			// 木に反応するか
@@ -229,7 +229,7 @@ namespace LanreBex
 		{
 			// Unlike GetCoin, the tree bonus changes resultNum in place, so the later +30%
 			// multiplies it: 1.5 * 1.3 = 1.95x base.
-			var resultNum = sec * mog.addPrayer * level * gradeNums[(int)mog.grade];
+			var resultNum = sec * mog.addPrayer * level * gradeNums[mog.grade];
 
 			// 木に反応するか
 			if (isTouchTree)
@@ -280,7 +280,7 @@ namespace LanreBex
 		public static double GetPower(MapObjectGroup mog, int level, bool isTouchTree = false)
 		{
 			// stone*10 * level
-			double val = Math.Floor(1.0 * mog.power * level * gradeNums[(int)mog.grade] * 10);
+			double val = Math.Floor(1.0 * mog.power * level * gradeNums[mog.grade] * 10);
 			// val stays the floored base, so each percentage below is taken from it and not from
 			// the running total.
 			double resultNum = val;

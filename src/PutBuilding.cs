@@ -98,8 +98,7 @@ namespace LanreBex {
       int len = 0;
       byte[] TmpData4 = new byte[sizeof(int)];
       byte[] TmpData8 = new byte[sizeof(double)];
-      byte ver = VERSION;
-      data[0] = ver; len = sizeof(byte);
+      data[0] = VERSION; len = sizeof(byte);
 
       pb.checksum = CreateCheckSum(pb);
       TmpData8 = BitConverter.GetBytes(pb.checksum);

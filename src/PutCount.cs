@@ -28,7 +28,7 @@ namespace LanreBex {
     /// themselves.
     /// </summary>
     public static int AddGradeCount(byte grade, int add) {
-      int t = counts[(int)grade];
+      int t = counts[grade];
       t += add;
       counts[grade] = t;
       if (t < 0 || maxNum[grade] < t) return -1;

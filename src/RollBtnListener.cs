@@ -137,7 +137,7 @@ namespace LanreBex
             else if (newMo.isEnter())    //正門の場合
             {
                 main.selectedMapObject = newMo; //新オブジェクトを上書き
-                main.baseZ = (int)((int)EnterManager.mapPos.z);
+                main.baseZ = (int)EnterManager.mapPos.z;
                 EnterManager.ChangeDirection(direction);
             }
             else

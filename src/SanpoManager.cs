@@ -150,8 +150,7 @@ namespace LanreBex
             {
                 return null;
             }
-            int tmp = UnityEngine.Random.Range(0, charas.Count);
-            return charas[tmp];
+            return charas[UnityEngine.Random.Range(0, charas.Count)];
         }
 
         //取り敢えずのルート（マスを設定しない）

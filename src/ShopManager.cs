@@ -225,24 +225,24 @@ namespace LanreBex
 				// 販売中なら
 				if (sim.isSale && (sim.totalLimit == -1 || (sim.totalLimit - sip.totalCount) != 0)) {
 					// 雇用MAX
-					if (sim.itemNumber == (int)ShopManager.ITEM_NUMBER_3PACK) {
+					if (sim.itemNumber == ShopManager.ITEM_NUMBER_3PACK) {
 						// The hiring 3-pack is hidden once two or more of the three single hiring
 						// items are owned. OnClickShopBtn applies the same threshold with a
 						// message, so keep the two places in step.
 						if (FlagManager.GetWorker4() + FlagManager.GetGeneUp() + FlagManager.GetHoohUp() >= 2) {
 							continue;
 						}
-					} else if (sim.itemNumber == (int)ShopManager.ITEM_NUMBER_WORKER | sim.itemNumber == (int)ShopManager.ITEM_NUMBER_GENEUP | sim.itemNumber == (int)ShopManager.ITEM_NUMBER_HOOHUP) {
+					} else if (sim.itemNumber == ShopManager.ITEM_NUMBER_WORKER | sim.itemNumber == ShopManager.ITEM_NUMBER_GENEUP | sim.itemNumber == ShopManager.ITEM_NUMBER_HOOHUP) {
 						if (FlagManager.is3Pack()) {
 							continue;
 						}
 					}
 					// 効率MAX
-					if (sim.itemNumber == (int)ShopManager.ITEM_NUMBER_3PACK_2) {
+					if (sim.itemNumber == ShopManager.ITEM_NUMBER_3PACK_2) {
 						if (FlagManager.GetSpeed10() + FlagManager.GetCoinUp() + FlagManager.GetPrayerUp() >= 2) {
 							continue;
 						}
-					} else if (sim.itemNumber == (int)ShopManager.ITEM_NUMBER_SPEED_10 | sim.itemNumber == (int)ShopManager.ITEM_NUMBER_COINUP | sim.itemNumber == (int)ShopManager.ITEM_NUMBER_PRAYERUP) {
+					} else if (sim.itemNumber == ShopManager.ITEM_NUMBER_SPEED_10 | sim.itemNumber == ShopManager.ITEM_NUMBER_COINUP | sim.itemNumber == ShopManager.ITEM_NUMBER_PRAYERUP) {
 						if (FlagManager.is3Pack2()) {
 							continue;
 						}
@@ -275,7 +275,7 @@ namespace LanreBex
 			GameObject[] plates = new GameObject[2]{ main.shopPlate1Prefab, main.shopPlate2Prefab };
 			// plateType picks the prefab: 0 selects shopPlate1Prefab and 1 selects
 			// shopPlate2Prefab. Any other value would go outside this two-element array.
-			GameObject plate = UnityEngine.Object.Instantiate(plates[sim.plateType]) as GameObject;
+			GameObject plate = UnityEngine.Object.Instantiate(plates[sim.plateType]);
 			RectTransform rt = plate.GetComponent<RectTransform>();
 			rt.SetParent(content);
 			rt.localScale = Vector3.one;
@@ -284,7 +284,7 @@ namespace LanreBex
 
 			// 取り消し線
 			if (sim.itemNumber == ITEM_NUMBER_GOSHINBOKU || sim.itemNumber == ITEM_NUMBER_OMIKUJIYA) {
-				sim.strikethroughImg = UnityEngine.Object.Instantiate(main.uioPrefab) as GameObject;
+				sim.strikethroughImg = UnityEngine.Object.Instantiate(main.uioPrefab);
 				Image strikethroughImage = sim.strikethroughImg.GetComponent<Image>();
 				string rn = sim.itemNumber == ITEM_NUMBER_GOSHINBOKU ? "goshinbokuShop" : "omikujiyaShop";
 				strikethroughImage.sprite = main.rscSprites[rn];
@@ -301,7 +301,7 @@ namespace LanreBex
 			}
 
 			// TopLeftText
-			GameObject topLeftTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			GameObject topLeftTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 			Text topLeftText = topLeftTextGo.GetComponent<Text>();
 			topLeftText.text = TextManager.Get(sim.topLeftTextIndex);
 			rt = topLeftTextGo.GetComponent<RectTransform>();
@@ -311,7 +311,7 @@ namespace LanreBex
 			rt.localPosition = new Vector3(12 + 4, PLATE_HEIGHT - TL_TEXT_HEIGHT - 16, 0);
 
 			// TopRightText
-			GameObject topRightTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			GameObject topRightTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 			Text topRightText = topRightTextGo.GetComponent<Text>();
 			topRightText.alignment = TextAnchor.MiddleRight;
 			// The daily limit takes priority over the lifetime limit. Either one is shown only
@@ -343,7 +343,7 @@ namespace LanreBex
 			rt.localPosition = new Vector3(136, PLATE_HEIGHT - TR_TEXT_HEIGHT - 16, 0);
 
 			// TitleText
-			GameObject titleTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			GameObject titleTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 			Text titleText = titleTextGo.GetComponent<Text>();
 			titleText.lineSpacing = 0.80f;
 			titleText.text = TextManager.Get(sim.titleTextIndex);
@@ -359,7 +359,7 @@ namespace LanreBex
 			rt.localPosition = new Vector3(12f, posY, 0);
 
 			// PriceText
-			GameObject priceTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			GameObject priceTextGo = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 			Text priceText = priceTextGo.GetComponent<Text>();
 			priceText.text = TextManager.Get(sim.priceTextIndex);
 			rt = priceTextGo.GetComponent<RectTransform>();
@@ -374,8 +374,8 @@ namespace LanreBex
 			}
 
 			// 取り消し線
-			if (sim.itemNumber == 0 || sim.itemNumber == 9 || sim.itemNumber == 12) {
-				sim.strikethroughImg = UnityEngine.Object.Instantiate(main.uioPrefab) as GameObject;
+			if (sim.itemNumber == ITEM_NUMBER_3PACK || sim.itemNumber == ITEM_NUMBER_BUILDINGPACK || sim.itemNumber == ITEM_NUMBER_3PACK_2) {
+				sim.strikethroughImg = UnityEngine.Object.Instantiate(main.uioPrefab);
 				Image strikethroughImage = sim.strikethroughImg.GetComponent<Image>();
 				strikethroughImage.sprite = main.rscSprites["mainicon" + ShopManager.IMG_INDEX_STRIKETHROUGH];
 				rt = strikethroughImage.GetComponent<RectTransform>();
@@ -387,8 +387,8 @@ namespace LanreBex
 			}
 
 			// SubText
-			if (sim.subTextIndex != 233) {		// 装備：が空の時は無生成
-				GameObject titleTextGo1 = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			if (sim.subTextIndex != TextManager.INDEX_SHOP_SUB_NONE) {		// 装備：が空の時は無生成
+				GameObject titleTextGo1 = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 				Text titleText1 = titleTextGo1.GetComponent<Text>();
 				int index = sim.plateWidth <= SHOP_ITEM_PLATE_WIDTH_2 ? 203 : 202;
 				titleText1.text = TextManager.Get(index);
@@ -399,7 +399,7 @@ namespace LanreBex
 				rt.pivot = new Vector2(0, 0.5f);
 				rt.localPosition = new Vector3(12f, 76, 0);
 
-				GameObject titleTextGo2 = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+				GameObject titleTextGo2 = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 				Text titleText2 = titleTextGo2.GetComponent<Text>();
 				titleText2.lineSpacing = 0.80f;
 				titleText2.text = TextManager.Get(sim.subTextIndex);
@@ -412,7 +412,7 @@ namespace LanreBex
 			}
 
 			// btn
-			GameObject btnGo = UnityEngine.Object.Instantiate(main.shopBtnPrefab) as GameObject;
+			GameObject btnGo = UnityEngine.Object.Instantiate(main.shopBtnPrefab);
 			rt = btnGo.GetComponent<RectTransform>();
 			rt.SetParent(plate.transform);
 			rt.localScale = Vector3.one;
@@ -426,7 +426,7 @@ namespace LanreBex
 			SetPlateEvent(btnGo, OnClickShopBtn, sim.itemNumber);
 
 
-			GameObject btnTGo = UnityEngine.Object.Instantiate(main.plateTextPrefab) as GameObject;
+			GameObject btnTGo = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 			Text btnText = btnTGo.GetComponent<Text>();
 			btnText.text = TextManager.Get(TextManager.INDEX_SHOP_BTN);    // 購入する
 			btnText.fontSize = 15;

@@ -93,8 +93,7 @@ public class ShowAdVideo : MonoBehaviour
 
     public int GetTimeStamp()
     {
-        int timeStamp = Convert.ToInt32((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
-        return timeStamp;
+        return Convert.ToInt32((DateTime.Now - new DateTime(1970, 1, 1, 0, 0, 0, 0)).TotalSeconds);
     }
 
 

@@ -379,12 +379,10 @@ namespace LanreBex
 
             // ボタンプレート２
             {
-                var parent2 = parent;
-
                 var btnPlate = UnityEngine.Object.Instantiate(main.staffListBtn2Prefab);
 
                 var rectTrans = btnPlate.GetComponent<RectTransform>();
-                rectTrans.SetParent(parent2);
+                rectTrans.SetParent(parent);
                 rectTrans.localScale = Vector3.one;
                 rectTrans.sizeDelta = new Vector2(STAFF_LIST_BTN2_WIDTH, STAFF_LIST_BTN2_HEIGHT);
                 rectTrans.localPosition = new Vector3(x, y + STAFF_LIST_BTN2_POS_Y, 0);
@@ -407,13 +405,11 @@ namespace LanreBex
 
             // ボタンプレート１
             {
-                var parent2 = parent;
-
                 var btnPlate = UnityEngine.Object.Instantiate(main.staffListBtn1Prefab);
                 si.levelUpBtnPlate = btnPlate;
 
                 var rectTrans = btnPlate.GetComponent<RectTransform>();
-                rectTrans.SetParent(parent2);
+                rectTrans.SetParent(parent);
                 rectTrans.localScale = Vector3.one;
                 rectTrans.sizeDelta = new Vector2(STAFF_LIST_BTN1_WIDTH, STAFF_LIST_BTN1_HEIGHT);
                 rectTrans.localPosition = new Vector3(x, y + STAFF_LIST_BTN1_POS_Y, 0);
@@ -794,19 +790,15 @@ namespace LanreBex
         // パーツ表示開始
         public static void StartParts()
         {
-            GameObject window = main.staffListParts;
-
             partsState = PARTS_STATE_START;
-            window.SetActive(true);
+            main.staffListParts.SetActive(true);
         }
 
         // パーツ表示終了
         public static void EndParts()
         {
-            GameObject window = main.staffListParts;
-
             partsState = PARTS_STATE_END;
-            window.SetActive(true);
+            main.staffListParts.SetActive(true);
         }
 
         // パーツ状態を設定

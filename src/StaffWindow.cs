@@ -308,8 +308,7 @@ namespace LanreBex
             }
             else
             {
-                Text tmpText = nameText;
-                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(sm.mog.nameIndex);
+                nameText.text = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(sm.mog.nameIndex);
             }
 
             if (plate3 == null)
@@ -338,8 +337,7 @@ namespace LanreBex
             }
             else
             {
-                Text tmpText = maxLevelText;
-                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_MAX_LEVEL) + si.maxLevel;
+                maxLevelText.text = TextManager.Get(TextManager.INDEX_TITLE_MAX_LEVEL) + si.maxLevel;
             }
 
             if (plate4 == null)
@@ -368,8 +366,7 @@ namespace LanreBex
             }
             else
             {
-                Text tmpText = levelText;
-                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_LEVEL) + si.level;
+                levelText.text = TextManager.Get(TextManager.INDEX_TITLE_LEVEL) + si.level;
             }
 
             if (plate5 == null)
@@ -401,8 +398,7 @@ namespace LanreBex
             }
             else
             {
-                Text tmpText = addPrayerText;
-                tmpText.text = TextManager.Get(TextManager.INDEX_TITLE_ADD_PRAYER) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
+                addPrayerText.text = TextManager.Get(TextManager.INDEX_TITLE_ADD_PRAYER) + MaterialManager.GetStaffPrayer(sm, si.level, 3600d).ToString("N0");
             }
 
 

@@ -897,12 +897,10 @@ namespace LanreBex
         /// </summary>
         public static void StartParts()
         {
-			GameObject go = main.storageParts;
-
 			StorageManager.partsState = PARTS_STATE_START;
 
 			// The panel is made active here. Update then grows it by SCALE_SPEED per call.
-			go.SetActive(true);
+			main.storageParts.SetActive(true);
         }
 
         /// <summary>
@@ -910,13 +908,11 @@ namespace LanreBex
         /// </summary>
         public static void EndParts()
         {
-			GameObject go = main.storageParts;
-
 			StorageManager.partsState = PARTS_STATE_END;
 
 			// The panel stays active so the shrink can be seen. Update deactivates it once the
 			// scale reaches 0.
-			go.SetActive(true);
+			main.storageParts.SetActive(true);
         }
 
         /// <summary>

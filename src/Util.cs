@@ -48,7 +48,7 @@ public sealed class Util {
     /// </summary>
     public static DateTime TruncateMSec(DateTime dt)
     {
-        return dt.AddMilliseconds(-(double)dt.Millisecond);
+        return dt.AddMilliseconds(-dt.Millisecond);
     }
 
 }
