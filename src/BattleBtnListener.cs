@@ -15,7 +15,7 @@ namespace LanreBex {
         public async void OnPointerClick(PointerEventData eventData) {
             if (isWorking) return;
 
-            if (TutorialManager.tutorialStep < 11) {
+            if (TutorialManager.tutorialStep < TutorialManager.STEP_2_1) {
                 MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_2), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
                 return;
             }

@@ -355,7 +355,7 @@ namespace LanreBex
 
                     // Sets the level-75 flag once, the first time level 75 is reached while the
                     // flag is still NG.
-                    if (BaseInfoManager.jinjaLv == 75 && FlagManager.flags[FlagManager.FLAG_INDEX_MAP_2] == 0)
+                    if (BaseInfoManager.jinjaLv == FlagManager.UNLOCK_LEVEL_MAP_2 && FlagManager.flags[FlagManager.FLAG_INDEX_MAP_2] == 0)
                     {
                         FlagManager.flags[FlagManager.FLAG_INDEX_MAP_2] = 1;
                     }

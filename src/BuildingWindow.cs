@@ -434,7 +434,7 @@ namespace LanreBex {
 			SEManager.Instance.Play(Main.seKeys[1]); //ボタン音
 			// Sharing is allowed only once the tutorial step is 100. Before that, a message is
 			// shown and the flag is released at once.
-			if (TutorialManager.tutorialStep != 100) {
+			if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED) {
 				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 				isWorking = false;
 				return;

@@ -26,7 +26,7 @@ namespace LanreBex
 
 			// Settings are only available once tutorialStep is 100; before that a message is shown
 			// instead.
-			if(TutorialManager.tutorialStep != 100)
+			if(TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
 			{
 				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
 			}

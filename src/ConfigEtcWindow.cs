@@ -136,7 +136,7 @@ namespace LanreBex
             // リンク
             main.configEtcSubBtn3.SetActive(true);
             // 193 is the text index whose text is opened as the link.
-            SetBtnEvent(main.configEtcSubBtn3, OnClickLinkBtn, 193);
+            SetBtnEvent(main.configEtcSubBtn3, OnClickLinkBtn, TextManager.INDEX_URL_LICENSE);
 
             // ストレージを調整する
             main.configEtcSubBtn4.SetActive(true);
@@ -148,14 +148,14 @@ namespace LanreBex
 
             // 言語選択
             main.configEtcLangBtn1.SetActive(true);
-            SetBtnEvent(main.configEtcLangBtn1, OnClickLangBtn, 1);
+            SetBtnEvent(main.configEtcLangBtn1, OnClickLangBtn, TextManager.LANG_EN);
 
             main.configEtcLangBtn2.SetActive(true);
-            SetBtnEvent(main.configEtcLangBtn2, OnClickLangBtn, 2);
+            SetBtnEvent(main.configEtcLangBtn2, OnClickLangBtn, TextManager.LANG_CN);
 
             main.configEtcLangBtn6.SetActive(true);
             // The third language button passes language 3.
-            SetBtnEvent(main.configEtcLangBtn6, OnClickLangBtn, 3);
+            SetBtnEvent(main.configEtcLangBtn6, OnClickLangBtn, TextManager.LANG_JP);
             
             SetState(STATE_START);
         }

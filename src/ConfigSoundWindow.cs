@@ -113,8 +113,8 @@ namespace LanreBex
             isBtnPushed = false;
 
             // ステータス値表示
-            main.configBgmNumText.text = "" + (9 - FlagManager.GetBgmVol());
-            main.configSeNumText.text = "" + (9 - FlagManager.GetSeVol());
+            main.configBgmNumText.text = "" + (FlagManager.MAX_VOLUME - FlagManager.GetBgmVol());
+            main.configSeNumText.text = "" + (FlagManager.MAX_VOLUME - FlagManager.GetSeVol());
 
             // BGM-
             main.configBgmDecBtn.SetActive(true);
@@ -157,7 +157,7 @@ namespace LanreBex
             
             // Convert the stored value to the displayed 0-9 level before applying the step of -1
             // or +1.
-            int tmpVol = 9 - FlagManager.GetBgmVol();
+            int tmpVol = FlagManager.MAX_VOLUME - FlagManager.GetBgmVol();
             tmpVol += (int)num;
 
             // ステータスの制御
@@ -165,19 +165,19 @@ namespace LanreBex
             {
                 tmpVol = 0;
             }
-            else if(tmpVol > 9) 
+            else if(tmpVol > FlagManager.MAX_VOLUME) 
             {
-                tmpVol = 9;
+                tmpVol = FlagManager.MAX_VOLUME;
             }
             
             // Stored back inverted; for example, display 7 is saved as 2.
-            FlagManager.SetBgmVol((9 - tmpVol));
+            FlagManager.SetBgmVol((FlagManager.MAX_VOLUME - tmpVol));
             main.configBgmNumText.text = "" + tmpVol;
 
             FlagManager.CheckAndSaveSync();
 
             // 音量変更
-            BGMManager.Instance.ChangeBaseVolume(1f * tmpVol / 9);
+            BGMManager.Instance.ChangeBaseVolume(1f * tmpVol / FlagManager.MAX_VOLUME);
 
             isBtnPushed = false;
         }
@@ -193,7 +193,7 @@ namespace LanreBex
             SEManager.Instance.Play(Main.seKeys[1]);
             
             // Same inverted 0-9 scale as the BGM volume.
-            int tmpVol = 9 - FlagManager.GetSeVol();
+            int tmpVol = FlagManager.MAX_VOLUME - FlagManager.GetSeVol();
             tmpVol += (int)num;
 
             // ステータスの制御
@@ -201,18 +201,18 @@ namespace LanreBex
             {
                 tmpVol = 0;
             }
-            else if(tmpVol > 9) 
+            else if(tmpVol > FlagManager.MAX_VOLUME) 
             {
-                tmpVol = 9;
+                tmpVol = FlagManager.MAX_VOLUME;
             }
             
-            FlagManager.SetSeVol((9 - tmpVol));
+            FlagManager.SetSeVol((FlagManager.MAX_VOLUME - tmpVol));
             main.configSeNumText.text = "" + tmpVol;
 
             FlagManager.CheckAndSaveSync();
 
             // 音量変更
-            SEManager.Instance.ChangeBaseVolume(1f * tmpVol / 9);
+            SEManager.Instance.ChangeBaseVolume(1f * tmpVol / FlagManager.MAX_VOLUME);
 
             isBtnPushed = false;
         }

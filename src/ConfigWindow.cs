@@ -224,11 +224,11 @@ namespace LanreBex
             {
                 main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_SELECTED);
             }
-            else if (BaseInfoManager.jinjaLv < 75)
+            else if (BaseInfoManager.jinjaLv < FlagManager.UNLOCK_LEVEL_MAP_2)
             {
                 // The number 75 here must match the level checks in the button wiring below, or
                 // the label and the button behaviour will disagree.
-                main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_1) + 75 + TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_2);
+                main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_1) + FlagManager.UNLOCK_LEVEL_MAP_2 + TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_2);
             }
             else
             {
@@ -257,7 +257,7 @@ namespace LanreBex
             main.configMapBtn2.SetActive(true);
             // Below level 75 no handler is assigned. Whatever the listener held from an earlier
             // call is left in place.
-            if (BaseInfoManager.jinjaLv >= 75)
+            if (BaseInfoManager.jinjaLv >= FlagManager.UNLOCK_LEVEL_MAP_2)
             {
                 SetBtnEvent(
                     main.configMapBtn2,
@@ -276,7 +276,7 @@ namespace LanreBex
             SetBtnEvent(
                 main.configSubBtn2,
                 OnClickLinkBtn,
-                192
+                TextManager.INDEX_URL_SUPPORT
             );
             main.configSubBtn3.SetActive(true);
             SetBtnEvent(
@@ -300,7 +300,7 @@ namespace LanreBex
             SetBtnEvent(
                 main.configPolicyBtn,
                 OnClickLinkBtn,
-                195
+                TextManager.INDEX_URL_POLICY
             );
             main.configShopBtn.SetActive(true);
             SetBtnEvent(
@@ -318,7 +318,7 @@ namespace LanreBex
             main.configInitMapBtn2.SetActive(true);
             // The level 75 gate is repeated for resetting map 2, so a map that cannot be opened
             // cannot be reset either.
-            if (BaseInfoManager.jinjaLv >= 75)
+            if (BaseInfoManager.jinjaLv >= FlagManager.UNLOCK_LEVEL_MAP_2)
             {
                 SetBtnEvent(
                     main.configInitMapBtn2,

@@ -21,7 +21,7 @@ namespace LanreBex
             SEManager.Instance.Play(Main.seKeys[1]);
 
             // チュートリアル中は終了する
-            if (TutorialManager.tutorialStep != 100)
+            if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 // While tutorialStep is not 100 the bonus window does not open and only a notice
                 // is shown.

@@ -25,7 +25,7 @@ namespace LanreBex
     {
       // Step 100 appears to mean the tutorial is finished; before that the press only shows a
       // message and sets neither flag.
-      if (TutorialManager.tutorialStep != 100)
+      if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
       {
         MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         return;
@@ -43,7 +43,7 @@ namespace LanreBex
     public void OnPointerUp(PointerEventData eventData)
     {
       // Same gate as the press, so a release during the tutorial leaves isPush untouched.
-      if (TutorialManager.tutorialStep != 100)
+      if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
       {
         return;
       }

@@ -37,7 +37,7 @@ namespace LanreBex
       //---
 
       //チュートリアル中は反応しない
-      if (TutorialManager.tutorialStep < 15)
+      if (TutorialManager.tutorialStep < TutorialManager.STEP_2_5)
       {
         // Returns before isWorking is set, so an early tutorial tap leaves the button usable.
         return;
@@ -56,7 +56,7 @@ namespace LanreBex
 
       main.StartNormalMode();
 
-      SavePlate.SetState(3); 
+      SavePlate.SetState(SavePlate.STATE_END); 
       isWorking = false;
 
       Debug.Log("EditCloseBtnListener --");

@@ -15,7 +15,7 @@ namespace LanreBex
     {
       SEManager.Instance.Play(Main.seKeys[1]);
 
-      if (BaseInfoManager.jinjaLv < 80)
+      if (BaseInfoManager.jinjaLv < FlagManager.UNLOCK_EVENT_SELECT_LEVEL)
       {
         MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_4), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
         return;

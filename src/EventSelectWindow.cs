@@ -61,11 +61,11 @@ namespace LanreBex
       {
         // adMovieState 3 means the ad finished and 2 means it was interrupted; it is reset to 0 so
         // each result is handled only once.
-        if (Main.adMovieState == 3)
+        if (Main.adMovieState == Main.AD_STATE_SUCCESS)
         {
           Debug.Log("動画視聴完了！");
           
-          Main.adMovieState = 0;
+          Main.adMovieState = Main.AD_STATE_NONE;
           
           mode = MODE_RESULT;
 
@@ -85,11 +85,11 @@ namespace LanreBex
           main.eventSelectText2.text = string.Format(TextManager.Get(TextManager.INDEX_EVENT_TICKET_NUM), num);
           return;
         }
-        else if (Main.adMovieState == 2)
+        else if (Main.adMovieState == Main.AD_STATE_SKIP)
         {
           Debug.Log("動画途中中断");
 
-          Main.adMovieState = 0;
+          Main.adMovieState = Main.AD_STATE_NONE;
           mode = MODE_PRE;
           return;
         }
@@ -251,7 +251,7 @@ namespace LanreBex
       
       mode = MODE_WAIT;
       
-      Main.adMovieState = 0;
+      Main.adMovieState = Main.AD_STATE_NONE;
 
       // The reward is given later in Update, when adMovieState changes.
       main.UserChoseToWatchAd();

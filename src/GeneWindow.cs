@@ -401,7 +401,7 @@ namespace LanreBex
 			SEManager.Instance.Play(Main.seKeys[1], delay:0f);
 
 			// Ignored unless the tutorial is at step 100; the sound still plays.
-			if(TutorialManager.tutorialStep != 100)
+			if(TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
 			{
 				return;
 			}
@@ -423,7 +423,7 @@ namespace LanreBex
 
 			SEManager.Instance.Play(Main.seKeys[1], delay:0f);
 
-			if(TutorialManager.tutorialStep != 100 )
+			if(TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED )
 			{
 				return;
 			}
@@ -431,7 +431,7 @@ namespace LanreBex
 			SetState(STATE_END);
 
 			// Mode 9 is left through EndBattleMode before normal mode starts.
-			if(main.currentMode == 9 )
+			if(main.currentMode == Main.BATTLE_MODE )
 			{
 				main.EndBattleMode();
 			}
@@ -481,7 +481,7 @@ namespace LanreBex
 
 			await main.InitPutLevel();
 
-			if(main.currentMode == 9 )
+			if(main.currentMode == Main.BATTLE_MODE )
 			{
 				main.EndBattleMode();
 			}

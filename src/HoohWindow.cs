@@ -72,20 +72,20 @@ namespace LanreBex
 			{
 				// adMovieState is set elsewhere: 3 means the ad finished and 2 means it was
 				// interrupted. It is reset to 0 in both cases so each event is handled once.
-				if(Main.adMovieState == 3 )
+				if(Main.adMovieState == Main.AD_STATE_SUCCESS )
 				{
 					Debug.Log( "動画視聴完了！" );
-					Main.adMovieState = 0;
+					Main.adMovieState = Main.AD_STATE_NONE;
 
 					mode = HOOH_MODE_RESULT;
 					main.hoohPreParts.SetActive(false);
 					main.hoohResultParts.SetActive(true);
 					return;
 				}
-				else if(Main.adMovieState == 2 )
+				else if(Main.adMovieState == Main.AD_STATE_SKIP )
 				{
 					Debug.Log( "動画途中中断" );
-					Main.adMovieState = 0;
+					Main.adMovieState = Main.AD_STATE_NONE;
 
 					mode = HOOH_MODE_PRE;
 					return;
@@ -197,7 +197,7 @@ namespace LanreBex
 					SEManager.Instance.Play(Main.seKeys[1], delay:0f);
 					
 					mode = HOOH_MODE_WAIT;
-					Main.adMovieState = 0;
+					Main.adMovieState = Main.AD_STATE_NONE;
 				},
 				()=>
 				{

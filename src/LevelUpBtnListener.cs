@@ -27,7 +27,7 @@ namespace LanreBex
             SEManager.Instance.Play(Main.seKeys[1]);
 
             // Step 100 marks the end of the tutorial; at any other step level-up is blocked.
-            if (TutorialManager.tutorialStep != 100)
+            if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 // チュートリアルが終了するまでは進化できない
                 MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1), TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);
@@ -50,7 +50,7 @@ namespace LanreBex
                 {
                     // When a level-up is already in progress the dialog offers to finish it with
                     // diamonds, and nothing else changes.
-                    if (s.isLevelUp == 0)
+                    if (s.isLevelUp == StaffInfo.IS_NOT_LEVELUP)
                     {
                         if (sm.staffType != 0)
                         {
@@ -82,7 +82,7 @@ namespace LanreBex
 
                     // The level is not raised here; this records the in-progress state and
                     // completion time, and the rest is handled elsewhere using that time.
-                    s.isLevelUp = 1;  // 履歴書レベルアップ中
+                    s.isLevelUp = StaffInfo.IS_LEVELUP;  // 履歴書レベルアップ中
                                       // 完成時刻
                     s.completeDateTime = Util.TruncateMSec(System.DateTime.UtcNow + System.TimeSpan.FromSeconds(StaffManager.GetLevelUpSec(nextLv)));
                     // LevelUp中アニメーションの管理情報（次回表示時刻）

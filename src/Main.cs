@@ -439,8 +439,8 @@ namespace LanreBex {
             TutorialManager.Init(this);
 
             //----音量、数字
-            BGMManager.Instance.ChangeBaseVolume(1f * (9 - FlagManager.GetBgmVol()) / 9);
-            SEManager.Instance.ChangeBaseVolume(1f * (9 - FlagManager.GetSeVol()) / 9);
+            BGMManager.Instance.ChangeBaseVolume(1f * (FlagManager.MAX_VOLUME - FlagManager.GetBgmVol()) / FlagManager.MAX_VOLUME);
+            SEManager.Instance.ChangeBaseVolume(1f * (FlagManager.MAX_VOLUME - FlagManager.GetSeVol()) / FlagManager.MAX_VOLUME);
             BaseInfoManager.SetLevel(BaseInfoManager.jinjaLv);
             BaseInfoManager.SetCoin(BaseInfoManager.coin);
             BaseInfoManager.SetPrayer(BaseInfoManager.prayer);

@@ -36,7 +36,7 @@ public sealed class MapNumberListener:MonoBehaviour, IPointerClickHandler{
         try {
             await func(number);
         } finally {
-            SavePlate.SetState(3);
+            SavePlate.SetState(SavePlate.STATE_END);
             isWorking = false;
         }
 

@@ -29,7 +29,7 @@ namespace LanreBex
 			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 
 			// Step 100 means the tutorial is finished; before that, moving objects is refused.
-			if (TutorialManager.tutorialStep != 100)
+			if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
 			{
 				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
 					TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);

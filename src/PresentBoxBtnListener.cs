@@ -23,7 +23,7 @@ namespace LanreBex
 			SEManager.Instance.Play(Main.seKeys[1], 1f, 0f, 1f, false, null);
 
 			// Before step 100 (tutorial finished) the gift box is refused.
-			if (TutorialManager.tutorialStep != 100)
+			if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
 			{
 				MessageWindow.Disp(TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
 					TextManager.Get(TextManager.INDEX_OK), MessageWindow.OnClickOkBtn);

@@ -57,7 +57,7 @@ public sealed class StaffInfo
   /// <summary>
   /// The maxLevel argument is ignored; the value always comes from GetDefaultMaxLevel.
   /// </summary>
-  public StaffInfo(int staffNumber, DateTime completeDateTime, int level = 1, int maxLevel = 300, int state = STATE_NONE, int isLevelUp = IS_NOT_LEVELUP, byte version = VERSION) {
+  public StaffInfo(int staffNumber, DateTime completeDateTime, int level = 1, int maxLevel = StaffManager.STAFF_MAX_LEVEL_DEFAULT, int state = STATE_NONE, int isLevelUp = IS_NOT_LEVELUP, byte version = VERSION) {
     this.version = version;
 
     this.staffNumber = staffNumber;

@@ -223,7 +223,7 @@ namespace LanreBex
                 // Every staff starts closed at level 1 with a maximum of 300, and its finish time
                 // is set to DateTime.MaxValue so no level-up is pending. This state is replaced
                 // when the saved data loads.
-                staffs[i] = new StaffInfo(i, DateTime.MaxValue.ToUniversalTime(), 1, 300, 0, 0, 1);
+                staffs[i] = new StaffInfo(i, DateTime.MaxValue.ToUniversalTime(), 1, STAFF_MAX_LEVEL_DEFAULT, StaffInfo.STATE_NONE, StaffInfo.IS_NOT_LEVELUP, StaffInfo.VERSION);
 
                 var timePlate = UnityEngine.Object.Instantiate(main.iconPrefab);
                 timePlates[i] = timePlate;
@@ -864,7 +864,7 @@ namespace LanreBex
                 if (staffMaster.isDisp && (stfInf.state != StaffInfo.STATE_NONE))
                 {
                     // レベルアップ中の場合
-                    if (stfInf.isLevelUp != 0)
+                    if (stfInf.isLevelUp != StaffInfo.IS_NOT_LEVELUP)
                     {
                         // This index is the staff's loop index i, not stfInf.staffNumber. It
                         // matches only while staffs[i] holds staff number i, which Init sets up.
@@ -914,7 +914,7 @@ namespace LanreBex
                             }
                             // レベルアップ完了
                             stfInf.completeDateTime = DateTime.MaxValue.ToUniversalTime();
-                            stfInf.isLevelUp = 0;
+                            stfInf.isLevelUp = StaffInfo.IS_NOT_LEVELUP;
 
                             {
                                 // 穴埋め作業員の解放
@@ -1176,7 +1176,7 @@ namespace LanreBex
         {
             StaffInfo stfInfo = staffs[staffNumber];
 
-            return (stfInfo.isLevelUp == 1);
+            return (stfInfo.isLevelUp == StaffInfo.IS_LEVELUP);
         }
 
         //境内社のレベルアップ完了までの秒数
@@ -1194,7 +1194,7 @@ namespace LanreBex
             }
 
             // レベルアップしていないの場合
-            if (stfInfo.isLevelUp == 0)
+            if (stfInfo.isLevelUp == StaffInfo.IS_NOT_LEVELUP)
             {
                 return 0;
             }
@@ -1259,7 +1259,7 @@ namespace LanreBex
             }
 
             // レベルアップ中の場合
-            if (staffInfo.isLevelUp != 0)
+            if (staffInfo.isLevelUp != StaffInfo.IS_NOT_LEVELUP)
             {
                 int sec = GetCompleteSec(staffInfo.staffNumber);
                 var btn1Str = TextManager.Get(TextManager.INDEX_NO);
@@ -1294,7 +1294,7 @@ namespace LanreBex
                     FlagManager.CheckAndSaveSync();
                 }
 
-                staffInfo.isLevelUp = 1;
+                staffInfo.isLevelUp = StaffInfo.IS_LEVELUP;
                 // The wait time is looked up for the target level, not the current one. Times are
                 // truncated to whole seconds so the countdown ticks on second boundaries, and
                 // nextDispTime is set to now so the first redraw happens on the next update.

@@ -22,7 +22,7 @@ namespace LanreBex
         {
             SEManager.Instance.Play(Main.seKeys[1]);
 
-            if (TutorialManager.tutorialStep != 100)
+            if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 MessageWindow.Disp(
 							TextManager.Get(TextManager.INDEX_LOCK_BTN_1),

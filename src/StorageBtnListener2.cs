@@ -28,7 +28,7 @@ namespace LanreBex
 
             SEManager.Instance.Play(Main.seKeys[1]);
 
-            if (TutorialManager.tutorialStep != 100)
+            if (TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED)
             {
                 MessageWindow.Disp(
 							TextManager.Get(TextManager.INDEX_LOCK_BTN_1),
@@ -56,7 +56,7 @@ namespace LanreBex
             finally
             {
                 // Hides the saving plate once storage mode has started, or the save has failed.
-                SavePlate.SetState(3);
+                SavePlate.SetState(SavePlate.STATE_END);
 
                 isWorking = false;
             }

@@ -47,7 +47,7 @@ namespace LanreBex
                     {
                         // Each record starts from defaults before loading, so entries that a short
                         // or missing file does not cover keep these values.
-                        array[j] = new StorageInfo(i, j, 1, 0, 0, 0, 0);
+                        array[j] = new StorageInfo(i, j, StorageInfo.VERSION, 0, 0, StorageInfo.STATE_NONE, 0);
                     }
                 }
             }
@@ -68,7 +68,7 @@ namespace LanreBex
             storageInfo.number = number;
             storageInfo.count = 0;
             storageInfo.total = 0;
-            storageInfo.state = 0;
+            storageInfo.state = StorageInfo.STATE_NONE;
             storageInfo.stackIndex = 0;
             storageInfo.checksum = StorageInfo.CreateCheckSum(storageInfo);
         }

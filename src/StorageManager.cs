@@ -397,9 +397,9 @@ namespace LanreBex
                 var si = sd.storageInfo;
                 // Only state 1 moves on. Items in state 0 keep their state, and items already in
                 // state 2 are left as they are.
-                if (si.state == 1)
+                if (si.state == StorageInfo.STATE_NEW)
                 {
-                    si.state = 2;
+                    si.state = StorageInfo.STATE_LOOKED;
                 }
                 if (sd.newLabel != null)
                 {
@@ -659,7 +659,7 @@ namespace LanreBex
 
             // The "new" label is placed near the top-right corner, 30 in from the right edge and
             // 16 below the top.
-            if (info.state == 1 && !isLock)
+            if (info.state == StorageInfo.STATE_NEW && !isLock)
             {
                 SetNewLabel(plate, sd, w - 30, h - 16);
             }
@@ -703,9 +703,9 @@ namespace LanreBex
                         {
                             // Only state 0 becomes new. An item already marked new or seen keeps
                             // its state.
-                            if (sd.storageInfo.state == 0)
+                            if (sd.storageInfo.state == StorageInfo.STATE_NONE)
                             {
-                                sd.storageInfo.state = 1;
+                                sd.storageInfo.state = StorageInfo.STATE_NEW;
                             }
 
                             if (sd.rockObj != null)
@@ -844,7 +844,7 @@ namespace LanreBex
             }
             // A new plate is built only when the entry has none. Existing plates only get their
             // count redrawn.
-            if ((si.state == 1 && isTotal && si.total == 1) || newSd.plate == null)
+            if ((si.state == StorageInfo.STATE_NEW && isTotal && si.total == 1) || newSd.plate == null)
             {
                 var width = -1f;
                 var listType = TabIndexToListType(tabIndex);

@@ -87,7 +87,7 @@ namespace LanreBex {
             }
             else if (tutorialStep == STEP_2_1) {
                 // 拝殿ボタンで次へ
-                if (main.currentMode == 9) {
+                if (main.currentMode == Main.BATTLE_MODE) {
                     tutorialStep = STEP_2_2;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();
@@ -99,7 +99,7 @@ namespace LanreBex {
             }
             else if (tutorialStep == STEP_2_2) {
                 // ジーン付け選択ウインドウへ切替で次へい
-                if (GeneWindow.mode == 3) {
+                if (GeneWindow.mode == GeneWindow.GENE_MODE_RESULT) {
                     tutorialStep = STEP_2_3;
                     FlagManager.SetTutorialStep(tutorialStep);
                     FlagManager.CheckAndSaveSync();

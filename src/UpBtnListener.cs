@@ -15,7 +15,7 @@ public sealed class UpBtnListener : MonoBehaviour, IPointerDownHandler, IPointer
 
 	public void OnPointerDown (PointerEventData eventData)
 	{	
-        if(TutorialManager.tutorialStep != 100) {
+        if(TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED) {
 			MessageWindow.Disp (TextManager.Get (251), TextManager.Get (5), MessageWindow.OnClickOkBtn);
 			return;
 		}
@@ -27,7 +27,7 @@ public sealed class UpBtnListener : MonoBehaviour, IPointerDownHandler, IPointer
 
 	public void OnPointerUp (PointerEventData eventData)
 	{	
-        if(TutorialManager.tutorialStep != 100) {
+        if(TutorialManager.tutorialStep != TutorialManager.STEP_ALL_FINISHED) {
 			return;
 		}
         Debug.Log("上 離した");
