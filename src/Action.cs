@@ -512,15 +512,15 @@ namespace LanreBex
 						var nDir = RouteManager.GetDirection(c.routeType, (int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 						// Route values 250 to 253 mark the end of the route and 255 means no turn;
 						// any other value is the new direction.
-						if (250 <= nDir && nDir <= 253) { // ルート終了
+						if (RouteManager.GOAL0 <= nDir && nDir <= RouteManager.GOAL3) { // ルート終了
 							bRoute = true;
-							if (c.routeType == 3 && c.togetherType != 0) {
+							if (c.routeType == RouteManager.TYPE_SANPO && c.togetherType != 0) {
 								// XOR with 2 turns the walker around, since directions 0 to 3 have
 								// opposites two apart.
 								c.direction ^= 2;
 								c.togetherType = 0;
 							}
-						} else if (nDir != 255 && nDir != c.direction) { // ルート変更
+						} else if (nDir != RouteManager.NONE && nDir != c.direction) { // ルート変更
 							// 中央に移動
 							fx = fy = 0;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
@@ -541,7 +541,7 @@ namespace LanreBex
 								dy = 1;
 							}
 						}
-						if (!bRoute && c.routeType == 3) { // 散歩ルート
+						if (!bRoute && c.routeType == RouteManager.TYPE_SANPO) { // 散歩ルート
 							c.moved++;
 							if (c.detailNo == 2 && c.togetherType == 1) { // 七人みさき時戻し
 								if (c.moved >= c.moveTo) {
@@ -642,7 +642,7 @@ namespace LanreBex
 							// spanning several layers fires once.
 							if (chip != null && chip.mo != null && chip.cz == 0 && chip.mo.type == 3) {
 								var mog = chip.mo.mog;
-								if (mog.eventRouteType == 255 || mog.eventRouteType == eventRouteType) { // 対象ルートのみか
+								if (mog.eventRouteType == RouteManager.TYPE_ALL || mog.eventRouteType == eventRouteType) { // 対象ルートのみか
 									// Key for the building's origin tile: x + y*32 + z*1024, so
 									// every tile of one building maps to the same key. For
 									// example, origin (3, 2) at z 1 gives 3 + 64 + 1024 = 1091.
@@ -654,7 +654,7 @@ namespace LanreBex
 									if (Array.IndexOf(c.eventMapIndexs, eventMapIndex) < 0) {
 										// Reaching the end of route 0 fires every building in
 										// range regardless of areaType.
-										if ((bRoute && eventRouteType == 0) ||
+										if ((bRoute && eventRouteType == RouteManager.TYPE_SHRINE) ||
 											// エリア選択が正しいか
 											((mog.areaType == 3 && i != 4) || // 中央以外 イベント
 											(mog.areaType == 0 && i == 4) || // 中央 イベント
@@ -920,9 +920,9 @@ namespace LanreBex
 
 					if (c.routeType >= 0) { // ルートを持っている
 						var nDir = RouteManager.GetDirection(c.routeType, (int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-						if (250 <= nDir && nDir <= 253) { // ルート終了
+						if (RouteManager.GOAL0 <= nDir && nDir <= RouteManager.GOAL3) { // ルート終了
 							bRoute = true;
-						} else if (nDir != 255 && nDir != c.direction) { // ルート変更
+						} else if (nDir != RouteManager.NONE && nDir != c.direction) { // ルート変更
 							// 中央に移動
 							fx = fy = 0;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
@@ -997,7 +997,7 @@ namespace LanreBex
 							if (Array.IndexOf(c.eventMapIndexs, eventMapIndex) < 0) {
 								// Reaching the end of route 0 hits every building in range
 								// regardless of areaType.
-								if ((bRoute && eventRouteType == 0) || // 侵入しているか
+								if ((bRoute && eventRouteType == RouteManager.TYPE_SHRINE) || // 侵入しているか
 									// エリア選択が正しいか
 									((mog.areaType == 3 && i != 4) || // 中央以外 イベント
 									(mog.areaType == 0 && i == 4) || // 中央 イベント
@@ -1509,7 +1509,7 @@ namespace LanreBex
 				// Partner faces back the other way, a.direction ^ 2, then walks the route and
 				// performs its unique action, then walks randomly.
 				Action.Set(ac, ACTION_STOP, direction: a.direction ^ 0x2, wait: TOGETHER_TIME);
-				Action.Reserve(-1, ac, ACTION_WALK, direction: dir, wait: 0, speed: SPEED_CHARA_WALK, pos: new Vector3(ANY_POS, ANY_POS, -1.0f), routeType: 3);
+				Action.Reserve(-1, ac, ACTION_WALK, direction: dir, wait: 0, speed: SPEED_CHARA_WALK, pos: new Vector3(ANY_POS, ANY_POS, -1.0f), routeType: RouteManager.TYPE_SANPO);
 				Action.Reserve(-1, ac, ACTION_UNIQUE, direction: ao, wait: UNIQUE_TIME);
 				Action.Reserve(-1, ac, ACTION_WALK, direction: UnityEngine.Random.Range(0, 4), wait: 0, pos: new Vector3(ANY_POS, ANY_POS, -1.0f), speed: SPEED_CHARA_WALK);
 				Action.ChangeAnim(ac);
@@ -1819,7 +1819,7 @@ namespace LanreBex
 
 					// Leaving the map bounds, 32 by 32 by 40, deletes the character instead of
 					// testing walls.
-					if (hitX < 0 || 32 <= hitX || hitY < 0 || 32 <= hitY || z < 0 || 40 <= z ) { // 進行方向に壁がある
+					if (hitX < 0 || MapManager.X_SIZE <= hitX || hitY < 0 || MapManager.Y_SIZE <= hitY || z < 0 || MapManager.Z_SIZE <= z ) { // 進行方向に壁がある
 						fx = fy = 0;
 						c.checkMode = CHECK_HALF;
 						Action.Set(c, ACTION_DELETED, direction: 0);

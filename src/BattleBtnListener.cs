@@ -23,9 +23,9 @@ namespace LanreBex {
             Debug.Log("BattleBtnListener 押下");
             isWorking = true;
 
-            if (MapManager.objTypes[0] != 0 &&
-                MapManager.objTypes[9] != 0 &&
-                EnterManager.GetRouteDirection() != 255) {
+            if (MapManager.objTypes[0] != MapManager.OBJ_TYPE_NONE &&
+                MapManager.objTypes[MapManager.shrineIndex] != MapManager.OBJ_TYPE_NONE &&
+                EnterManager.GetRouteDirection() != RouteManager.NONE) {
 
                 main.StartBattleMode(0);
 

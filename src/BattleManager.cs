@@ -487,9 +487,9 @@ namespace LanreBex
             Action._SetPos(chara, enterPosition.x, enterPosition.y, enterPosition.z, CharacterManager.LAYER_CHARACTER_PLACE);
             // Enters at speed 0.015, stops for 1.5 s facing opposite to map object 9 (direction
             // plus 2, kept in 0..3), then turns invisible, which counts as arriving.
-            Action.Set(chara, Action.ACTION_CREEP, EnterManager.direction, 0.0f, new Vector3(-10000, -10000, -1), 0.015f, 0);
+            Action.Set(chara, Action.ACTION_CREEP, EnterManager.direction, 0.0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_CREEP, RouteManager.TYPE_SHRINE);
 
-            Action.Reserve(-1, chara, Action.ACTION_STOP, (MapManager.objDirections[9] + 2) & 3, 1.5F, new Vector3());
+            Action.Reserve(-1, chara, Action.ACTION_STOP, (MapManager.objDirections[MapManager.shrineIndex] + 2) & 3, 1.5F, new Vector3());
             Action.Reserve(-1, chara, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3());
             Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
 

@@ -137,7 +137,7 @@ namespace LanreBex {
 			}
 			else {
 				level = 1;
-				maxLevel = 15;
+				maxLevel = Grade.DEFAULT_MAX_LEVEL;
 				isTouchTree = false;
 			}
 
@@ -225,7 +225,7 @@ namespace LanreBex {
 			}
 			// Grades 0 and 1 have no badge. A higher grade g uses the sprite "mainicon" + (69 +
 			// g), so grade 2 uses mainicon71.
-			if (mog.grade == 0 || mog.grade == 1) gradeImg.SetActive(false);
+			if (mog.grade == Grade.NONE || mog.grade == Grade.N) gradeImg.SetActive(false);
 			else {
 				gradeImg.SetActive(true);
 				int gn = 69 + mog.grade;

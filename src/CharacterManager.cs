@@ -251,7 +251,7 @@ namespace LanreBex
             if (chara.oi >= 0)
             {
                 // 削除
-                MapManager.objTypes[chara.oi] = 0;
+                MapManager.objTypes[chara.oi] = MapManager.OBJ_TYPE_NONE;
                 DeleteCharacter(chara);
             }
             else
@@ -270,7 +270,7 @@ namespace LanreBex
         public static void RemoveByPos(int x, int y, int z)
         {
             // 範囲外に出ていた場合
-            if (x < 0 || x >= 32 || y < 0 || y >= 32 || z < 0 || z >= 40) return;
+            if (x < 0 || x >= MapManager.X_SIZE || y < 0 || y >= MapManager.Y_SIZE || z < 0 || z >= MapManager.Z_SIZE) return;
 
             Vector3 mPos;
             var delList = new List<Character>();
@@ -444,7 +444,7 @@ namespace LanreBex
         public static void Set(int x, int y, int z, int number, int direction, Main main)
         {
             // 範囲外に出ていた場合
-            if (x < 0 || x >= 32 || y < 0 || y >= 32 || z < 0 || z >= 40) return;
+            if (x < 0 || x >= MapManager.X_SIZE || y < 0 || y >= MapManager.Y_SIZE || z < 0 || z >= MapManager.Z_SIZE) return;
 
             // Starts with oi -1, so only the staff branch below gives it a map-object slot.
             Character chara = new Character(Main.MapToGame(x, y, z), main.coPrefab, number, -1, 0, 0, 0d);
@@ -454,32 +454,32 @@ namespace LanreBex
             if (number == 13) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
-                Action.Set(chara, 1, direction, 0f, new Vector3(-10000, -10000, -1), 0.025f, 0);
+                Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
             else if (number == 14) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
-                Action.Set(chara, 1, direction, 0f, new Vector3(-10000, -10000, -1), 0.025f, 0);
+                Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
             else if (number == 15) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
-                Action.Set(chara, 1, direction, 0f, new Vector3(-10000, -10000, -1), 0.025f, 0);
+                Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
             else if (number == 16) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
-                Action.Set(chara, 1, direction, 0f, new Vector3(-10000, -10000, -1), 0.025f, 0);
+                Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
             else if (number == 17) // エネミー
             {
                 chara.charaType = CharacterManager.TYPE_ENEMY;
-                Action.Set(chara, 3, direction, 0f, new Vector3(-10000, -10000, -1), 0.015f, 0);
+                Action.Set(chara, Action.ACTION_CREEP, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_CREEP, RouteManager.TYPE_SHRINE);
             }
             else if (number == 18) // エネミー
             {
                 chara.charaType = CharacterManager.TYPE_ENEMY;
-                Action.Set(chara, 3, direction, 0f, new Vector3(-10000, -10000, -1), 0.015f, 0);
+                Action.Set(chara, Action.ACTION_CREEP, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_CREEP, RouteManager.TYPE_SHRINE);
             }
             else
             {
@@ -514,7 +514,7 @@ namespace LanreBex
             Stop(chara);
 
             //選択マップチップ = 置いた位置
-            main.selectedMapChipIndex = x + (y * 32) + (z * (32 * 32));
+            main.selectedMapChipIndex = x + (y * MapManager.X_SIZE) + (z * (MapManager.X_SIZE * MapManager.Y_SIZE));
         }
 
         /// <summary>

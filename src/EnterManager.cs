@@ -61,7 +61,7 @@ namespace LanreBex
     {
 
       //配置場所がマップをはみ出している場合は何もしない
-      if (x < 0 || y < 0 || z < 0 || (x >= 32 || y >= 32 || z >= 40))
+      if (x < 0 || y < 0 || z < 0 || (x >= MapManager.X_SIZE || y >= MapManager.Y_SIZE || z >= MapManager.Z_SIZE))
       {
         return;
       } 
@@ -75,7 +75,7 @@ namespace LanreBex
 
 
       //入口の座標
-      main.selectedMapChipIndex = x + y * 32 + z * 32 * 32;
+      main.selectedMapChipIndex = x + y * MapManager.X_SIZE + z * MapManager.X_SIZE * MapManager.Y_SIZE;
     }
 
 
@@ -115,8 +115,8 @@ namespace LanreBex
     {
       // 255 is returned to mean no entrance, so callers must check for it before treating the
       // value as a direction.
-      if (mapPos.x == -1) return 255;
-      return RouteManager.GetDirection(0, (int)mapPos.x, (int)mapPos.y, (int)mapPos.z);
+      if (mapPos.x == -1) return RouteManager.NONE;
+      return RouteManager.GetDirection(RouteManager.TYPE_SHRINE, (int)mapPos.x, (int)mapPos.y, (int)mapPos.z);
     }
     
   }

@@ -116,11 +116,11 @@ namespace LanreBex
             // Picks the column in Grade.mogLists. Levels 4 and every multiple of 10 use column 1,
             // levels 7, 15, 25, 35 and so on use column 0, and all others use column 2.
             if (level == 4 || level % 10 == 0)
-                i = 1; //真
+                i = Grade.POWER_TYPE_1; //真
             else if (level == 7 || (level >= 15 && (15 + level) % 10 == 0))
-                i = 0; //草
+                i = Grade.POWER_TYPE_0; //草
             else
-                i = 2; //行
+                i = Grade.POWER_TYPE_2; //行
 
             var dk = GetDropKind(level, eventNumber);
             double[] ratios = ratiosList[geneUp][dk];
@@ -133,14 +133,14 @@ namespace LanreBex
             // 1.5 gives SR, up to 6.5 gives R, and the rest gives N. When a lower tier has weight
             // 0, every remaining draw stays in the current tier.
             if (num <= ratios[RATIO_INDEX_SSR]) {
-                mogs = Grade.mogLists[i][4];
+                mogs = Grade.mogLists[i][Grade.SSR];
             } else if (num <= ratios[RATIO_INDEX_SSR] + ratios[RATIO_INDEX_SR] || ratios[RATIO_INDEX_R] == 0) {
-                mogs = Grade.mogLists[i][3];
+                mogs = Grade.mogLists[i][Grade.SR];
             } else if (num <= ratios[RATIO_INDEX_R] + ratios[RATIO_INDEX_SSR] + ratios[RATIO_INDEX_SR] || ratios[RATIO_INDEX_N] == 0) {
-                mogs = Grade.mogLists[i][2];
+                mogs = Grade.mogLists[i][Grade.R];
             } else {
                 // The N tier always draws from column 2, whatever column was picked above.
-                mogs = Grade.mogLists[2][1]; //行N
+                mogs = Grade.mogLists[Grade.POWER_TYPE_2][Grade.N]; //行N
             }
             return mogs[UnityEngine.Random.Range(0, mogs.Count)];
         }

@@ -248,7 +248,7 @@ namespace LanreBex
 					var mPos = new Vector3( 28f, 25f, 3.0f );
 					var sx = Screen.width / 2;
 					var sy = Screen.height / 2;
-					for( int i=0 ; i<40 ; i++ )
+					for( int i=0 ; i<MapManager.Z_SIZE ; i++ )
 					{
 						var tempPos = main.ScreenToMap(sx, sy, i );
 

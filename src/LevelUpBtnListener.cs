@@ -110,7 +110,7 @@ namespace LanreBex
                     // The building's origin cell (x + 32y + 1024z), not the tapped one, which may lie
                     // anywhere in a larger building.
                     pb.mci = toi.GetOriginMci();
-                    if (pb.pbi == 1)
+                    if (pb.pbi == PutBuildingManager.PB_SHRINE_INDEX)
                     {
                         pb.level = BaseInfoManager.shrineLv;
                         pb.maxLevel = BaseInfoManager.shrineMaxLv;
@@ -118,7 +118,7 @@ namespace LanreBex
                     else
                     {
                         pb.level = 1;
-                        pb.maxLevel = 15;
+                        pb.maxLevel = Grade.DEFAULT_MAX_LEVEL;
                     }
                     if (pb.workerIndex > 0)
                     {

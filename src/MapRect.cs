@@ -22,8 +22,8 @@ namespace LanreBex {
             spriteWhite = await Addressables.LoadAssetAsync<Sprite>("rectWhite").Task;
             spriteRed = await Addressables.LoadAssetAsync<Sprite>("rectRed").Task;
             int index = 0;
-            for(int y = 0; y < 32; y++) {
-                for(int x = 0; x < 32; x++) { 
+            for(int y = 0; y < MapManager.Y_SIZE; y++) {
+                for(int x = 0; x < MapManager.X_SIZE; x++) { 
                     var rect = GameObject.Instantiate(main.rectPrefab);
                     rect.transform.position = Main.MapToWorld(x, y, z, 2);
                     // Tiles start inactive and appear only once ChangeRectDisp(true) is called.
@@ -36,8 +36,8 @@ namespace LanreBex {
 
         public static void SetRectsZ(int z) {
             int index = 0;
-            for(int y = 0; y < 32; y++) {
-                for(int x = 0; x < 32; x++) { 
+            for(int y = 0; y < MapManager.Y_SIZE; y++) {
+                for(int x = 0; x < MapManager.X_SIZE; x++) { 
                     rects[index].transform.position = Main.MapToWorld(x, y, z, 2);
                     // Occupied cells are hidden through the renderer, not SetActive, so the
                     // show/hide state set by ChangeRectDisp stays separate.
@@ -79,13 +79,13 @@ namespace LanreBex {
             for(int iy = 0; iy < mo.wy; iy++) {
                 // Cells off the 32×32 grid are skipped, so a footprint at the edge is drawn only
                 // partly.
-                if(y + iy < 0 || 32 <= y + iy) continue;
+                if(y + iy < 0 || MapManager.Y_SIZE <= y + iy) continue;
                 for(int ix = 0; ix < mo.wx; ix++) {
-                    if(x + ix < 0 || 32 <= x + ix) continue;
+                    if(x + ix < 0 || MapManager.X_SIZE <= x + ix) continue;
                     
                     // Row-major index matching the fill order in Init, e.g. x=3, y=2 gives 3 +
                     // 2*32 = 67.
-                    int index = (x + ix) + (y + iy) * 32;
+                    int index = (x + ix) + (y + iy) * MapManager.X_SIZE;
                     rects[index].GetComponent<SpriteRenderer>().sprite = spriteRed;
 
                     redRectIndexs[redRectNum] = index;

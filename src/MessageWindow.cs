@@ -309,7 +309,7 @@ namespace LanreBex
 
 			pb.maxLevel += MaterialManager.MAX_LEVEL_ADD;
 			// 石板工場の場合は共通地図情報へ
-			if (pb.pbi == 1)
+			if (pb.pbi == PutBuildingManager.PB_SHRINE_INDEX)
 			{
 				// For pbi 1 the raised cap is copied into the shared shrineMaxLv.
 				BaseInfoManager.shrineMaxLv = pb.maxLevel;
@@ -321,9 +321,9 @@ namespace LanreBex
 			// ラベル
 			var idx = pb.mci;
 			// mci packs a 32x32 grid per layer: idx = x + 32*y + 1024*z.
-			var mx = idx % 32;
-			var my = (idx / 32) % 32;
-			var mz = idx / 32 / 32; ;
+			var mx = idx % MapManager.X_SIZE;
+			var my = (idx / MapManager.X_SIZE) % MapManager.Y_SIZE;
+			var mz = idx / MapManager.X_SIZE / MapManager.Y_SIZE; ;
 			var mc = main.mapChips[idx];
 			var piv = Main.MapToGame(mx, my, mz + mc.mo.wz);
 			piv.x += mc.mo.wx / 2f;

@@ -25,7 +25,7 @@ namespace LanreBex {
     public double preSsTime = 0;
     public bool isTouchTree = false;
 
-    public PutBuilding(int pbi = 0, int mapNumber = 0, byte version = 1, int level = 0, int maxLevel = 15, int mci = -1, int workerIndex = 0, double preSsTime = 0, bool isTouchTree = false) {
+    public PutBuilding(int pbi = 0, int mapNumber = 0, byte version = VERSION, int level = 0, int maxLevel = Grade.DEFAULT_MAX_LEVEL, int mci = -1, int workerIndex = 0, double preSsTime = 0, bool isTouchTree = false) {
       this.mapNumber = mapNumber;
       this.pbi = pbi;
       this.version = version;
@@ -130,7 +130,7 @@ namespace LanreBex {
       this.mapNumber = mapNumber;
       this.pbi = pbi;
       this.level = 0;
-      this.maxLevel = 15;
+      this.maxLevel = Grade.DEFAULT_MAX_LEVEL;
       this.mci = -1;
       this.workerIndex = 0;
       this.preSsTime = ssTime;

@@ -11,7 +11,7 @@ namespace LanreBex {
     public const int MAX_MAIN_CHARA_NUM = 2;
     public const int MAX_SUB_CHARA_NUM = 2;
     public static int[] maxNum = new int[] {MAX_N_NONE, MAX_N_NUM, MAX_R_NUM, MAX_SR_NUM, MAX_SSR_NUM};
-    public static int[] counts = new int[5];
+    public static int[] counts = new int[Grade.GREDE_NUM];
     public static int mainCharaNum = 0;
     public static int subCharaNum = 0;
     

@@ -147,7 +147,7 @@ namespace LanreBex
                 {
                     // The main shrine is always re-placed at slot 9's stored position, not at the
                     // selected cell.
-                    ShrineManager.Set((int)MapManager.xs[9], (int)MapManager.ys[9], (int)MapManager.zs[9], main.selectedMapObject.number, direction, main);
+                    ShrineManager.Set((int)MapManager.xs[MapManager.shrineIndex], (int)MapManager.ys[MapManager.shrineIndex], (int)MapManager.zs[MapManager.shrineIndex], main.selectedMapObject.number, direction, main);
                 }
                 else if (main.selectedMapObject.isSuijinkyo())  //水神社の場合
                 {

@@ -53,7 +53,7 @@ namespace LanreBex
         public static void Set(int x, int y, int z, int direction)
         {
             // The z limit here is fixed at 40, not tied to MapManager.SIZE.
-            if (x < 0 || MapManager.SIZE <= x || y < 0 || MapManager.SIZE <= y || z < 0 || 40 <= z)
+            if (x < 0 || MapManager.SIZE <= x || y < 0 || MapManager.SIZE <= y || z < 0 || MapManager.Z_SIZE <= z)
             {
                 return;
             }

@@ -38,14 +38,14 @@ public sealed class ShrineManager
 
     var mo = MapObjects.mapObjects[key];
 
-    if (x < 0 || 32 < x + mo.wx || y < 0 || 32 < y + mo.wy || z < 0 || 40 < z + mo.wz) {
+    if (x < 0 || MapManager.X_SIZE < x + mo.wx || y < 0 || MapManager.Y_SIZE < y + mo.wy || z < 0 || MapManager.Z_SIZE < z + mo.wz) {
       return;
     }
 
     // Clears the old placement first so only one shrine exists; isMove keeps its assigned worker.
     Remove((int)MapManager.xs[MapManager.shrineIndex], (int)MapManager.ys[MapManager.shrineIndex], (int)MapManager.zs[MapManager.shrineIndex], main, true);
 
-    main.PutMapObject(mo, x, y, z, 0, 1);
+    main.PutMapObject(mo, x, y, z, 0, PutBuildingManager.PB_SHRINE_INDEX);
 
     MapManager.objTypes[MapManager.shrineIndex] = MapManager.OBJ_TYPE_SHRINE;
     MapManager.objNumbers[MapManager.shrineIndex] = (byte)number;
@@ -57,7 +57,7 @@ public sealed class ShrineManager
     SetRouteGoal(main);
 
     // Packs the cell into one index as x + y*32 + z*1024; for example (3, 2, 1) gives 1091.
-    main.selectedMapChipIndex = x + y * 32 + z * 32 * 32;
+    main.selectedMapChipIndex = x + y * MapManager.X_SIZE + z * MapManager.X_SIZE * MapManager.Y_SIZE;
 
     var pb = PutBuildingManager.putBuildings[PutBuildingManager.PB_SHRINE_INDEX];
 
@@ -142,11 +142,11 @@ public sealed class ShrineManager
     main.RemoveMapObject(pb.mci);
 
     // Unpacks the cell index from Set; for example 1091 gives x 3, y 2, z 1.
-    var x = pb.mci % 32;
-    var y = (pb.mci / 32) % 32;
-    var z = pb.mci / (32 * 32);
+    var x = pb.mci % MapManager.X_SIZE;
+    var y = (pb.mci / MapManager.X_SIZE) % MapManager.Y_SIZE;
+    var z = pb.mci / (MapManager.X_SIZE * MapManager.Y_SIZE);
 
-    main.PutMapObject(mo, x, y, z, 0, 1);
+    main.PutMapObject(mo, x, y, z, 0, PutBuildingManager.PB_SHRINE_INDEX);
 
     MapManager.objNumbers[MapManager.shrineIndex] = (byte)number;
     MapManager.objDirections[MapManager.shrineIndex] = (byte)direction;
@@ -200,11 +200,11 @@ public sealed class ShrineManager
 
     main.RemoveMapObject(pb.mci);
 
-    var x = pb.mci % 32;
-    var y = (pb.mci / 32) % 32;
-    var z = pb.mci / (32 * 32);
+    var x = pb.mci % MapManager.X_SIZE;
+    var y = (pb.mci / MapManager.X_SIZE) % MapManager.Y_SIZE;
+    var z = pb.mci / (MapManager.X_SIZE * MapManager.Y_SIZE);
 
-    main.PutMapObject(mo, x, y, z, 0, 1);
+    main.PutMapObject(mo, x, y, z, 0, PutBuildingManager.PB_SHRINE_INDEX);
 
     MapManager.objNumbers[MapManager.shrineIndex] = (byte)number;
 

@@ -918,7 +918,7 @@ namespace LanreBex
 
                             {
                                 // 穴埋め作業員の解放
-                                if (stfInf.staffNumber == STAFF_NUMBER_MIKO && WorkerManager.workers[3].unlock == 0)
+                                if (stfInf.staffNumber == STAFF_NUMBER_MIKO && WorkerManager.workers[WorkerManager.MIKO_WORKER_INDEX].unlock == 0)
                                 {
                                     // 解放レベルを取得
                                     int unlockLevel = -1;
@@ -933,7 +933,7 @@ namespace LanreBex
 
                                     if (unlockLevel != -1 && stfInf.level == unlockLevel)
                                     {
-                                        WorkerManager.workers[3].unlock = 1;
+                                        WorkerManager.workers[WorkerManager.MIKO_WORKER_INDEX].unlock = 1;
                                         // Worker state is saved before the worker maximum is
                                         // raised and one worker is added. The staff save follows
                                         // after this block.

@@ -984,14 +984,14 @@ namespace LanreBex
             if (orientalCarpet)
             {
                 // オリエンタルカーペットはタイルの姿で置く.
-                type = 3;
+                type = MapManager.OBJ_TYPE_SHRINE;
                 // Slot 9 keeps the carpet's tile number and direction. If one is already placed,
                 // its cell is selected, at x + y·32 + z·1024: for example (3, 2, 1) gives 1091.
-                number = MapManager.objNumbers[9];
-                direction = MapManager.objDirections[9];
-                if (MapManager.objTypes[9] != 0)
+                number = MapManager.objNumbers[MapManager.shrineIndex];
+                direction = MapManager.objDirections[MapManager.shrineIndex];
+                if (MapManager.objTypes[MapManager.shrineIndex] != MapManager.OBJ_TYPE_NONE)
                 {
-                    main.selectedMapChipIndex = (int)(MapManager.xs[9] + MapManager.ys[9] * 32f + MapManager.zs[9] * 1024f);
+                    main.selectedMapChipIndex = (int)(MapManager.xs[MapManager.shrineIndex] + MapManager.ys[MapManager.shrineIndex] * 32f + MapManager.zs[MapManager.shrineIndex] * 1024f);
                     PutBuildingManager.putBuildings[1].mci = main.selectedMapChipIndex;
                 }
                 else
@@ -1013,9 +1013,9 @@ namespace LanreBex
                 type = 3;
                 // Fence numbers 7..10 map to slots 11..14 and to building numbers 38..41. For
                 // example, fence 8 uses slot 12 and number 39.
-                var objnum = 11 + (number - 7);
+                var objnum = MapManager.INDEX_MIRROR_START + (number - 7);
                 number = (byte)(38 + (number - 7));
-                if (MapManager.objTypes[objnum] != 0)
+                if (MapManager.objTypes[objnum] != MapManager.OBJ_TYPE_NONE)
                 {
                     direction = MapManager.objDirections[objnum];
                     main.selectedMapChipIndex = (int)(MapManager.xs[objnum] + MapManager.ys[objnum] * 32f + MapManager.zs[objnum] * 1024f);

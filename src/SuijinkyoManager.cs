@@ -27,13 +27,13 @@ namespace LanreBex {
             MapObject mo = MapObjects.mapObjects[key];
             
             //範囲外なら何も起こさない
-            if (x < 0 || x + mo.wx > 32) return;
-            if (y < 0 || y + mo.wy > 32) return;
-            if (z < 0 || z + mo.wz > 40) return;
+            if (x < 0 || x + mo.wx > MapManager.X_SIZE) return;
+            if (y < 0 || y + mo.wy > MapManager.Y_SIZE) return;
+            if (z < 0 || z + mo.wz > MapManager.Z_SIZE) return;
 
             //番号から取ったmmi番目の要素に固定化してある
             //11～14番目でmirror
-            int mmi = 11 + (number - 38);
+            int mmi = MapManager.INDEX_MIRROR_START + (number - 38);
             // Clears the mirror's previous placement first, so each mirror number occupies only
             // one place on the map.
             Remove(number, (int)MapManager.xs[mmi], (int)MapManager.ys[mmi], (int)MapManager.zs[mmi], main, true);
@@ -50,47 +50,47 @@ namespace LanreBex {
             MapManager.zs[mmi] = z;
 
             //最後に設置した座標のチップを選択する
-            main.selectedMapChipIndex = x + y * 32 + z * 32 * 32;
+            main.selectedMapChipIndex = x + y * MapManager.X_SIZE + z * MapManager.X_SIZE * MapManager.Y_SIZE;
         }
 
         /// <summary>削除する</summary>
         public static void Remove(int number, int x, int y, int z, Main main, bool isMove = false) {
             
             //範囲外なら何も起こさない
-            if (x < 0 || x >= 32) return;
-            if (y < 0 || y >= 32) return;
-            if (z < 0 || z >= 40) return;
+            if (x < 0 || x >= MapManager.X_SIZE) return;
+            if (y < 0 || y >= MapManager.Y_SIZE) return;
+            if (z < 0 || z >= MapManager.Z_SIZE) return;
 
-            int mmi = 11 + (number - 38);
+            int mmi = MapManager.INDEX_MIRROR_START + (number - 38);
 
             //設置されていなければ何も起こさない
-            if (MapManager.objTypes[mmi] == 0) return;
+            if (MapManager.objTypes[mmi] == MapManager.OBJ_TYPE_NONE) return;
             
             int x2 = (int)MapManager.xs[mmi];
             int y2 = (int)MapManager.ys[mmi];
             int z2 = (int)MapManager.zs[mmi];
 
             //存在してなければ何もおこさない
-            if (x < x2 || x2 + 1 <= x) return;
-            if (y < y2 || y2 + 1 <= y) return;
+            if (x < x2 || x2 + WIDTH <= x) return;
+            if (y < y2 || y2 + WIDTH <= y) return;
             if (z < z2 || z2 + WIDTH_Z <= z) return;
 
             main.RemoveMapObject(x, y, z);
             // Only the type is cleared; stale coordinates stay until the slot is set again.
-            MapManager.objTypes[mmi] = 0; /* 0だとnoneと扱われている */
+            MapManager.objTypes[mmi] = MapManager.OBJ_TYPE_NONE; /* 0だとnoneと扱われている */
         }
 
         /// <summary>鏡の反転表示にする</summary>
         public static void DispMirror(int x, int y, int z) {
             
             for (int i = 0; i < 4; i++) {
-                int mmi = 11 + i;
-                if (MapManager.objTypes[mmi] != 0 &&
+                int mmi = MapManager.INDEX_MIRROR_START + i;
+                if (MapManager.objTypes[mmi] != MapManager.OBJ_TYPE_NONE &&
                     MapManager.xs[mmi] == x &&
                     MapManager.ys[mmi] == y &&
                     MapManager.zs[mmi] == z) {
                     
-                    int mci = x + y * 32 + z * 32 * 32;
+                    int mci = x + y * MapManager.X_SIZE + z * MapManager.X_SIZE * MapManager.Y_SIZE;
                     MapChip mc = main.mapChips[mci];
                     if (mc == null || mc.mo == null) return;
                     //すでに反転している場合は何もしない
@@ -112,10 +112,10 @@ namespace LanreBex {
         public static void EraseAllMirror() {
 
             for (int i = 0; i < 4; i++) {
-                int mmi = 11 + i;
-                if (MapManager.objTypes[mmi] != 0) {
+                int mmi = MapManager.INDEX_MIRROR_START + i;
+                if (MapManager.objTypes[mmi] != MapManager.OBJ_TYPE_NONE) {
                     // A mirror's chip sits at its origin cell, the lowest z of its span.
-                    int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * 32 + MapManager.zs[mmi] * 32 * 32);
+                    int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * MapManager.X_SIZE + MapManager.zs[mmi] * MapManager.X_SIZE * MapManager.Y_SIZE);
                     MapChip mc = main.mapChips[mci];
                     if (mc != null && mc.mo != null) {
                         //反転していない場合は何もしない
@@ -140,14 +140,14 @@ namespace LanreBex {
         public static bool isExist(int x, int y, int z, bool isMirror = false) {
             
             for (int i = 0; i < 4; i++) {
-                int mmi = 11 + i;
-                if (MapManager.objTypes[mmi] != 0 &&
+                int mmi = MapManager.INDEX_MIRROR_START + i;
+                if (MapManager.objTypes[mmi] != MapManager.OBJ_TYPE_NONE &&
                     MapManager.xs[mmi] == x &&
                     MapManager.ys[mmi] == y &&
                     MapManager.zs[mmi] <= z && z < MapManager.zs[mmi] + WIDTH_Z) {
 
                     if (isMirror) {
-                        int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * 32 + MapManager.zs[mmi] * 32 * 32);
+                        int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * MapManager.X_SIZE + MapManager.zs[mmi] * MapManager.X_SIZE * MapManager.Y_SIZE);
                         MapChip mc = main.mapChips[mci];
                         // With isMirror, only a flipped mirror counts; an unflipped match keeps
                         // scanning the other slots.
@@ -164,13 +164,13 @@ namespace LanreBex {
         public static int GetMirrorDirection(int x, int y, int z) {
 
             for (int i = 0; i < 4; i++) {
-                int mmi = 11 + i;
-                if (MapManager.objTypes[mmi] != 0 &&
+                int mmi = MapManager.INDEX_MIRROR_START + i;
+                if (MapManager.objTypes[mmi] != MapManager.OBJ_TYPE_NONE &&
                     MapManager.xs[mmi] == x &&
                     MapManager.ys[mmi] == y &&
                     MapManager.zs[mmi] <= z && z < MapManager.zs[mmi] + WIDTH_Z) {
 
-                    int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * 32 + MapManager.zs[mmi] * 32 * 32);
+                    int mci = (int)(MapManager.xs[mmi] + MapManager.ys[mmi] * MapManager.X_SIZE + MapManager.zs[mmi] * MapManager.X_SIZE * MapManager.Y_SIZE);
                     MapChip mc = main.mapChips[mci];
                     if (mc != null && mc.mo != null) return mc.mo.direction;
                 }

@@ -36,7 +36,7 @@ namespace LanreBex {
             if (mc == null) return -1;
             // Subtracts the chip's offset within its building to reach the origin, e.g. mapPos
             // (5,4,0) with offset (1,1,0) gives 4 + 96 = 100.
-            return (int)(mapPos.x - mc.cx) + (int)((mapPos.y - mc.cy) * 32) + (int)((mapPos.z - mc.cz) * 1024);
+            return (int)(mapPos.x - mc.cx) + (int)((mapPos.y - mc.cy) * MapManager.X_SIZE) + (int)((mapPos.z - mc.cz) * (MapManager.X_SIZE * MapManager.Y_SIZE));
         }
        
     }

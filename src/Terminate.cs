@@ -39,7 +39,7 @@ namespace LanreBex {
                         MapChip mc = main.mapChips[pb.mci];
                         if (mc != null && mc.pbi != 0) {
                             MapObject mo = mc.mo;
-                            if (mo != null && mo.mog != null && mo.mog.grade == 2) {
+                            if (mo != null && mo.mog != null && mo.mog.grade == Grade.R) {
                                 pbs.Add(pb);
                             }
                         }
@@ -52,13 +52,13 @@ namespace LanreBex {
                 }
 
                 //制限数を超えていた場合は
-                if (pbs.Count > 40) {
+                if (pbs.Count > PutCount.MAX_R_NUM) {
                     
                     //レベルの高い順に並び替える
                     pbs.Sort(delegate (PutBuilding a, PutBuilding b) { return b.level - a.level; });
 
                     //制限数を超えた分の処理
-                    for (int i = 40; i < pbs.Count; i++) {
+                    for (int i = PutCount.MAX_R_NUM; i < pbs.Count; i++) {
 
                         //倉庫に格納する
                         PutBuilding pb = pbs[i];
@@ -92,7 +92,7 @@ namespace LanreBex {
                         MapChip mc = main.mapChips[pb.mci];
                         if (mc != null && mc.pbi != 0) {
                             MapObject mo = mc.mo;
-                            if (mo != null && mo.mog != null && mo.mog.grade == 3) {
+                            if (mo != null && mo.mog != null && mo.mog.grade == Grade.SR) {
                                 pbsSr.Add(pb);
                             }
                         }
@@ -105,13 +105,13 @@ namespace LanreBex {
                 }
 
                 //制限数を超えていた場合は
-                if (pbsSr.Count > 15) {
+                if (pbsSr.Count > PutCount.MAX_SR_NUM) {
                     
                     //レベルの高い順に並び替える
                     pbsSr.Sort(delegate (PutBuilding a, PutBuilding b) { return b.level - a.level; });
 
                     //制限数を超えた分の処理
-                    for (int i = 15; i < pbsSr.Count; i++) {
+                    for (int i = PutCount.MAX_SR_NUM; i < pbsSr.Count; i++) {
                         //倉庫に格納する
                         PutBuilding pb = pbsSr[i];
                         if (pb.mci >= 0) {
@@ -142,7 +142,7 @@ namespace LanreBex {
                         MapChip mc = main.mapChips[pb.mci];
                         if (mc != null && mc.pbi != 0) {
                             MapObject mo = mc.mo;
-                            if (mo != null && mo.mog != null && mo.mog.grade == 4) {
+                            if (mo != null && mo.mog != null && mo.mog.grade == Grade.SSR) {
                                 pbsSsr.Add(pb);
                             }
                         }
@@ -155,13 +155,13 @@ namespace LanreBex {
                 }
 
                 //制限数を超えていた場合は
-                if (pbsSsr.Count > 7) {
+                if (pbsSsr.Count > PutCount.MAX_SSR_NUM) {
                     
                     //レベルの高い順に並び替える
                     pbsSsr.Sort(delegate (PutBuilding a, PutBuilding b) { return b.level - a.level; });
 
                     //制限数を超えた分の処理
-                    for (int i = 7; i < pbsSsr.Count; i++) {
+                    for (int i = PutCount.MAX_SSR_NUM; i < pbsSsr.Count; i++) {
                         //倉庫に格納する
                         PutBuilding pb = pbsSsr[i];
                         if (pb.mci >= 0) {

@@ -288,7 +288,7 @@ namespace LanreBex
                 {
                     // A slot with pbi 1 (the shrine) is processed on any map. Every other slot is
                     // processed only on the current map.
-                    if (w.pbi == 1 || w.mapNumber == BaseInfoManager.mapNumber)
+                    if (w.pbi == PutBuildingManager.PB_SHRINE_INDEX || w.mapNumber == BaseInfoManager.mapNumber)
                     {
                         //現在のマップの武将だったら
                         if (w.pbi != 0)
@@ -315,7 +315,7 @@ namespace LanreBex
                             {
                                 //依代：level == 0
                                 //その他：mci == -1
-                                if ((w.pbi != 1 || pb.level != 0) && pb.mci != -1)
+                                if ((w.pbi != PutBuildingManager.PB_SHRINE_INDEX || pb.level != 0) && pb.mci != -1)
                                 {
                                     if (w.timePlate == null)//残り時間看板がないなら
                                     {
@@ -328,9 +328,9 @@ namespace LanreBex
                                         int mci = pb.mci;
                                         // mci packs a 32x32 grid per layer. Example: mci 1090
                                         // gives x=2, y=2, z=1.
-                                        int mapX = mci % 32;
-                                        int mapY = mci / 32 % 32;
-                                        int mapZ = mci / 1024;
+                                        int mapX = mci % MapManager.X_SIZE;
+                                        int mapY = mci / MapManager.X_SIZE % MapManager.Y_SIZE;
+                                        int mapZ = mci / (MapManager.X_SIZE * MapManager.Y_SIZE);
                                         MapChip mapChip = main.mapChips[mci];
                                         if (mapChip == null || mapChip.mo == null)
                                         {
@@ -393,9 +393,9 @@ namespace LanreBex
 
                                         //レベルアップ演出
                                         int mci = pb.mci;
-                                        int mapX2 = mci % 32;
-                                        int mapY2 = mci / 32 % 32;
-                                        int mapZ2 = mci / 1024;
+                                        int mapX2 = mci % MapManager.X_SIZE;
+                                        int mapY2 = mci / MapManager.X_SIZE % MapManager.Y_SIZE;
+                                        int mapZ2 = mci / (MapManager.X_SIZE * MapManager.Y_SIZE);
                                         MapChip mapChip = main.mapChips[mci];
                                         if (mapChip != null && mapChip.mo != null)
                                         {
@@ -421,7 +421,7 @@ namespace LanreBex
                                             pb.level = pb.maxLevel;
                                         }
                                         pb.workerIndex = 0;
-                                        if (pb.pbi == 1)
+                                        if (pb.pbi == PutBuildingManager.PB_SHRINE_INDEX)
                                         {
                                             BaseInfoManager.shrineLv = pb.level;
                                             BaseInfoManager.shrineMaxLv = pb.maxLevel;
@@ -650,7 +650,7 @@ namespace LanreBex
             for (int i = 1; i < WorkerManager.WORKERS_LEN; i++)
             {
                 Worker w = WorkerManager.workers[i];
-                if (w.mapNumber == mapNumber || pbi == 1)
+                if (w.mapNumber == mapNumber || pbi == PutBuildingManager.PB_SHRINE_INDEX)
                 {
                     if (w.pbi == pbi)
                     {
@@ -798,7 +798,7 @@ namespace LanreBex
             for (int i = 1; i < WorkerManager.WORKERS_LEN; i++)
             {
                 Worker w = WorkerManager.workers[i];
-                if (w.unlock != 0 && w.pbi == 1)
+                if (w.unlock != 0 && w.pbi == PutBuildingManager.PB_SHRINE_INDEX)
                 {
                     return i;
                 }
@@ -831,7 +831,7 @@ namespace LanreBex
 
             if (FlagManager.isWorker4())
             {
-                workers[4].unlock = 1;
+                workers[SHOP_WORKER_INDEX].unlock = 1;
             }
 
             //武将情報を保存

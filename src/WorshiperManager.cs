@@ -46,7 +46,7 @@ namespace LanreBex
         public static void Update(float dtime, Main main)
         {
             //参拝者出現中だったら
-            if (MapManager.objTypes[0] == 0)
+            if (MapManager.objTypes[0] == MapManager.OBJ_TYPE_NONE)
             {
                 return;
             }
@@ -100,9 +100,9 @@ namespace LanreBex
             Action._SetPos(c, sPos.x, sPos.y, sPos.z, 6);
             // Walks in from the entrance, then a reserved second walk, then returns to dormant
             // (type 5) so the slot can be reused.
-            Action.Set(c, 1, EnterManager.direction, 0, new Vector3(-10000, -10000, -1), 0.025f, 0);
-            Action.Reserve(-1, c, 1, -1, 0, new Vector3(-10000, -10000, -1), 0.025f, 1);
-            Action.Reserve(-1, c, 5, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
+            Action.Set(c, Action.ACTION_WALK, EnterManager.direction, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
+            Action.Reserve(-1, c, Action.ACTION_WALK, -1, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_ENTER);
+            Action.Reserve(-1, c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
 
             Action.ChangeAnim(c, 0);
             CharacterManager.Start(c);
