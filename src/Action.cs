@@ -253,7 +253,7 @@ namespace LanreBex
 					double value;
 					int type;
 					if (a.coin != 0) {
-						type = 1;
+						type = LabelManager.TYPE_GET_COIN;
 						value = a.coin;
 						a.coin = 0;
 						if (a.prayer != 0) {
@@ -264,7 +264,7 @@ namespace LanreBex
 						BaseInfoManager.AddCoin(value);
 						SEManager.Instance.Play(Main.seKeys[2]);
 					} else {
-						type = 2;
+						type = LabelManager.TYPE_GET_PRAYER;
 						value = a.prayer;
 						a.prayer = 0;
 						BaseInfoManager.AddPrayer(value);
@@ -524,7 +524,7 @@ namespace LanreBex
 							// 中央に移動
 							fx = fy = 0;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
+							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 							c.direction = nDir;
 							Action.ChangeAnim(c);
@@ -570,7 +570,7 @@ namespace LanreBex
 					Double prayer = 0;
 					sbyte[] emotions = null;
 					// Only charaType 1 triggers staff and building events while walking.
-					if (c.charaType == 1) {
+					if (c.charaType == CharacterManager.TYPE_WORSHIPER) {
 						var eventRouteType = c.routeType;
 						for (var i = 0; i < 5; i++) { // 4方向と中央
 							// 下方向
@@ -614,7 +614,7 @@ namespace LanreBex
 									// which face the neighbour being served.
 									c.direction = i;
 									var centerGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-									Action._SetPos(c, centerGamePos.x, centerGamePos.y, c.gamePos.z, 6);
+									Action._SetPos(c, centerGamePos.x, centerGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 									// 現在の向いている方向で確定
 									if (bInitDirection) {
@@ -625,7 +625,7 @@ namespace LanreBex
 									// 計算 & 待機開始
 									coin = 0;
 									prayer = MaterialManager.GetStaffPrayer(staffMaster, staffInfo.level, main.ssTime - staff.preSsTime);
-									emotions = new sbyte[] { 6, -1, -1, -1 };
+									emotions = new sbyte[] { LabelManager.EMOTION_PRAYER, -1, -1, -1 };
 									// Back runs the building action first, then the interrupted
 									// walk resumes; several events in one scan stack in reverse
 									// order.
@@ -656,11 +656,11 @@ namespace LanreBex
 										// range regardless of areaType.
 										if ((bRoute && eventRouteType == RouteManager.TYPE_SHRINE) ||
 											// エリア選択が正しいか
-											((mog.areaType == 3 && i != 4) || // 中央以外 イベント
-											(mog.areaType == 0 && i == 4) || // 中央 イベント
-											(mog.areaType == 1 && ((i+2)&0x3) == chip.mo.direction) || // 正 イベント
-											(mog.areaType == 4 && (i == 2 || i == 3)) ||
-											(mog.areaType == 2 && ((i + 2) & 0x3) == chip.mo.direction && (chip.cx == chip.mo.wx>>1 || chip.cy == chip.mo.wy>>1)))
+											((mog.areaType == MapObjectGroups.AREA_AROUND && i != 4) || // 中央以外 イベント
+											(mog.areaType == MapObjectGroups.AREA_INSIDE && i == 4) || // 中央 イベント
+											(mog.areaType == MapObjectGroups.AREA_FRONT && ((i+2)&0x3) == chip.mo.direction) || // 正 イベント
+											(mog.areaType == MapObjectGroups.AREA_FRONT2 && (i == 2 || i == 3)) ||
+											(mog.areaType == MapObjectGroups.AREA_CENTERFRONT && ((i + 2) & 0x3) == chip.mo.direction && (chip.cx == chip.mo.wx>>1 || chip.cy == chip.mo.wy>>1)))
 											) {
 											// まだ未処理
 											c.eventMapIndexs[c.emiIndex] = eventMapIndex;
@@ -679,7 +679,7 @@ namespace LanreBex
 												c.checkMode = CHECK_HALF;
 												c.direction = i;
 												var centerGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-												Action._SetPos(c, centerGamePos.x, centerGamePos.y, c.gamePos.z, 6);
+												Action._SetPos(c, centerGamePos.x, centerGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 												// 現在の向いている方向で確定
 												if (bInitDirection) {
@@ -692,8 +692,8 @@ namespace LanreBex
 												// Elapsed time since the building was last used is
 												// capped at 1200, so long idle time cannot pile up
 												// an unbounded reward.
-												if (useTime > 1200) {
-													useTime = 1200;
+												if (useTime > MaterialManager.MAX_MAP_SEC) {
+													useTime = MaterialManager.MAX_MAP_SEC;
 												}
 												// The building's timer is reset even when the result
 												// is later rounded, so each use starts a new
@@ -711,10 +711,10 @@ namespace LanreBex
 												Action.Back(c, ACTION_BUILDING, direction: c.direction, wait: BUILDING_ACTION_TIME, pos: newGamePos, coin: coin, prayer: prayer, emotions: emotions);
 												Action.ChangeAnim(c);
 											} else { // 通過建物
-												var type = 2; // prayer のみ
+												var type = LabelManager.TYPE_GET_PRAYER; // prayer のみ
 												double useTime = main.ssTime - pb.preSsTime;
-												if (useTime > 1200) {
-													useTime = 1200;
+												if (useTime > MaterialManager.MAX_MAP_SEC) {
+													useTime = MaterialManager.MAX_MAP_SEC;
 												}
 												pb.preSsTime = main.ssTime;
 
@@ -760,7 +760,7 @@ namespace LanreBex
 							var direction = (byte)UnityEngine.Random.Range(0, 4);
 							c.direction = (c.direction + direction) & 0x3;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
+							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 							a.direction = c.direction; // 向き直す
 							Action.Back(c, ACTION_STOP, direction: c.direction, wait: BUILDING_ACTION_TIME); // 指定方向へ進めるまで固まる
@@ -783,11 +783,11 @@ namespace LanreBex
 						// 中央で止める
 						if (bRoute) {
 							Vector3 nNewGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-							Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, nNewGamePos.z, 6);
+							Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, nNewGamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 						} else {
 							Vector3 nNewGamePos = Main.MapToGame((int)target.x, (int)target.y, (int)target.z);
 							// ANY_POS axes keep the current coordinate instead of snapping.
-							Action._SetPos(c, target.x == ANY_POS ? c.gamePos.x : nNewGamePos.x, target.y == ANY_POS ? c.gamePos.y : nNewGamePos.y, target.z == ANY_POS ? c.gamePos.z : nNewGamePos.z, 6);
+							Action._SetPos(c, target.x == ANY_POS ? c.gamePos.x : nNewGamePos.x, target.y == ANY_POS ? c.gamePos.y : nNewGamePos.y, target.z == ANY_POS ? c.gamePos.z : nNewGamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 						}
 
 						// 行動をステップアップ
@@ -844,7 +844,7 @@ namespace LanreBex
 		/// child sprite by the fraction within the tile. For example, at gamePos (0.25, 0.75, 0) x
 		/// is 0.75 and y is 0.25, giving x2 = -1.0 and y2 = -(0.75+0.25+0.5-1.5) = 0.
 		/// </summary>
-		public static void _MovePos(Character c, float x, float y, float z, int objType = 6) {
+		public static void _MovePos(Character c, float x, float y, float z, int objType = CharacterManager.LAYER_CHARACTER_PLACE) {
 			c.gamePos += new Vector3(x, y, z);
 			if (c.gamePos.z < 0) {
 				c.gamePos = new Vector3(c.gamePos.x, c.gamePos.y, 0);
@@ -926,7 +926,7 @@ namespace LanreBex
 							// 中央に移動
 							fx = fy = 0;
 							Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
+							Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 							c.direction = nDir;
 							Action.ChangeAnim(c);
@@ -999,11 +999,11 @@ namespace LanreBex
 								// regardless of areaType.
 								if ((bRoute && eventRouteType == RouteManager.TYPE_SHRINE) || // 侵入しているか
 									// エリア選択が正しいか
-									((mog.areaType == 3 && i != 4) || // 中央以外 イベント
-									(mog.areaType == 0 && i == 4) || // 中央 イベント
-									(mog.areaType == 1 && ((i+2)&0x3) == chip.mo.direction) || // 正 イベント
-									(mog.areaType == 4 && (i == 2 || i == 3)) ||
-									(mog.areaType == 2 && ((i + 2) & 0x3) == chip.mo.direction && (chip.cx == chip.mo.wx>>1 || chip.cy == chip.mo.wy>>1)))
+									((mog.areaType == MapObjectGroups.AREA_AROUND && i != 4) || // 中央以外 イベント
+									(mog.areaType == MapObjectGroups.AREA_INSIDE && i == 4) || // 中央 イベント
+									(mog.areaType == MapObjectGroups.AREA_FRONT && ((i+2)&0x3) == chip.mo.direction) || // 正 イベント
+									(mog.areaType == MapObjectGroups.AREA_FRONT2 && (i == 2 || i == 3)) ||
+									(mog.areaType == MapObjectGroups.AREA_CENTERFRONT && ((i + 2) & 0x3) == chip.mo.direction && (chip.cx == chip.mo.wx>>1 || chip.cy == chip.mo.wy>>1)))
 									) {
 									c.eventMapIndexs[c.emiIndex] = eventMapIndex;
 									c.emiIndex = (c.emiIndex + 1) % EVENT_MAP_INDEXS_LEN;
@@ -1013,7 +1013,7 @@ namespace LanreBex
 										// every matched building still adds its power.
 										BattleManager.isArrive = true;
 										var newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-										Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
+										Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 									}
 									power += MaterialManager.GetPower(chip.mo.mog, pb.level, pb.isTouchTree);
 									Debug.Log("建物イベント(通過):" + mog.number);
@@ -1037,7 +1037,7 @@ namespace LanreBex
 						BattleManager.nextEnemyLifeWidth = BattleManager.GetEnemyLifeWidth();
 						Vector3 gp2 = c.gamePos;
 						gp2.z++;
-						LabelManager.SetLabel(gp2, 6, -power);
+						LabelManager.SetLabel(gp2, LabelManager.TYPE_POWER, -power);
 						SEManager.Instance.Play(Main.seKeys[4]);
 					}
 
@@ -1058,7 +1058,7 @@ namespace LanreBex
 						var direction = (byte)UnityEngine.Random.Range(0, 4);
 						c.direction = (c.direction + direction) & 0x3;
 						Vector3 newGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-						Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, 6);
+						Action._SetPos(c, newGamePos.x, newGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 						a.direction = c.direction; // 向き直す
 						Action.Back(c, ACTION_STOP, direction: c.direction, wait: BUILDING_ACTION_TIME); // 指定方向へ進めるまで固まる
@@ -1074,10 +1074,10 @@ namespace LanreBex
 						// 中央で止める
 						if (bRoute) {
 							Vector3 nNewGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-							Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, nNewGamePos.z, 6);
+							Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, nNewGamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 						} else {
 							Vector3 nNewGamePos = Main.MapToGame((int)target.x, (int)target.y, (int)target.z);
-							Action._SetPos(c, target.x == ANY_POS ? c.gamePos.x : nNewGamePos.x, target.y == ANY_POS ? c.gamePos.y : nNewGamePos.y, target.z == ANY_POS ? c.gamePos.z : nNewGamePos.z, 6);
+							Action._SetPos(c, target.x == ANY_POS ? c.gamePos.x : nNewGamePos.x, target.y == ANY_POS ? c.gamePos.y : nNewGamePos.y, target.z == ANY_POS ? c.gamePos.z : nNewGamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 						}
 						if (bRoute) {
 							c.clearEventMapIndexs();
@@ -1193,7 +1193,7 @@ namespace LanreBex
 					if(SuijinkyoManager.isExist((int)xyPos.x, (int)xyPos.y, (int)xyPos.z, true)) {
 						fx = fy = 0;
 						Vector3 nNewGamePos = Main.MapToGame((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
-						Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, c.gamePos.z, 6);
+						Action._SetPos(c, nNewGamePos.x, nNewGamePos.y, c.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE);
 
 						var mirrorDirection = SuijinkyoManager.GetMirrorDirection((int)xyPos.x, (int)xyPos.y, (int)xyPos.z);
 						var bestDirection = SuijinkyoManager.GetBestDirection(c.direction, mirrorDirection);
@@ -1299,7 +1299,7 @@ namespace LanreBex
 						BattleManager.nextEnemyLifeWidth = BattleManager.GetEnemyLifeWidth();
 						Vector3 gp2 = enemy.gamePos;
 						gp2.z++;
-						LabelManager.SetLabel(gp2, 6, life);
+						LabelManager.SetLabel(gp2, LabelManager.TYPE_POWER, life);
 						SEManager.Instance.Play(Main.seKeys[4]);
 					}
 					// Any enemy hit ends the beast after 2 s, even when power is 0.
@@ -1338,7 +1338,7 @@ namespace LanreBex
 			}
 
 			// Only charaType 0 counts down, and only under 7 s of wait.
-			if (c.charaType == 0 && a.wait < START_COUNTDOWN_TIME) {
+			if (c.charaType == CharacterManager.TYPE_STAFF && a.wait < START_COUNTDOWN_TIME) {
 				// Key 0 guards the one-time skill trigger; keys time+1 guard each number label,
 				// and both are cleared on step-up.
 				ushort eventMapIndex = 0;
@@ -1446,9 +1446,9 @@ namespace LanreBex
 					// At zero with no skill fired this frame, a label of type 8 is shown instead
 					// of the number 0.
 					if (time == 0 && type == -1) {
-						LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), 8, 0);
+						LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), LabelManager.TYPE_HOE, 0);
 					} else {
-						LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), 7, time);
+						LabelManager.SetLabel(c.gamePos + new Vector3(0.0f, 0.0f, 2.0f), LabelManager.TYPE_COUNTDOWN, time);
 					}
 				}
 			}
@@ -1877,7 +1877,7 @@ namespace LanreBex
 		/**
 		 * キャラクターの位置を設定する
 		 */
-		public static void _SetPos(Character c, float x, float y, float z, int objType = 6) {
+		public static void _SetPos(Character c, float x, float y, float z, int objType = CharacterManager.LAYER_CHARACTER_PLACE) {
 			c.gamePos = new Vector3(x, y, z);
 			c.go.transform.position = Main.GameToWorld(c.gamePos.x, c.gamePos.y, c.gamePos.z, objType);
 		}
@@ -1993,7 +1993,7 @@ namespace LanreBex
 			// Index is c.number - 13, so only character numbers 13 to 16 map into emotionsList;
 			// mog.number must stay below the inner array length of 45, and a null entry means no
 			// emotion.
-			var index = c.number - 13;
+			var index = c.number - WorshiperManager.NUMBER_WORSHIPER;
 			return emotionsList[index][mog.number];
 		}
 

@@ -516,7 +516,7 @@ namespace LanreBex {
                 num = 1;
             }
             jinjaLv = num;
-            UiManager.SetNumber(0, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_LEVEL, num, -1);
         }
         public static void AddLevel(int num) {
             SetLevel(jinjaLv + num);
@@ -527,7 +527,7 @@ namespace LanreBex {
                 num = 0;
             }
             coin = num;
-            UiManager.SetNumber(2, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_COIN, num, -1);
         }
         public static void AddCoin(double num) {
             SetCoin(coin + num);
@@ -538,7 +538,7 @@ namespace LanreBex {
                 num = 0;
             }
             prayer = num;
-            UiManager.SetNumber(3, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_PRAYER, num, -1);
         }
         public static void AddPrayer(double num) {
             SetPrayer(prayer + num);
@@ -549,7 +549,7 @@ namespace LanreBex {
                 num = 0;
             }
             orb = num;
-            UiManager.SetNumber(4, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_ORB, num, -1);
         }
         public static void AddOrb(int num) {
             SetOrb(orb + num);
@@ -560,7 +560,7 @@ namespace LanreBex {
                 num = 0;
             }
             diamond = num;
-            UiManager.SetNumber(5, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_DIAMOND, num, -1);
         }
         public static void AddDiamond(int num) {
             SetDiamond(diamond + num);
@@ -571,7 +571,7 @@ namespace LanreBex {
                 num = 0;
             }
             worker = num;
-            UiManager.SetNumber(6, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_WORKER, num, -1);
         }
         public static void AddWorker(int num) {
             SetWorker(worker + num);
@@ -582,7 +582,7 @@ namespace LanreBex {
                 num = 0;
             }
             workerMax = num;
-            UiManager.SetNumber(7, num, -1);
+            UiManager.SetNumber(UiManager.NUMBER_TYPE_WORKER_MAX, num, -1);
         }
         public static void AddWorkerMax(int num) {
             SetWorkerMax(workerMax + num);

@@ -21,7 +21,7 @@ namespace LanreBex
         // 敵キャラクター番号
 
         // 2章兆獣及び一角に使うキャラクターを登録するまでに使用
-        public static int[] enemyCharaNumbers = { 17, 18, 19 };
+        public static int[] enemyCharaNumbers = { NUMBER_NORMAL_ENEMY, NUMBER_BOSS_ENEMY, NUMBER_EVENT_1_ENEMY };
 
         /// <summary>
         /// Image numbers for the three enemy slots; they match enemyCharaNumbers, and the INDEX_
@@ -38,7 +38,7 @@ namespace LanreBex
         // 獣キャラクター番号
 
         // 2章兆獣及び一角に使うキャラクターを登録するまでに使用
-        public static int[] beastCharaNumbers = { 5, 7, 8 };
+        public static int[] beastCharaNumbers = { NUMBER_SHINBA, NUMBER_SHINTO, NUMBER_KOKUBA };
 
         /// <summary>
         /// Image numbers for the three beast slots; they match beastCharaNumbers, and the INDEX_
@@ -533,7 +533,7 @@ namespace LanreBex
             Action._SetPos(chara, enterPosition.x, enterPosition.y, enterPosition.z, CharacterManager.LAYER_CHARACTER_PLACE);
             // Beasts warp in at 0.085 with nothing queued after, so they stay until
             // DeleteBeastAll.
-            Action.Set(chara, Action.ACTION_FLY, direction, 0.0f, new Vector3(-10000, -10000, -1), 0.085f, -1);
+            Action.Set(chara, Action.ACTION_FLY, direction, 0.0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_BEAST_FLY, -1);
             Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
 
             CharacterManager.Start(chara);
@@ -698,11 +698,11 @@ namespace LanreBex
                             }
 
                             // 最終はVICTORYへ向かう
-                            Action.Reserve(-1, c, Action.ACTION_UNIQUE, c.direction, 6.0f, new Vector3(), 0, -1, null, null, 0, 0, null);
+                            Action.Reserve(-1, c, Action.ACTION_UNIQUE, c.direction, Action.UNIQUE_TIME, new Vector3(), 0, -1, null, null, 0, 0, null);
                         }
                         else
                         {
-                            Action.Set(c, Action.ACTION_UNIQUE, c.direction, 6.0f, new Vector3());
+                            Action.Set(c, Action.ACTION_UNIQUE, c.direction, Action.UNIQUE_TIME, new Vector3());
                         }
                         // A stop follows the victory action, as in ReturnStaffFromBattle, so the
                         // step past it finds an action.
@@ -735,7 +735,7 @@ namespace LanreBex
                         Action._SetPos(c, x, y, z, CharacterManager.LAYER_CHARACTER_PLACE);
                     }
 
-                    Action.Set(c, Action.ACTION_UNIQUE, MapManager.objDirections[c.oi], 6.0f, new Vector3());
+                    Action.Set(c, Action.ACTION_UNIQUE, MapManager.objDirections[c.oi], Action.UNIQUE_TIME, new Vector3());
                     Action.Reserve(-1, c, Action.ACTION_STOP, 0, float.MaxValue, new Vector3());
                     Action.ChangeAnim(c, CharacterManager.ANIM_STOP);
                 }

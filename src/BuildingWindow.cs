@@ -243,8 +243,8 @@ namespace LanreBex {
 			// name
 			string plateWord = TextManager.Get(TextManager.INDEX_TITLE_NAME) + TextManager.Get(mog.nameIndex) + " "
 					+ (isTouchTree ? TextManager.Get(TextManager.INDEX_BONUS_MARK) : "")
-					+ ((mog.addCoin > 0 && level >= 16 && FlagManager.isCoinUp()) ? TextManager.Get(TextManager.INDEX_COIN_BONUS_MARK) : "")
-					+ ((mog.addPrayer > 0 && level >= 16 && FlagManager.isPrayerUp()) ? TextManager.Get(TextManager.INDEX_PRAYER_BONUS_MARK) : "");
+					+ ((mog.addCoin > 0 && level >= MaterialManager.COIN_UP_LEVEL && FlagManager.isCoinUp()) ? TextManager.Get(TextManager.INDEX_COIN_BONUS_MARK) : "")
+					+ ((mog.addPrayer > 0 && level >= MaterialManager.PRAYER_UP_LEVEL && FlagManager.isPrayerUp()) ? TextManager.Get(TextManager.INDEX_PRAYER_BONUS_MARK) : "");
 			if (plate2 == null){
 				width = PLATE2_WIDTH;
 				height = PLATE2_HEIGHT;

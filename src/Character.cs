@@ -61,8 +61,8 @@ namespace LanreBex{
 
 			this.oi = oi;
 
-			actions = new Action[8];
-			for(int i = 0; i < 8; i++) actions[i] = null;
+			actions = new Action[Action.ACTION_LIST_LEN];
+			for(int i = 0; i < Action.ACTION_LIST_LEN; i++) actions[i] = null;
 			ai = 0;
 
 			this.actionStep = 0;
@@ -71,7 +71,7 @@ namespace LanreBex{
 			this.charaType = charaType;
 			this.detailNo = detailNo;
 
-			eventMapIndexs = new ushort[64];
+			eventMapIndexs = new ushort[Action.EVENT_MAP_INDEXS_LEN];
 			clearEventMapIndexs();
 			this.emiIndex = 0;
 
@@ -93,7 +93,7 @@ namespace LanreBex{
 
 		public void clearEventMapIndexs() {
 			// 65535 marks an empty slot, so a real cell index must never equal it.
-			for(int i = 0; i < 64; i++)eventMapIndexs[i] = 65535;
+			for(int i = 0; i < Action.EVENT_MAP_INDEXS_LEN; i++)eventMapIndexs[i] = 65535;
 		}
 
 		public void SetEventMapIndex(int number) {
@@ -103,7 +103,7 @@ namespace LanreBex{
 
 			eventMapIndexs[emiIndex] = (ushort)number;
 			// This is a 64-entry ring. Once full, the oldest entry is overwritten.
-			emiIndex = (emiIndex + 1) % 64;
+			emiIndex = (emiIndex + 1) % Action.EVENT_MAP_INDEXS_LEN;
 		}
 
 		public void SetEventMapIndex(int x, int y, int z) {
@@ -114,7 +114,7 @@ namespace LanreBex{
 			if(dupi >= 0) return;
 
 			eventMapIndexs[emiIndex] = number;
-			emiIndex = (emiIndex + 1) % 64;
+			emiIndex = (emiIndex + 1) % Action.EVENT_MAP_INDEXS_LEN;
 		}
 	}
 }

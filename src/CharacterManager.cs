@@ -124,7 +124,7 @@ namespace LanreBex
                 // Shifts every character by a map-cell offset converted to game units, keeping
                 // positions relative to a scrolled map.
                 chara.gamePos += Main.MapToGame(x, y, z);
-                chara.go.transform.position = Main.GameToWorld(chara.gamePos.x, chara.gamePos.y, chara.gamePos.z, 6, 0);
+                chara.go.transform.position = Main.GameToWorld(chara.gamePos.x, chara.gamePos.y, chara.gamePos.z, CharacterManager.LAYER_CHARACTER_PLACE, 0);
                 // Characters placed as map objects (oi >= 0) mirror their game position into
                 // MapManager so saved map data follows the move.
                 if (chara.oi >= 0)
@@ -160,7 +160,7 @@ namespace LanreBex
                 UpdateCharacter(chara, dtime, main);
 
                 // スタッフが消えたら消す
-                if (chara.charaType == CharacterManager.TYPE_STAFF && chara.actionType == 5 &&
+                if (chara.charaType == CharacterManager.TYPE_STAFF && chara.actionType == Action.ACTION_DELETED &&
                     !BattleManager.isDeletedStaff(chara))
                 {
                     ns.Add(chara.number);
@@ -257,7 +257,7 @@ namespace LanreBex
             else
             {
                 // キャラクターの場合
-                Action.Set(chara, 5, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0);
+                Action.Set(chara, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0);
                 // Action 5 is treated as "leaving" everywhere else: isExist, GetEnemy,
                 // GetAliveEnemy, GetStaff and GetStaffs all skip it.
                 Action.ChangeAnim(chara, CharacterManager.ANIM_STOP);
@@ -328,7 +328,7 @@ namespace LanreBex
             foreach (var chara in characters.Values)
             {
                 // Characters in action 5 are on their way out and do not occupy a cell.
-                if (chara.actionType == 5)
+                if (chara.actionType == Action.ACTION_DELETED)
                     continue;
 
                 mPos = Main.GameToMap(chara.gamePos.x, chara.gamePos.y, chara.gamePos.z);
@@ -349,7 +349,7 @@ namespace LanreBex
                 // Returns the first matching enemy; dictionary order decides which one when
                 // several share a cell.
                 if (chara.charaType != TYPE_ENEMY) continue;
-                if (chara.actionType == 5) continue;
+                if (chara.actionType == Action.ACTION_DELETED) continue;
 
                 mPos = Main.GameToMap(chara.gamePos.x, chara.gamePos.y, chara.gamePos.z);
                 if (mPos.x == x && mPos.y == y && mPos.z == z)
@@ -366,7 +366,7 @@ namespace LanreBex
             foreach (var chara in characters.Values)
             {
                 if (chara.charaType != TYPE_ENEMY) continue;
-                if (chara.actionType == 5) continue;
+                if (chara.actionType == Action.ACTION_DELETED) continue;
 
                 return chara;
             }
@@ -386,7 +386,7 @@ namespace LanreBex
                 // スタッフじゃない場合は飛ばす
                 if (c.charaType != TYPE_STAFF) continue;
                 // スタッフが消える予定だったら飛ばす
-                if (c.actionType == 5) continue;
+                if (c.actionType == Action.ACTION_DELETED) continue;
 
                 mPos = Main.GameToMap(c.gamePos.x, c.gamePos.y, c.gamePos.z);
                 if (mPos.x == x && mPos.y == y && mPos.z == z)
@@ -418,7 +418,7 @@ namespace LanreBex
                 // スタッフじゃない場合は飛ばす
                 if (c.charaType != TYPE_STAFF) continue;
                 // スタッフが消える予定だったら飛ばす
-                if (c.actionType == 5) continue;
+                if (c.actionType == Action.ACTION_DELETED) continue;
 
                 rt.Add(c);
             }
@@ -451,32 +451,32 @@ namespace LanreBex
 
             // Numbers 13 to 16 are worshipers and 17 and 18 enemies; every other number is placed
             // as staff.
-            if (number == 13) // 参拝者
+            if (number == WorshiperManager.NUMBER_SAMURAI) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
                 Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
-            else if (number == 14) // 参拝者
+            else if (number == WorshiperManager.NUMBER_MACHIMUSUME) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
                 Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
-            else if (number == 15) // 参拝者
+            else if (number == WorshiperManager.NUMBER_YUJYO) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
                 Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
-            else if (number == 16) // 参拝者
+            else if (number == WorshiperManager.NUMBER_SHONIN) // 参拝者
             {
                 chara.charaType = CharacterManager.TYPE_WORSHIPER;
                 Action.Set(chara, Action.ACTION_WALK, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             }
-            else if (number == 17) // エネミー
+            else if (number == BattleManager.NUMBER_NORMAL_ENEMY) // エネミー
             {
                 chara.charaType = CharacterManager.TYPE_ENEMY;
                 Action.Set(chara, Action.ACTION_CREEP, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_CREEP, RouteManager.TYPE_SHRINE);
             }
-            else if (number == 18) // エネミー
+            else if (number == BattleManager.NUMBER_BOSS_ENEMY) // エネミー
             {
                 chara.charaType = CharacterManager.TYPE_ENEMY;
                 Action.Set(chara, Action.ACTION_CREEP, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_CREEP, RouteManager.TYPE_SHRINE);
@@ -498,14 +498,14 @@ namespace LanreBex
 
                 // Staff start in action 4 with 6 action points; visitors and enemies start moving
                 // at their own speeds.
-                Action.Set(chara, 4, direction, 6f, new Vector3(), 0f, -1); // 通常行動ポイント = 6f
+                Action.Set(chara, Action.ACTION_UNIQUE_LOOP, direction, Action.DEFAULT_SPEED, new Vector3(), 0f, -1); // 通常行動ポイント = 6f
 
                 //マップデータ更新
                 MapManager.SetObjData(oi, 5, (byte)chara.number, (byte)direction, x, y, z);
             }
 
             // 予約アクション = 止まる
-            Action.Reserve(-1, chara, 0, 0, float.MaxValue, new Vector3(), 0f, -1);
+            Action.Reserve(-1, chara, Action.ACTION_STOP, 0, float.MaxValue, new Vector3(), 0f, -1);
 
             //キャラクター初期化
             InitChara(chara);

@@ -61,9 +61,9 @@ namespace LanreBex
                 return "";
             } else {
                 var geneUp = FlagManager.GetGeneUp() == 0 ? 0 : 1;
-                return "SSR:" + ratiosList[geneUp][dropKind][3] + "% "
-                     + "SR:" + ratiosList[geneUp][dropKind][2] + "% "
-                     + "R:" + ratiosList[geneUp][dropKind][1] + "% "
+                return "SSR:" + ratiosList[geneUp][dropKind][RATIO_INDEX_SSR] + "% "
+                     + "SR:" + ratiosList[geneUp][dropKind][RATIO_INDEX_SR] + "% "
+                     + "R:" + ratiosList[geneUp][dropKind][RATIO_INDEX_R] + "% "
                      + "N:" + TextManager.Get(TextManager.INDEX_GENE_HELP_2);
             }
         }

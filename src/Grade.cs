@@ -79,7 +79,7 @@ namespace LanreBex
 					return;
 				}
 			}
-			if( mog.nameIndex == 23 )
+			if( mog.nameIndex == TextManager.INDEX_NAME_NONE )
 			{
 				return;
 			}

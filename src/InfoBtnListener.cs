@@ -33,15 +33,15 @@ namespace LanreBex
 
 			if( tapObjectInfo.chara != null)
 			{
-				if(tapObjectInfo.chara.charaType == 0 )
+				if(tapObjectInfo.chara.charaType == CharacterManager.TYPE_STAFF )
 				{
 					StaffWindow.Disp(StaffManager.staffs[tapObjectInfo.chara.detailNo]);
 				}
-				else if(tapObjectInfo.chara.charaType == 1 )
+				else if(tapObjectInfo.chara.charaType == CharacterManager.TYPE_WORSHIPER )
 				{
 					EtcWindow.Disp( MapObjectGroups.Get(5, tapObjectInfo.chara.number ) );
 				}
-				else if(tapObjectInfo.chara.charaType == 2 )
+				else if(tapObjectInfo.chara.charaType == CharacterManager.TYPE_ENEMY )
 				{
 					EtcWindow.Disp( MapObjectGroups.Get(5, tapObjectInfo.chara.number ) );
 				}

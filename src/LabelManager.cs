@@ -326,7 +326,7 @@ namespace LanreBex
                 key = "mainicon";
                 // Type 1 is TYPE_GET_COIN; only coin and prayer reach here, so the icon key is
                 // mainicon0 or mainicon1.
-                offset = (labelType == 1) ? 0 : 1;            // コインアイコンは0、お祈りアイコンは1
+                offset = (labelType == TYPE_GET_COIN) ? 0 : 1;            // コインアイコンは0、お祈りアイコンは1
                 if (label.icon == null)
                 {
                     label.icon = Object.Instantiate(main.iconPrefab);
@@ -356,7 +356,7 @@ namespace LanreBex
             label.go.SetActive(true);
 
             string key = "mainicon";
-            int offset = 2;        // 共通吹き出し画像の番号を管理する
+            int offset = PLATE_OFFSET;        // 共通吹き出し画像の番号を管理する
 
             // 共通吹き出し画像
             if (label.plate == null)
@@ -408,7 +408,7 @@ namespace LanreBex
             label.go.SetActive(true);
 
             string key = "mainicon";
-            int offset = 2;     // 共通吹き出し画像の番号を管理する
+            int offset = PLATE_OFFSET;     // 共通吹き出し画像の番号を管理する
 
             // 共通吹き出し画像
             if (label.plate == null)
@@ -449,7 +449,7 @@ namespace LanreBex
             label.go.SetActive(true);
 
             string key = "mainicon";
-            int offset = 2;        // 共通吹き出し画像の番号を管理する
+            int offset = PLATE_OFFSET;        // 共通吹き出し画像の番号を管理する
 
             // 共通吹き出し画像
             if (label.plate == null)
@@ -540,14 +540,14 @@ namespace LanreBex
             if (label.actions == null)
             {
                 // Four slots are allocated once and kept when the label is reused.
-                label.actions = new LabelAction[4];
+                label.actions = new LabelAction[LabelAction.ACTION_LIST_LEN];
             }
 
             // 拡大
-            LabelAction.Set(label, 2, 1f, Vector3.zero);
+            LabelAction.Set(label, LabelAction.ACTION_POPUP, 1f, Vector3.zero);
 
             // 常時
-            LabelAction.Reserve(-1, label, 0, float.MaxValue, Vector3.zero);
+            LabelAction.Reserve(-1, label, LabelAction.ACTION_DELETED, float.MaxValue, Vector3.zero);
         }
 
         // ラベルのセット（numberに初期値設定（double型！）、labelTypeが1のときにデータとして取得したcoin増加数値を渡す）

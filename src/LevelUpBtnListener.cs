@@ -52,7 +52,7 @@ namespace LanreBex
                     // diamonds, and nothing else changes.
                     if (s.isLevelUp == StaffInfo.IS_NOT_LEVELUP)
                     {
-                        if (sm.staffType != 0)
+                        if (sm.staffType != StaffManager.STAFF_TYPE_1)
                         {
                             // 石の判定
                             double needStone = MaterialManager.GetLevelUpStoneNum();
@@ -78,7 +78,7 @@ namespace LanreBex
                     // LevelUpアイコン
                     main.levelUpTypeIcon.SetActive(true);
                     // セットLevelUp素材数値
-                    UiManager.SetLevelUpMaterialNumber(0, 2);
+                    UiManager.SetLevelUpMaterialNumber(0, MaterialManager.TYPE_TIME);
 
                     // The level is not raised here; this records the in-progress state and
                     // completion time, and the rest is handled elsewhere using that time.
@@ -215,7 +215,7 @@ namespace LanreBex
                         // LevelUpアイコン
                         main.levelUpTypeIcon.SetActive(true);
                         // セットLevelUp素材数値
-                        UiManager.SetLevelUpMaterialNumber(0, 2);
+                        UiManager.SetLevelUpMaterialNumber(0, MaterialManager.TYPE_TIME);
 
                         // 作業者の情報取得
                         Worker w = WorkerManager.workers[i];

@@ -825,7 +825,7 @@ namespace LanreBex {
                 maxLevel = si.maxLevel;
                 isMaterial = StaffManager.staffMasters[c.detailNo].staffType != StaffManager.STAFF_TYPE_1;
                 need = MaterialManager.GetLevelUpStoneNum();
-                materialType = 6;
+                materialType = MaterialManager.TYPE_STONE;
             } else if (tapObjectInfo.mc != null && tapObjectInfo.mc.pbi != 0) {
                 var pb = PutBuildingManager.putBuildings[tapObjectInfo.mc.pbi];
                 var mog = tapObjectInfo.mc.mo.mog;
@@ -833,7 +833,7 @@ namespace LanreBex {
                 maxLevel = pb.maxLevel;
                 isMaterial = true;
                 need = MaterialManager.GetLevelUpMaterialNum(pb.level + 1, mog.grade);
-                materialType = mog.GetMaterialType() == 0 ? 1 : 0;
+                materialType = mog.GetMaterialType() == 0 ? MaterialManager.TYPE_PRAYER : MaterialManager.TYPE_COIN;
             }
             UiManager.SetSelectedLevel(level);
             UiManager.SetSelectedMaxLevel(maxLevel);

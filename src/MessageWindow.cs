@@ -328,7 +328,7 @@ namespace LanreBex
 			var piv = Main.MapToGame(mx, my, mz + mc.mo.wz);
 			piv.x += mc.mo.wx / 2f;
 			piv.y += mc.mo.wy / 2f;
-			LabelManager.SetLabel(piv, 5, 0);
+			LabelManager.SetLabel(piv, LabelManager.TYPE_MAXUP, 0);
 
 			UiManager.SetSelectedMaxLevel(pb.maxLevel);
 

@@ -25,7 +25,7 @@ namespace LanreBex
 		/// <summary>
 		/// 初期化時に登録する番号
 		/// </summary>
-		public static int[] overlapCharaNumbers = new int[] { 6, 6, 6, 6, 6 };
+		public static int[] overlapCharaNumbers = new int[] { NUMBER_HOOH, NUMBER_HOOH, NUMBER_HOOH, NUMBER_HOOH, NUMBER_HOOH };
 
 		/// <summary>
 		/// 重複描画するキャラクタ
@@ -52,10 +52,10 @@ namespace LanreBex
 			{
 				// All five slots are created up front with number 6 (NUMBER_HOOH) and parked, so
 				// entering birds only reuses them and never allocates.
-				Character character = new Character(new Vector3(0, 0, 0), main.coPrefab, overlapCharaNumbers[i], -1, 4, i, 0);
+				Character character = new Character(new Vector3(0, 0, 0), main.coPrefab, overlapCharaNumbers[i], -1, CharacterManager.TYPE_OVERLAP, i, 0);
 				// Action type 5 with a float.MaxValue duration is the idle state; DeleteAll resets
 				// slots to it.
-				Action.Set(character, 5, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0.0f);
+				Action.Set(character, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0.0f);
 				CharacterManager.InitChara(character);
 				CharacterManager.Stop(character);
 				overlapCharas[i] = character;
@@ -125,8 +125,8 @@ namespace LanreBex
 				c.clearEventMapIndexs();
 				Action._SetPos(c, piv.x + ax, piv.y + ay, piv.z, CharacterManager.LAYER_CHARACTER_PLACE);
 				// Action type 11 sends the bird toward a far-off point at speed 0.05.
-				Action.Set(c, 11, direction, 0f, new Vector3(-10000f, -10000f, -1f),
-					0.05f, -1, null, null, 0, 0, null, 0.0f);
+				Action.Set(c, Action.ACTION_OVERLAP_FLY, direction, 0f, new Vector3(Action.ANY_POS, Action.ANY_POS, -1f),
+					Action.SPEED_HOOH_FLY, -1, null, null, 0, 0, null, 0.0f);
 				Action.ChangeAnim(c, UnityEngine.Random.Range(0, 3));
 				CharacterManager.Start(c);
 			}
@@ -140,10 +140,10 @@ namespace LanreBex
 			for (int i = 0; i < OVERLAPCHARA_NUM; i++)
 			{
 				// Slots already idle are skipped, so calling this more than once is harmless.
-				if (overlapCharas[i].actionType != 5)
+				if (overlapCharas[i].actionType != Action.ACTION_DELETED)
 				{
 					Character c = overlapCharas[i];
-					Action.Set(c, 5, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0.0f);
+					Action.Set(c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(), 0f, -1, null, null, 0, 0, null, 0.0f);
 					Action.ChangeAnim(c, 0);
 				}
 			}

@@ -19,7 +19,7 @@ namespace LanreBex
 			for(int i = 0; i < SHOP_ITEMS_NUM; i++) {
 				// Every slot is filled with a zeroed record before loading. This way Deserialize
 				// and Clear never meet a null entry, even when the file is shorter than the table.
-				shopItemPurchases[i] = new ShopItemPurchase(i, DateTime.MinValue.ToUniversalTime(), 0, 0, 1);
+				shopItemPurchases[i] = new ShopItemPurchase(i, DateTime.MinValue.ToUniversalTime(), 0, 0, ShopItemPurchase.VERSION);
 			}
 			// The purchase counts must be loaded before InitShopView. The view reads totalCount to
 			// decide which plates are still for sale.
@@ -324,11 +324,11 @@ namespace LanreBex
 			} else {
 				topRightText.text = "";
 			}
-			if (sim.itemNumber == 4) {
+			if (sim.itemNumber == ITEM_NUMBER_ORB_5) {
 				// Only these four items keep a reference to their text, so SetTrText can refresh
 				// the remaining count after a purchase or a daily reset.
 				trOrb5Text = topRightText;
-			} else if (sim.itemNumber == 9) {
+			} else if (sim.itemNumber == ITEM_NUMBER_BUILDINGPACK) {
 				trBuildingPackText = topRightText;
 			} else if (sim.itemNumber == ITEM_NUMBER_GOSHINBOKU) {
 				trGoshinbokuText = topRightText;
@@ -390,7 +390,7 @@ namespace LanreBex
 			if (sim.subTextIndex != TextManager.INDEX_SHOP_SUB_NONE) {		// 装備：が空の時は無生成
 				GameObject titleTextGo1 = UnityEngine.Object.Instantiate(main.plateTextPrefab);
 				Text titleText1 = titleTextGo1.GetComponent<Text>();
-				int index = sim.plateWidth <= SHOP_ITEM_PLATE_WIDTH_2 ? 203 : 202;
+				int index = sim.plateWidth <= SHOP_ITEM_PLATE_WIDTH_2 ? TextManager.INDEX_SHOP_BORDER_2 : TextManager.INDEX_SHOP_BORDER_1;
 				titleText1.text = TextManager.Get(index);
 				rt = titleTextGo1.GetComponent<RectTransform>();
 				rt.SetParent(plate.transform);
@@ -639,9 +639,9 @@ namespace LanreBex
 			ShopItemMaster sim = shopItemMasters[itemNumber];
 			ShopItemPurchase sip = shopItemPurchases[itemNumber];
 			Text trText = null;
-			if (sim.itemNumber == 4) {
+			if (sim.itemNumber == ITEM_NUMBER_ORB_5) {
 				trText = trOrb5Text;
-			} else if (sim.itemNumber == 9) {
+			} else if (sim.itemNumber == ITEM_NUMBER_BUILDINGPACK) {
 				trText = trBuildingPackText;
 			} else if (sim.itemNumber == ITEM_NUMBER_GOSHINBOKU) {
 				trText = trGoshinbokuText;

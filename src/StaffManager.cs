@@ -546,7 +546,7 @@ namespace LanreBex
                 totalWidth += 7;
             }
             var pre = "numS";
-            var offset = number == 0 ? 60 : 0;
+            var offset = number == 0 ? UiManager.NUMBER_OFFSET_RED : 0;
 
             float x = 0;
             var rectTrans = parent.GetComponent<RectTransform>();
@@ -591,7 +591,7 @@ namespace LanreBex
             {
                 sm.materialLabel = UnityEngine.Object.Instantiate(main.uioPrefab);
                 Image image = sm.materialLabel.GetComponent<Image>();
-                image.sprite = main.rscSprites["mainicon" + 79];
+                image.sprite = main.rscSprites["mainicon" + UiManager.MATERIAL_STONE_INDEX];
                 RectTransform rectTrans = image.GetComponent<RectTransform>();
                 rectTrans.SetParent(parent.transform);
                 rectTrans.localScale = Vector3.one;
@@ -702,7 +702,7 @@ namespace LanreBex
                 throw new Exception("staff data is null.");
             }
             // データ情報
-            byte[] tmpData = new byte[37];
+            byte[] tmpData = new byte[StaffInfo.TMP_DATA_LEN];
             int offset = 0;
 
             for (int i = 0; i < STAFF_NUM; i++)
@@ -714,14 +714,14 @@ namespace LanreBex
                 if (offset < fileDataLen)
                 {
                     // 情報のコピー
-                    Buffer.BlockCopy(data, offset, tmpData, 0, 37);
+                    Buffer.BlockCopy(data, offset, tmpData, 0, StaffInfo.TMP_DATA_LEN);
                     StaffInfo.Deserialize(tmpData, si);
                 }
                 else
                 {
                     staffs[i].Clear();
                 }
-                offset += 37;
+                offset += StaffInfo.TMP_DATA_LEN;
             }
         }
 
@@ -751,13 +751,13 @@ namespace LanreBex
             // 37 * i.
             int ret = 0;
 
-            byte[] data = new byte[37];
+            byte[] data = new byte[StaffInfo.TMP_DATA_LEN];
             for (int i = 0; i < STAFF_NUM; i++)
             {
                 StaffInfo si = staffs[i];
                 ret += StaffInfo.Serialize(si, data);
 
-                Buffer.BlockCopy(data, 0, tmpData, (37) * i, 37);
+                Buffer.BlockCopy(data, 0, tmpData, StaffInfo.TMP_DATA_LEN * i, StaffInfo.TMP_DATA_LEN);
             }
 
             return ret;
@@ -901,7 +901,7 @@ namespace LanreBex
                             {
                                 Vector3 pos = chara.gamePos;
                                 pos.z += 2; // キャラクタのＺ位置
-                                LabelManager.SetLabel(pos, 4, 0);
+                                LabelManager.SetLabel(pos, LabelManager.TYPE_LEVELUP, 0);
                             }
 
                             // 境内社のレベル加算
@@ -924,7 +924,7 @@ namespace LanreBex
                                     int unlockLevel = -1;
                                     for (int i2 = 0; i2 < staffMaster.skillNumbers.Length; i2++)
                                     {
-                                        if (staffMaster.skillNumbers[i2] == 6)
+                                        if (staffMaster.skillNumbers[i2] == SkillMaster.NUMBER_ADD_WORKER)
                                         {
                                             unlockLevel = staffMaster.skillUnlockLevels[i2];
                                             break;
@@ -972,11 +972,11 @@ namespace LanreBex
                                         // 素材の数
                                         double needStoneNum = MaterialManager.GetLevelUpStoneNum();
                                         int haveStoneType = FlagManager.GetStone();
-                                        int iconKey = 6;
+                                        int iconKey = MaterialManager.TYPE_STONE;
                                         int color = -1;
                                         if (needStoneNum > haveStoneType)
                                         {
-                                            color = 60;
+                                            color = UiManager.NUMBER_OFFSET_RED;
                                         }
                                         UiManager.SetLevelUpMaterialNumber(needStoneNum, iconKey, color);
                                     }
@@ -992,7 +992,7 @@ namespace LanreBex
 
                             // パラメータ更新
                             MapManager.power = PutBuildingManager.GetTotalPower();
-                            UiManager.SetNumber(1, MapManager.power, -1);
+                            UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, MapManager.power, -1);
 
                             MapManager.basePower = PutBuildingManager.GetTotalBasePower();
                             MapManager.addCoin = PutBuildingManager.GetTotalAddCoin();
@@ -1071,7 +1071,7 @@ namespace LanreBex
                 float posY = 0;
                 // Type 0 (minutes) is drawn starting left of the plate centre, and type 1
                 // (seconds) is drawn starting right of it.
-                if (numberType == 0)
+                if (numberType == NUMBER_TYPE_MIN)
                 {
                     posX = -1.7f;
                 }
@@ -1355,10 +1355,10 @@ namespace LanreBex
                 int id = staffMaster.skillNumbers[i];
                 // Skill id 0 fills unused slots, so it is skipped. Only skills of type 0 count as
                 // battle skills. An unlock level of -1 means the skill never unlocks.
-                if (id != 0)
+                if (id != SkillMaster.NUMBER_NONE)
                 {
                     SkillMaster skill = skillMasters[id];
-                    if (skill.skillType == 0)
+                    if (skill.skillType == SkillMaster.TYPE_BATTLE)
                     {
                         int unlockLevel = staffMaster.skillUnlockLevels[i];
                         // 解放スキルかどうか

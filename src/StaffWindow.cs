@@ -469,7 +469,7 @@ namespace LanreBex
         private static string MakeSkillPlateText(StaffInfo si, int skillIndex)
         {
             StaffMaster sm = StaffManager.staffMasters[si.staffNumber];
-            if (sm.skillNumbers[skillIndex] == 0)
+            if (sm.skillNumbers[skillIndex] == SkillMaster.NUMBER_NONE)
             {
                 return TextManager.Get(TextManager.INDEX_SKILL_NAME_NONE);
             }

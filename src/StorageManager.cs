@@ -237,9 +237,9 @@ namespace LanreBex
         public static void SetLevelNumbers(GameObject parent, double number, List <GameObject> levelNumbers)
         {
             // Levels are capped to five digits, so a level of 123456 is shown as 99999.
-            if (number > 99999)
+            if (number > MAX_DISP_LEVEL)
             {
-                number = 99999;
+                number = MAX_DISP_LEVEL;
             }
             SetNumbers(parent, number, levelNumbers, 15, 0);
         }
@@ -291,7 +291,7 @@ namespace LanreBex
             string numS = "numS";
             // When the number is zero, sprite keys are offset by 60, so a zero uses "numS60"
             // instead of "numS0".
-            int add = number == 0 ? 60 : 0;
+            int add = number == 0 ? UiManager.NUMBER_OFFSET_RED : 0;
             float x = 0;
             RectTransform parentRect = parent.GetComponent<RectTransform>();
             for (int i = 0; i < ls.Count; i++)
@@ -339,9 +339,9 @@ namespace LanreBex
         public static void SetCountNumbers(GameObject parent, double number, List<GameObject> countNumbers)
         {
             // Counts are capped at 99999 and drawn at (6, 122), near the top of the tall plate.
-            if (number > 99999)
+            if (number > MAX_DISP_COUNT)
             {
-                number = 99999;
+                number = MAX_DISP_COUNT;
             }
             SetNumbers(parent, number, countNumbers, 6, 122);
         }
@@ -463,7 +463,7 @@ namespace LanreBex
                             // column.
                             if (count % 2 == 0)
                             {
-                                y = 20;
+                                y = VIEW_MARGIN_B;
                                 w += width + PLATE_MARGIN;
                             }
                             else
@@ -752,8 +752,8 @@ namespace LanreBex
                                     spriteKey = "etcicon" + (7 + (mo.number - 7));
                                 }
                                 sprite = main.rscSprites[spriteKey];
-                                cx = (64 - sprite.rect.width) / 2.0f;
-                                cy = (64 - sprite.rect.height) / 2.0f;
+                                cx = (PLATE1_WIDTH - sprite.rect.width) / 2.0f;
+                                cy = (PLATE1_HEIGHT - sprite.rect.height) / 2.0f;
                             }
                             else
                             {
@@ -791,12 +791,12 @@ namespace LanreBex
                     // 64 wide.
                     if (count % 2 == 0)
                     {
-                        y = 20;
-                        w += 64 + PLATE_MARGIN;
+                        y = VIEW_MARGIN_B;
+                        w += PLATE1_WIDTH + PLATE_MARGIN;
                     }
                     else
                     {
-                        x += 64 + PLATE_MARGIN;
+                        x += PLATE1_WIDTH + PLATE_MARGIN;
                         y = 94;
                     }
                     count++;
@@ -857,7 +857,7 @@ namespace LanreBex
                     if (preIndex == -1)
                     {
                         x = 0;
-                        y = 20;
+                        y = VIEW_MARGIN_B;
                     }
                     else
                     {

@@ -123,20 +123,20 @@ public sealed class UiManager {
 	/// it must keep 14 entries.
 	/// </summary>
 	private static int[] numberKeyOffsets = new int[] { 
-		0,	// white
-		0, // white
-		12,	// yellow
-		24,	// purple
-        36, // green
-        48, // blue
-        0, // white
-        0, // white
-        0, // white
-        0, // white
-        0, // white
-        0,  // white
-        0,  // white
-        0   // white
+		NUMBER_OFFSET_WHITE,	// white
+		NUMBER_OFFSET_WHITE, // white
+		NUMBER_OFFSET_YELLOW,	// yellow
+		NUMBER_OFFSET_PURPLE,	// purple
+        NUMBER_OFFSET_GREEN, // green
+        NUMBER_OFFSET_BLUE, // blue
+        NUMBER_OFFSET_WHITE, // white
+        NUMBER_OFFSET_WHITE, // white
+        NUMBER_OFFSET_WHITE, // white
+        NUMBER_OFFSET_WHITE, // white
+        NUMBER_OFFSET_WHITE, // white
+        NUMBER_OFFSET_WHITE,  // white
+        NUMBER_OFFSET_WHITE,  // white
+        NUMBER_OFFSET_WHITE   // white
     };
 
     public const int NUMBER_OFFSET_WHITE = 0;
@@ -202,22 +202,22 @@ public sealed class UiManager {
         // InitScaleUI must run first. For example, x = 132 at scale 3 gives marginL = 44.
         Rect safeArea = Screen.safeArea;
 		marginL = (int)(safeArea.x / scaleUI);
-		if (marginL < 12) {
+		if (marginL < MARGIN_L) {
 			marginL = MARGIN_L;
 		}
         // The right inset is the part of the screen width beyond the safe area's right edge.
         marginR = (int)((Screen.width - (safeArea.x + safeArea.width)) / scaleUI);
-		if (marginR < 12) {
+		if (marginR < MARGIN_R) {
             marginR = MARGIN_R;
         }
         // Screen y starts at the bottom, so safeArea.y is the bottom inset and the top inset is
         // what lies above the safe area.
         marginB = (int)(safeArea.y / scaleUI);
-		if (marginB < 12) {
+		if (marginB < MARGIN_B) {
 			marginB = MARGIN_B;
 		}
         marginT = (int)((Screen.height - (safeArea.y + safeArea.height)) / scaleUI);
-		if (marginT < 8) {
+		if (marginT < MARGIN_T) {
 			marginT = MARGIN_T;
 		}
 		Debug.Log ("-------------------------------");
@@ -803,17 +803,17 @@ public sealed class UiManager {
 	public static void SetLevelUpMaterialNumber(double num, int materialType, int keyOffset = -1){
 
 		int index;
-		if(materialType == 0) {	// coin
+		if(materialType == MaterialManager.TYPE_COIN) {	// coin
 			index = MATERIAL_COIN_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_YELLOW;
 			}
-		} else if(materialType == 1) {	// prayer
+		} else if(materialType == MaterialManager.TYPE_PRAYER) {	// prayer
 			index = MATERIAL_PRAYER_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_PURPLE;
 			}
-		} else if(materialType == 6) {	// stone
+		} else if(materialType == MaterialManager.TYPE_STONE) {	// stone
 			index = MATERIAL_STONE_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_WHITE;
@@ -828,7 +828,7 @@ public sealed class UiManager {
 		// The centring width is the icon width plus the digit width, and the group is centred by
 		// shifting left by half.
 		float typeIconWidth = typeIconImage.sprite.rect.width;
-		if(materialType == 2) {	// time
+		if(materialType == MaterialManager.TYPE_TIME) {	// time
 			ClearNumber(NUMBER_TYPE_LEVELUP_RESOURCE);
 		} else {
 			typeIconWidth += SetNumber(NUMBER_TYPE_LEVELUP_RESOURCE, num, keyOffset);
@@ -841,27 +841,27 @@ public sealed class UiManager {
 	public static void SetMessageMaterialNumber(double num, int materialType, int keyOffset = -1){
 
 		int index;
-		if(materialType == 0) {	// coin
+		if(materialType == MaterialManager.TYPE_COIN) {	// coin
 			index = MATERIAL_COIN_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_YELLOW;
 			}
-		} else if(materialType == 1) {	// prayer
+		} else if(materialType == MaterialManager.TYPE_PRAYER) {	// prayer
 			index = MATERIAL_PRAYER_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_PURPLE;
 			}
-		} else if(materialType == 4) {
+		} else if(materialType == MaterialManager.TYPE_DIAMOND) {
 			index = MATERIAL_DIAMOND_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_BLUE;
 			}
-		} else if(materialType == 3) {
+		} else if(materialType == MaterialManager.TYPE_ORB) {
 			index = MATERIAL_ORB_INDEX;
 			if(keyOffset == -1) {
 				keyOffset = NUMBER_OFFSET_GREEN;
 			}
-        } else if (materialType == 2) {	// time
+        } else if (materialType == MaterialManager.TYPE_TIME) {	// time
             index = MATERIAL_TIME_INDEX;
         } else {
 			index = MATERIAL_NONE_INDEX;
@@ -871,8 +871,8 @@ public sealed class UiManager {
 		float typeIconWidth = typeIconImage.sprite.rect.width;
         // Time (2) and the none icon (5) show no number.
         switch (materialType) {
-        case 2:
-        case 5:
+        case MaterialManager.TYPE_TIME:
+        case MaterialManager.TYPE_NONE:
 			ClearNumber(NUMBER_TYPE_MESSAGE_RESOURCE);
             break;
         default:

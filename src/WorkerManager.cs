@@ -402,7 +402,7 @@ namespace LanreBex
                                             Vector3 lbPos = Main.MapToGame(mapX2, mapY2, mapZ2 + mapChip.mo.wz);
                                             lbPos.x += mapChip.mo.wx / 2f;
                                             lbPos.y += mapChip.mo.wy / 2f;
-                                            LabelManager.SetLabel(lbPos, 4);
+                                            LabelManager.SetLabel(lbPos, LabelManager.TYPE_LEVELUP);
                                         }
 
                                         //武将を解放
@@ -448,7 +448,7 @@ namespace LanreBex
                                                     int tpOffset = -1;
                                                     if (mog.GetMaterialType() == 0)
                                                     {
-                                                        tpi = 1;
+                                                        tpi = MaterialManager.TYPE_PRAYER;
                                                         if (need > BaseInfoManager.prayer)
                                                         {
                                                             // Passing 60 as the key offset picks a different
@@ -459,7 +459,7 @@ namespace LanreBex
                                                     }
                                                     else
                                                     {
-                                                        tpi = 0;
+                                                        tpi = MaterialManager.TYPE_COIN;
                                                         if (need > BaseInfoManager.coin)
                                                         {
                                                             tpOffset = UiManager.NUMBER_OFFSET_RED;
@@ -479,7 +479,7 @@ namespace LanreBex
 
                                         //合計値の更新
                                         MapManager.power = PutBuildingManager.GetTotalPower();
-                                        UiManager.SetNumber(1, MapManager.power);
+                                        UiManager.SetNumber(UiManager.NUMBER_TYPE_POWER, MapManager.power);
 
                                         MapManager.basePower = PutBuildingManager.GetTotalBasePower();
                                         MapManager.addCoin = PutBuildingManager.GetTotalAddCoin();
@@ -575,7 +575,7 @@ namespace LanreBex
             string key = "numS";//数画像キーフォーマット
             if (keyOffset == -1)//無指定だったら
             {
-                keyOffset = 0;
+                keyOffset = UiManager.NUMBER_OFFSET_WHITE;
             }
 
             List<GameObject> numList = numbersList[workerIndex][numberType];

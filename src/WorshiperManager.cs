@@ -18,7 +18,7 @@ namespace LanreBex
         /// <summary>
         /// Appearance per pool slot, matching the NUMBER_* values in order 14, 13, 16, 15.
         /// </summary>
-        public static int[] charaNumbers = { 14, 13, 16, 15 };	//立ち絵番号
+        public static int[] charaNumbers = { NUMBER_MACHIMUSUME, NUMBER_SAMURAI, NUMBER_SHONIN, NUMBER_YUJYO };	//立ち絵番号
 
         public static Character[] worshipers = new Character[WORSHIPER_NUM];
 
@@ -28,8 +28,8 @@ namespace LanreBex
             nextIndex = 0;
             for (int i = 0; i < WORSHIPER_NUM; i++)
             {
-                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, charaNumbers[i], -1, 1, i, 0);
-                Action.Set(c, 5, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
+                var c = new Character(new Vector3(0, 0, 0), main.coPrefab, charaNumbers[i], -1, CharacterManager.TYPE_WORSHIPER, i, 0);
+                Action.Set(c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
                 CharacterManager.InitChara(c);
                 CharacterManager.Stop(c);
 
@@ -55,7 +55,7 @@ namespace LanreBex
             int i;
             for (i = 0; i < WORSHIPER_NUM; i++)
             {
-                if (worshipers[i].actionType != 5)
+                if (worshipers[i].actionType != Action.ACTION_DELETED)
                 {
                     break;
                 }
@@ -97,14 +97,14 @@ namespace LanreBex
             var c = worshipers[index];
 
             c.clearEventMapIndexs();
-            Action._SetPos(c, sPos.x, sPos.y, sPos.z, 6);
+            Action._SetPos(c, sPos.x, sPos.y, sPos.z, CharacterManager.LAYER_CHARACTER_PLACE);
             // Walks in from the entrance, then a reserved second walk, then returns to dormant
             // (type 5) so the slot can be reused.
             Action.Set(c, Action.ACTION_WALK, EnterManager.direction, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_SHRINE);
             Action.Reserve(-1, c, Action.ACTION_WALK, -1, 0, new Vector3(Action.ANY_POS, Action.ANY_POS, -1), Action.SPEED_CHARA_WALK, RouteManager.TYPE_ENTER);
             Action.Reserve(-1, c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
 
-            Action.ChangeAnim(c, 0);
+            Action.ChangeAnim(c, CharacterManager.ANIM_STOP);
             CharacterManager.Start(c);
         }
 
@@ -113,12 +113,12 @@ namespace LanreBex
         {
             for (int i = 0; i < WORSHIPER_NUM; i++)
             {
-                if (worshipers[i].actionType != 5)
+                if (worshipers[i].actionType != Action.ACTION_DELETED)
                 {
                     var c = worshipers[i];
 
-                    Action.Set(c, 5, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
-                    Action.ChangeAnim(c, 0);
+                    Action.Set(c, Action.ACTION_DELETED, 0, float.MaxValue, new Vector3(0, 0, 0), 0, -1);
+                    Action.ChangeAnim(c, CharacterManager.ANIM_STOP);
                 }
             }
         }
