@@ -9,7 +9,7 @@ namespace LanreBex
 {
     /// <summary>
     /// Static controller for the battle-speed picker. It shares the grow and shrink state machine
-    /// used by the other windows in this set and must be given Main through Init before Update or
+    /// used by the other windows and must be given Main through Init before Update or
     /// Disp runs.
     /// </summary>
     public sealed class ConfigSpeedWindow

@@ -60,7 +60,7 @@ namespace LanreBex
         public static bool isBtn2Pushed = false;
 
         /// <summary>
-        /// These values are not read or written by any method shown here.
+        /// Nothing reads or writes these values.
         /// </summary>
         public static double addCoin = 0;
         public static double addPrayer = 0;

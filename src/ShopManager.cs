@@ -976,7 +976,7 @@ namespace LanreBex
 		public const int SHOP_ITEMS_NUM = 17;
 
 		/// <summary>
-		/// This has the same value as SHOP_ITEMS_NUM, and the shown code never reads it.
+		/// This has the same value as SHOP_ITEMS_NUM, and nothing reads it.
 		/// </summary>
 		public const int SHOP_ITEMS_LEN = 17;
 

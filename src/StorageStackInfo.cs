@@ -23,8 +23,8 @@ namespace LanreBex {
         /// <summary>コンストラクタ</summary>
         public StorageStackInfo(int level = 2, int maxLevel = 15, byte version = VERSION) {
 
-            // The checksum is computed from level and maxLevel, so set both before CreateCheckSum or a
-            // fresh record will fail CheckSum later.
+            // The checksum is computed from level and maxLevel, so set both before CreateCheckSum
+            // or a fresh record will fail CheckSum later.
             this.version = version;
             this.level = level;
             this.maxLevel = maxLevel;
