@@ -226,8 +226,6 @@ namespace LanreBex
             }
             else if (BaseInfoManager.jinjaLv < FlagManager.UNLOCK_LEVEL_MAP_2)
             {
-                // The number 75 here must match the level checks in the button wiring below, or
-                // the label and the button behaviour will disagree.
                 main.configMapBtn2Text.text = TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_1) + FlagManager.UNLOCK_LEVEL_MAP_2 + TextManager.Get(TextManager.INDEX_CONFIG_MAP_BTN_LOCKED_2);
             }
             else

@@ -52,7 +52,7 @@ namespace LanreBex
         /// </summary>
         public static void Set(int x, int y, int z, int direction)
         {
-            // The z limit here is fixed at 40, not tied to MapManager.SIZE.
+            // The z limit is MapManager.Z_SIZE (40), not SIZE.
             if (x < 0 || MapManager.SIZE <= x || y < 0 || MapManager.SIZE <= y || z < 0 || MapManager.Z_SIZE <= z)
             {
                 return;
